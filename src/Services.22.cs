@@ -1,0 +1,729 @@
+using System;
+using System.Collections.Concurrent;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Common.Helper;
+using Common.Service.ErrorModel;
+using Common.Service.ServiceModel.GiftCard;
+using Common.Service.ServiceModel.LettureIa;
+using Common.Service.ServiceModel.Nation;
+using Common.Service.ServiceModel.PaymentMethod;
+using Common.Service.ServiceModel.ServerSlave;
+using Common.Service.ServiceModel.TicketsType;
+using Common.Service.ServiceModel.Vat;
+using Common.Service.ServiceModel.Views.ViewMeatControl;
+using Common.Service.ServiceModel.Warehouse;
+using Common.Service.ServiceModel.Warehouse.Request;
+using Common.Service.ServiceModel.Warehouse.Response;
+using DbManager;
+using DbManager.Interfaces;
+using ServiceStack;
+using SubscriptionInfo = Common.Service.ServiceModel.ServerAdmin.SubscriptionInfo;
+
+// ReSharper disable PossibleNullReferenceException
+
+namespace Server.FenvoRia
+{
+    public partial class Services : Service
+    {
+        /// <summary>
+        /// Every endpoint below has the same shape. ServiceStack picks the Any overload from the
+        /// request DTO type and accepts any HTTP verb for it, so each request type may map to only
+        /// one overload. Every exception, including a failure to obtain the data-access object, is
+        /// logged and then returned inside a response built from the exception. It never reaches
+        /// ServiceStack's own error handling, so callers must check the response for an error.
+        /// </summary>
+        public DeletePaymentMethodsResponse Any(DeletePaymentMethodsRequest deletePaymentMethods)
+        {
+            try
+            {
+                // The type of the out parameter selects which data-access interface DbManager
+                // hands back. The call sits inside the try, so a failure here is logged and
+                // returned like any other.
+                DbManager.DbManager.Instance(out IDbPaymentMethods dbPaymentMethods);
+
+                // The data layer receives the full models, not only their keys.
+                var rResult = dbPaymentMethods.DeletePaymentMethods(deletePaymentMethods.PaymentMethodsModels);
+
+                return new DeletePaymentMethodsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                // The response carries the exception in place of a result, so the caller gets the
+                // error as data.
+                return new DeletePaymentMethodsResponse(ex);
+            }
+        }
+
+        public GetServerSlaveResponse Any(GetServerSlaveRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
+
+                var model = dbServerSlave.GetServerSlave(request.ID);
+
+                return new GetServerSlaveResponse(model);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetServerSlaveResponse(ex);
+            }
+        }
+
+        public GetServerSlavesResponse Any(GetServerSlavesRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
+
+                var result = dbServerSlave.GetServerSlaves(request.Filter);
+
+                return new GetServerSlavesResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetServerSlavesResponse(ex);
+            }
+        }
+
+        /// <summary>
+        /// Pairs with GetServerSlaves. Both forward a Filter to the data layer, so a client can
+        /// show a page of rows together with its total.
+        /// </summary>
+        public GetServerSlavesCountResponse Any(GetServerSlavesCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
+
+                var result = dbServerSlave.GetCount(filter.Filter);
+
+                return new GetServerSlavesCountResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetServerSlavesCountResponse(ex);
+            }
+        }
+
+        public AddOrUpdateServerSlaveResponse Any(AddOrUpdateServerSlaveRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
+
+                var result = dbServerSlave.AddOrUpdateServerSlave(request.ServerSlaveModel);
+
+                return new AddOrUpdateServerSlaveResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new AddOrUpdateServerSlaveResponse(ex);
+            }
+        }
+
+        public DeleteServerSlavesResponse Any(DeleteServerSlavesRequest deleteReq)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
+
+                var result = dbServerSlave.DeleteServerSlaves(deleteReq.ServerSlaveModels);
+
+                return new DeleteServerSlavesResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new DeleteServerSlavesResponse(ex);
+            }
+        }
+
+        public AssignServerSlavesResponse Any(AssignServerSlavesRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
+
+                // ConvertTo is ServiceStack's auto-mapping conversion. It reshapes EntityIds into
+                // the long?[] that AssignServerSlaves takes, while ServerSlaveIds is passed
+                // unchanged.
+                var result = dbServerSlave.AssignServerSlaves(request.EntityType, request.EntityIds.ConvertTo<long?[]>(), request.ServerSlaveIds);
+
+                return new AssignServerSlavesResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new AssignServerSlavesResponse(ex);
+            }
+        }
+
+        public GetGiftCardsResponse Any(GetGiftCardsRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
+
+                var rResult = dbGiftCards.GetGiftCards(filter.Filter);
+                return new GetGiftCardsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetGiftCardsResponse(ex);
+            }
+        }
+
+        public GetGiftCardResponse Any(GetGiftCardRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
+
+                var result = dbGiftCards.GetGiftCard(request.ID);
+                return new GetGiftCardResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetGiftCardResponse(ex);
+            }
+        }
+
+        public GetGiftCardsCountResponse Any(GetGiftCardsCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
+
+                // Pairs with GetGiftCards; both forward filter.Filter, so a total and its list
+                // come from the same filter object.
+                int rResult = dbGiftCards.GetCount(filter.Filter);
+
+                return new GetGiftCardsCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetGiftCardsCountResponse(ex);
+            }
+        }
+
+        public AddOrUpdateGiftCardResponse Any(AddOrUpdateGiftCardRequest addOrUpdateGiftCard)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
+                // The data call is evaluated inside the response constructor's argument, so an
+                // exception from it is still caught below. UpdateAll is forwarded as received.
+                return new AddOrUpdateGiftCardResponse(dbGiftCards.AddOrUpdateGiftCard(addOrUpdateGiftCard.GiftCardsModel, addOrUpdateGiftCard.UpdateAll));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new AddOrUpdateGiftCardResponse(ex);
+            }
+        }
+
+        public DeleteGiftCardsResponse Any(DeleteGiftCardsRequest deleteGiftCards)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
+
+                var rResult = dbGiftCards.DeleteGiftCards(deleteGiftCards.GiftCardsModels);
+
+                return new DeleteGiftCardsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new DeleteGiftCardsResponse(ex);
+            }
+        }
+
+        public GetGiftCardForCashResponse Any(GetGiftCardForCashRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
+
+                // This lookup is keyed by CardCode, not by the record ID used in GetGiftCard.
+                var rResult = dbGiftCards.GetGiftCardForCash(filter.CardCode);
+                return new GetGiftCardForCashResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetGiftCardForCashResponse(ex);
+            }
+        }
+
+        public GetTicketsTypesResponse Any(GetTicketsTypesRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
+
+                var rResult = dbTicketsType.GetTicketsTypes(filter.Filter);
+                return new GetTicketsTypesResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetTicketsTypesResponse(ex);
+            }
+        }
+
+        public GetTicketsTypesCountResponse Any(GetTicketsTypesCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
+
+                int rResult = dbTicketsType.GetCount(filter.Filter);
+
+                return new GetTicketsTypesCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetTicketsTypesCountResponse(ex);
+            }
+        }
+
+        public AddOrUpdateTicketsTypeResponse Any(AddOrUpdateTicketsTypeRequest addOrUpdateVat)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
+                return new AddOrUpdateTicketsTypeResponse(dbTicketsType.AddOrUpdateTicketsType(addOrUpdateVat.Model));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new AddOrUpdateTicketsTypeResponse(ex);
+            }
+        }
+
+        public DeleteTicketsTypesResponse Any(DeleteTicketsTypesRequest deleteVats)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
+
+                var rResult = dbTicketsType.DeleteTicketsTypes(deleteVats.Models);
+
+                return new DeleteTicketsTypesResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new DeleteTicketsTypesResponse(ex);
+            }
+        }
+
+        public GetViewItemReferenceResponse Any(GetViewItemReferenceRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+
+                // The whole request goes to the data layer, not just an ID, so any field of
+                // GetViewItemReferenceRequest can affect the lookup.
+                return new GetViewItemReferenceResponse(dbViews.GetViewItemReferenceModel(request));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewItemReferenceResponse(ex);
+            }
+        }
+
+        public GetViewItemReferencesResponse Any(GetViewItemReferencesRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+
+                var rResult = dbViews.GetViewItemReferenceModels(filter.Filter);
+                return new GetViewItemReferencesResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewItemReferencesResponse(ex);
+            }
+        }
+
+        public GetViewItemReferencesCountResponse Any(GetViewItemReferencesCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+
+                int rResult = dbViews.GetCount(filter.Filter);
+
+                return new GetViewItemReferencesCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewItemReferencesCountResponse(ex);
+            }
+        }
+
+        public GetViewItemResponse Any(GetViewItemRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+
+                // As with the reference lookup, the whole request is forwarded, not a single key.
+                return new GetViewItemResponse(dbViews.GetViewItemModel(request));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewItemResponse(ex);
+            }
+        }
+
+        public GetViewItemsResponse Any(GetViewItemsRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+
+                var rResult = dbViews.GetViewItemModels(filter.Filter);
+                return new GetViewItemsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewItemsResponse(ex);
+            }
+        }
+
+        public GetViewItemsCountResponse Any(GetViewItemsCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+
+                int rResult = dbViews.GetCount(filter.Filter);
+
+                return new GetViewItemsCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewItemsCountResponse(ex);
+            }
+        }
+
+        #region ViewMeatControl
+
+        public GetViewMeatControlsResponse Any(GetViewMeatControlsRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+
+                var rResult = dbViews.GetViewMeatControls(request.Filter);
+                return new GetViewMeatControlsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewMeatControlsResponse(ex);
+            }
+        }
+
+        public GetViewMeatControlsCountResponse Any(GetViewMeatControlsCountRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbViews dbViews);
+                // GetCount is overloaded on IDbViews, and the overload is picked at compile time
+                // from the static type of request.Filter. The same call text here, in
+                // GetViewItemsCount and in GetViewItemReferencesCount reaches different overloads.
+                // If a request's Filter type changes and another overload accepts the new type,
+                // the count switches query with no compile error.
+                int rResult = dbViews.GetCount(request.Filter);
+                return new GetViewMeatControlsCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetViewMeatControlsCountResponse(ex);
+            }
+        }
+
+        #endregion
+
+        public GetVatsResponse Any(GetVatsRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbVat dbVat);
+
+                var rResult = dbVat.GetVats(filter.Filter);
+                return new GetVatsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetVatsResponse(ex);
+            }
+        }
+
+        public GetVatsCountResponse Any(GetVatsCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbVat dbVat);
+
+                int rResult = dbVat.GetCount(filter.Filter);
+
+                return new GetVatsCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetVatsCountResponse(ex);
+            }
+        }
+
+        public AddOrUpdateVatResponse Any(AddOrUpdateVatRequest addOrUpdateVat)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbVat dbVat);
+                return new AddOrUpdateVatResponse(dbVat.AddOrUpdateVat(addOrUpdateVat.VatModel));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new AddOrUpdateVatResponse(ex);
+            }
+        }
+
+        public DeleteVatsResponse Any(DeleteVatsRequest deleteVats)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbVat dbVat);
+
+                var rResult = dbVat.DeleteVats(deleteVats.VatModels);
+
+                return new DeleteVatsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new DeleteVatsResponse(ex);
+            }
+        }
+
+        public GetNationsResponse Any(GetNationsRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbNation dbNation);
+
+                var rResult = dbNation.GetNations(filter.Filter);
+                return new GetNationsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetNationsResponse(ex);
+            }
+        }
+
+        public GetNationsCountResponse Any(GetNationsCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbNation dbNation);
+
+                int rResult = dbNation.GetCount(filter.Filter);
+
+                return new GetNationsCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetNationsCountResponse(ex);
+            }
+        }
+
+        public AddOrUpdateNationResponse Any(AddOrUpdateNationRequest addOrUpdateNation)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbNation dbNation);
+                return new AddOrUpdateNationResponse(dbNation.AddOrUpdateNation(addOrUpdateNation.NationModel));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new AddOrUpdateNationResponse(ex);
+            }
+        }
+
+        public DeleteNationsResponse Any(DeleteNationsRequest deleteNations)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbNation dbNation);
+
+                var rResult = dbNation.DeleteNations(deleteNations.NationModels);
+
+                return new DeleteNationsResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new DeleteNationsResponse(ex);
+            }
+        }
+
+        public GetWarehousesResponse Any(GetWarehousesRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
+
+                var rResult = dbWarehouse.GetWarehouses(filter.Filter);
+
+                return new GetWarehousesResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetWarehousesResponse(ex);
+            }
+        }
+
+        public GetWarehousesCountResponse Any(GetWarehousesCountRequest filter)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
+
+                int rResult = dbWarehouse.GetCount(filter.Filter);
+
+                return new GetWarehousesCountResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new GetWarehousesCountResponse(ex);
+            }
+        }
+
+        public AddOrUpdateWarehouseResponse Any(AddOrUpdateWarehouseRequest addOrUpdateWarehouse)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
+
+                var rResult = dbWarehouse.AddOrUpdateWarehouse(addOrUpdateWarehouse.Warehouse);
+
+                return new AddOrUpdateWarehouseResponse(rResult);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new AddOrUpdateWarehouseResponse(ex);
+            }
+        }
+
+        public DeleteWarehousesResponse Any(DeleteWarehousesRequest deleteWarehouses)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
+
+                var result = dbWarehouse.DeleteWarehouses(deleteWarehouses.Warehouses);
+
+                return new DeleteWarehousesResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new DeleteWarehousesResponse(ex);
+            }
+        }
+
+        public CheckWarehouseResponse Any(CheckWarehouseRequest checkWarehouseRequest)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
+                return new CheckWarehouseResponse(dbWarehouse.CheckWarehouse(checkWarehouseRequest.WarehouseModel));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return new CheckWarehouseResponse(ex);
+            }
+        }
+
+        /// <summary>
+        /// The public setter lets ServiceStack's container autowire this when an IServerEvents is
+        /// registered; otherwise it stays null.
+        /// </summary>
+        public IServerEvents ServerEvents { get; set; }
+
+        /// <summary>
+        /// By default ServiceStack builds a service instance per request, and these initial values
+        /// apply to each instance built. _isBusy starts false and _subscriptions starts empty.
+        /// ConcurrentDictionary lets several threads add and remove entries without extra locking.
+        /// </summary>
+        public Services()
+        {
+            _isBusy = false;
+            _subscriptions = new ConcurrentDictionary<string, SubscriptionInfo>();
+        }
+
+        /// <summary>
+        /// Keeps a model and its table together so they travel as one value. Both fields are public
+        /// and mutable, and nothing here guarantees that both are set.
+        /// </summary>
+        private sealed class AnalisiFattaIa
+        {
+            public AnalisiIaModel Modello;
+            public TabellaIa      Tabella;
+        }
+
+        /// <summary>
+        /// The static holder means the options are created once, on first access to this class.
+        /// </summary>
+        private static class JsonArchivioIa
+        {
+            /// <summary>
+            /// One shared instance, because JsonSerializerOptions caches type metadata on first use
+            /// and becomes read-only after that. Building new options per call would redo that
+            /// work, and changing a property on this instance after its first use throws.
+            /// AllowNamedFloatingPointLiterals lets double and float values NaN, Infinity and
+            /// -Infinity be written and read as the JSON strings "NaN", "Infinity" and "-Infinity";
+            /// without it the serializer throws on them. Other numbers given as quoted strings are
+            /// still rejected.
+            /// </summary>
+            public static readonly JsonSerializerOptions Opzioni = new JsonSerializerOptions
+            {
+                NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals
+            };
+        }
+    }
+}

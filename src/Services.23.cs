@@ -1,0 +1,8 @@
+using ServiceStack;
+
+namespace Server.FenvoRia
+{
+  public partial class Services : Service
+  {
+  }
+}

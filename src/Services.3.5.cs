@@ -1,0 +1,162 @@
+using Common.Enum;
+using Common.Helper;
+using Common.Service.ServiceModel.Documents;
+using Common.Service.ServiceModel.Orders;
+using DbManager;
+using DbManager.DbOperatons;
+using System;
+
+namespace Server.FenvoRia
+{
+    public partial class Services
+    {
+        public GetOrdersResponse Any(GetOrdersRequest request)
+        {
+
+            try
+            {
+                DbManager.Interfaces.IDbOrder dbOrderr;
+                DbManager.DbManager.Instance(out dbOrderr);
+
+                return new GetOrdersResponse(dbOrderr.GetOrders(request.Filter));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new GetOrdersResponse(ex);
+            }
+
+        }
+
+        public GetOrderResponse Any(GetOrderRequest request)
+        {
+
+            try
+            {
+                DbManager.Interfaces.IDbOrder dbOrderr;
+                DbManager.DbManager.Instance(out dbOrderr);
+
+                return new GetOrderResponse(dbOrderr.GetOrder(request.OrderId));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new GetOrderResponse(ex);
+            }
+
+        }
+
+        public GetOrdersCountResponse Any(GetOrdersCountRequest request)
+        {
+
+            try
+            {
+                DbManager.Interfaces.IDbOrder dbOrder;
+                DbManager.DbManager.Instance(out dbOrder);
+
+                return new GetOrdersCountResponse(dbOrder.GetCount(request.Filter));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new GetOrdersCountResponse(ex);
+            }
+        }
+
+        public AddOrUpdateOrderResponse Any(AddOrUpdateOrderRequest addOrUpdate)
+        {
+
+            try
+            {
+                DbManager.Interfaces.IDbOrder dbOrder;
+                DbManager.DbManager.Instance(out dbOrder);
+
+                return new AddOrUpdateOrderResponse(dbOrder.AddOrUpdateOrder(addOrUpdate.OrderModel));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new AddOrUpdateOrderResponse(ex);
+            }
+        }
+
+        public DeleteOrdersResponse Any(DeleteOrdersRequest delete)
+        {
+
+            try
+            {
+                DbManager.Interfaces.IDbOrder dbOrder;
+                DbManager.DbManager.Instance(out dbOrder);
+
+                return new DeleteOrdersResponse(dbOrder.DeleteOrders(delete.OrderModels));
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new DeleteOrdersResponse(ex);
+            }
+        }
+
+        public GetOrderCodeResponse Any(GetOrderCodeRequest request)
+        {
+
+            try
+            {
+                DbManager.Interfaces.IDbNumerations dbNumerations;
+                DbManager.DbManager.Instance(out dbNumerations);
+
+                var numerationModel = dbNumerations.TakeValue(NumerationType.Order, true);
+
+                string code = numerationModel.GetNumerationCode();
+
+                return new GetOrderCodeResponse(code);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new GetOrderCodeResponse(ex);
+            }
+        }
+
+        public GetPreOrderResponse Any(GetPreOrderRequest request)
+        {
+            try
+            {
+                DbManager.Interfaces.IDbOrder dbOrder;
+                DbManager.DbManager.Instance(out dbOrder);
+
+                var result = dbOrder.GetPreOrder(request.SupplierId, request.WarehouseId, request.LoadPromo, request.LoadMrp, request.DepartmentId);
+                return new GetPreOrderResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new GetPreOrderResponse(ex);
+            }
+        }
+        public MargeOrdersResponse Any(MargeOrdersRequest mergeObject)
+        {
+
+            try
+            {
+                DbManager.Interfaces.IDbOrder dbOrder;
+                DbManager.DbManager.Instance(out dbOrder);
+                var result = dbOrder.MargeOrders(mergeObject.OrderModelsID);
+                return new MargeOrdersResponse(result);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+
+                return new MargeOrdersResponse(ex);
+            }
+        }
+    }
+}
