@@ -1,9 +1,6 @@
 using Common.Service.ServiceModel;
 using Common.Service.ServiceModel.Avvisi;
 using Common.Service.ServiceModel.LettureIa;
-using DbCashManager.Manager;
-using DbCashManager.Model;
-using Server.SF_Manager;
 using ServiceStack;
 using System;
 using System.Configuration;
@@ -38,7 +35,7 @@ namespace Server.FenvoRia {
       }
     }
     /// <summary>
-    /// A null page list is sent as an empty array, and a page with null Dati is sent as an empty
+    /// A null page list is sent as an empty array, and a page with null Immagine is sent as an empty
     /// string. Base64 makes each page about 4/3 its size, so 3 MB of image becomes about 4 MB of
     /// JSON.
     /// </summary>
@@ -47,7 +44,7 @@ namespace Server.FenvoRia {
         new RichiestaLetturaIaHttps {
           ActivationKey = activationKey, PcName = pcName, IdOperazione = r.IdOperazione.ToString(),
           Contesto = r.Contesto, Utente = r.Utente,
-          Pagine = (r.Pagine ?? new PaginaIa[0]).Select(s => new PaginaIaHttps { NomeFile = s.NomeFile, MediaType = s.MediaType, Dati = Convert.ToBase64String(s.Dati ?? new byte[0]) }).ToArray()
+          Pagine = (r.Pagine ?? new PaginaIa[0]).Select(s => new PaginaIaHttps { NomeFile = s.NomeFile, MediaType = s.MediaType, Dati = Convert.ToBase64String(s.Immagine ?? new byte[0]) }).ToArray()
         }, AttesaLettura);
     public static EsitoSaldoIaHttps Saldo(string activationKey, string pcName)
       => invia<RichiestaSaldoIaHttps, EsitoSaldoIaHttps>("ia/saldo",

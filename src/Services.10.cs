@@ -5,7 +5,7 @@ using Logger = Common.Helper.Logger;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetPluListResponse Any(GetPluListRequest request)
         {

@@ -9,7 +9,7 @@ using Logger = Common.Helper.Logger;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Gets the accounting accounts count.

@@ -1,5 +1,5 @@
 using System;
-using System.Data.Entity;
+using Microsoft.EntityFrameworkCore;
 using System.IO;
 using System.Linq;
 using FatturaElettronica.Common;
@@ -27,7 +27,7 @@ using System.Xml;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Every endpoint in this class follows one pattern. It gets the data-layer object,

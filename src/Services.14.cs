@@ -6,7 +6,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Returns ledger entries that match the filter. On any exception the error is logged and

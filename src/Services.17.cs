@@ -15,7 +15,7 @@ using MessageDictionary = StandardHelper.MessageDictionary;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         #region RestaurantPrinter
 
@@ -471,7 +471,7 @@ namespace Server.FenvoRia
                 DbManager.DbManager.Instance(out IDbItems _dbItems);
                 DbManager.DbManager.Instance(out IDbItemsCategories _dbCategories);
                 var categoriesById = flattenCategories(_dbCategories.GetItemsCategories(new ItemsCategoriesFilter(
-                    CategoryType.MENU_TYPE) { All = true }) ?? Array.Empty<ItemsCategoryModel>());
+                    CategoryType.Menu) { All = true }) ?? Array.Empty<ItemsCategoryModel>());
 
                 var mine = new List<DocumentsModel>();
                 foreach (var order in orders)

@@ -15,7 +15,7 @@ using System.Linq;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public SetRestaurantOrderRowsStatusResponse Any(SetRestaurantOrderRowsStatusRequest request)
         {

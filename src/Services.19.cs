@@ -12,6 +12,7 @@ using Common.Restaurant;
 using Common.Service.ServiceModel.Items.Response;
 using DbCashManager;
 using DbManager;
+using Microsoft.EntityFrameworkCore;
 using DbManager.Interfaces;
 using DbManager.DbOperatons;
 using ServiceStack;
@@ -19,7 +20,7 @@ using static DbManager.DbManager;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Returns null when the line has no item, the item is not found, it has no menu category,
@@ -138,6 +139,13 @@ namespace Server.FenvoRia
             }
 
             return ticketLines;
+
+            // A ticket line is marked over-sold when any of the order lines it prints is in overSold.
+            KitchenTicketLine flag(KitchenTicketLine ticketLine, params DocumentLinesModel[] sources)
+            {
+                ticketLine.OverSold = overSold != null && sources.Any(s => overSold.Contains(s.ID));
+                return ticketLine;
+            }
         }
 
         /// <summary>

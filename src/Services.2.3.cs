@@ -3,13 +3,14 @@ using System.Linq;
 using Common.Helper;
 using Common.Service.ServiceModel.Events;
 using DbManager;
+using Microsoft.EntityFrameworkCore;
 using DbManager.DbOperatons;
 using DbManager.Interfaces;
 using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Returns the filtered events plus dashboard counters, and the counters ignore the filter.

@@ -6,6 +6,7 @@ using Common.Model;
 using Common.Model.Filter;
 using Common.Service.ServiceModel.CashBarrier;
 using DbManager;
+using Microsoft.EntityFrameworkCore;
 using DbManager.Interfaces;
 using DbCashManager;
 using ServiceStack;
@@ -15,7 +16,7 @@ using Common.Service.ServiceModel.CashBarrier.Response;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetCashBarrierResponse Any(GetCashBarrierRequest request)
         {

@@ -14,7 +14,7 @@ using Server.SF_InvoiceManager;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Each buffer endpoint passes the request straight to the imported-rows store and wraps

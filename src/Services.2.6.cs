@@ -5,7 +5,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Lot and expiry rows share the item store, IDbItems, rather than having a separate

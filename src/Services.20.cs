@@ -6,6 +6,7 @@ using Common.Model;
 using Common.Service.ServiceModel.Login.Request;
 using Common.Service.ServiceModel.Login.Response;
 using DbManager;
+using Microsoft.EntityFrameworkCore;
 using DbManager.DbOperatons;
 using ServiceStack;
 using System;
@@ -14,7 +15,7 @@ using System.Linq;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         #region Methods
 

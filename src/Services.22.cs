@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Common.Helper;
-using Common.Service.ErrorModel;
 using Common.Service.ServiceModel.GiftCard;
 using Common.Service.ServiceModel.LettureIa;
 using Common.Service.ServiceModel.Nation;
@@ -18,13 +17,12 @@ using Common.Service.ServiceModel.Warehouse.Response;
 using DbManager;
 using DbManager.Interfaces;
 using ServiceStack;
-using SubscriptionInfo = Common.Service.ServiceModel.ServerAdmin.SubscriptionInfo;
 
 // ReSharper disable PossibleNullReferenceException
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Every endpoint below has the same shape. ServiceStack picks the Any overload from the
@@ -687,13 +685,12 @@ namespace Server.FenvoRia
 
         /// <summary>
         /// By default ServiceStack builds a service instance per request, and these initial values
-        /// apply to each instance built. _isBusy starts false and _subscriptions starts empty.
-        /// ConcurrentDictionary lets several threads add and remove entries without extra locking.
+        /// apply to each instance built. _isBusy starts false; _subscriptions is static and keeps
+        /// the connected clients across requests.
         /// </summary>
         public Services()
         {
             _isBusy = false;
-            _subscriptions = new ConcurrentDictionary<string, SubscriptionInfo>();
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-  public partial class Services : Service
+  public partial class Services : ServiceStack.Service
   {
   }
 }

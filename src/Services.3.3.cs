@@ -9,7 +9,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetCashCategoriesResponse Any(GetCashCategoriesRequest request)
         {

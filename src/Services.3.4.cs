@@ -7,7 +7,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Item value ledger entries follow the same pattern as the other ledgers: a list, a count

@@ -6,7 +6,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Any exception from the store is logged and turned into an error response. Callers see no

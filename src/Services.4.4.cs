@@ -7,7 +7,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Item ledger entries for the filter. Failures are logged and returned inside the response

@@ -5,7 +5,6 @@ using DbManager.Interfaces;
 using System;
 using Common.FunctionsHelper;
 using Common.Model;
-using Common.Service.Functions;
 using Common;
 using Common.Enum;
 

@@ -1,6 +1,5 @@
 using Common.Helper;
 using Common.Helper.Extention;
-using Common.Helper.Json;
 using Common.Service.ServiceModel.LettureIa;
 using DbManager;
 using DbManager.Interfaces;

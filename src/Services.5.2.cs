@@ -4,6 +4,7 @@ using Common.Helper;
 using Common.Model;
 using Common.Model.Filter;
 using DbManager;
+using Microsoft.EntityFrameworkCore;
 using DbManager.Interfaces;
 using ServiceStack;
 using Common.Service.ServiceModel.Documents;
@@ -14,7 +15,7 @@ using Z.EntityFramework.Extensions;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetDocumentsResponse Any(GetDocumentsRequest request)
         {

@@ -8,7 +8,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetItemListResponse Any(GetItemListRequest request)
         {

@@ -6,7 +6,7 @@ using Logger = Common.Helper.Logger;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Any exception from the store is logged and wrapped in the response. The caller gets an

@@ -20,7 +20,7 @@ namespace Server.FenvoRia
     /// La connessione con il DB viene aperta automaticamente prima dell'esecuzione del servizio.
     /// La connessione viene chiusa automaticamente a fine esecuzione.
     /// </summary>
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetItemsCategoriesResponse Any(GetItemsCategoriesRequest getItemsCategories)
         {

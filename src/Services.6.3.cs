@@ -6,7 +6,7 @@ using System;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetPaymentTypeResponse Any(GetPaymentTypeRequest req)
         {

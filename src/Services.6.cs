@@ -6,7 +6,7 @@ using Logger = Common.Helper.Logger;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetPointFidelityLeadgerEntryResponse Any(GetPointFidelityLeadgerEntryRequest request)
         {

@@ -6,7 +6,7 @@ using ServiceStack;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetRestaurantIngredientsResponse Any(GetRestaurantIngredientsRequest request)
         {

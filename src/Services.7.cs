@@ -8,7 +8,7 @@ using Logger = Common.Helper.Logger;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         public GetBaseWarehousesResponse Any(GetBaseWarehousesRequest request)
         {

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Controllo licenza: vale solo per i nuovi modelli (ID 0), gli esistenti sono sempre ammessi.

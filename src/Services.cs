@@ -1,55 +1,11 @@
-using AccountNet;
-using Common.AcPatches;
 using Common.GlobalProperties;
 using Common.Helper;
-using Common.Service.ServiceModel.Accessories;
-using Common.Service.ServiceModel.Account;
 using Common.Service.ServiceModel.AdvancedStatistic;
-using Common.Service.ServiceModel.Articles;
 using Common.Service.ServiceModel.Avvisi;
-using Common.Service.ServiceModel.Comanda;
-using Common.Service.ServiceModel.ComposedArticle;
-using Common.Service.ServiceModel.CreditNote;
-using Common.Service.ServiceModel.CurrentReportParameter;
 using Common.Service.ServiceModel.Customers;
-using Common.Service.ServiceModel.ESBaseTipe;
-using Common.Service.ServiceModel.En16931;
-using Common.Service.ServiceModel.FatturaElettronica;
-using Common.Service.ServiceModel.FatturaPA;
-using Common.Service.ServiceModel.FeReportStramp;
-using Common.Service.ServiceModel.Invoice;
-using Common.Service.ServiceModel.LettereDiIntento;
-using Common.Service.ServiceModel.Macchine;
-using Common.Service.ServiceModel.Macerazioni;
-using Common.Service.ServiceModel.Materiali;
-using Common.Service.ServiceModel.Modello;
-using Common.Service.ServiceModel.ModelloPiuAttributi;
-using Common.Service.ServiceModel.ModificaDelleRigheCorrispettivi;
-using Common.Service.ServiceModel.ModificaDelleRigheScontrini;
-using Common.Service.ServiceModel.OfflineProject;
-using Common.Service.ServiceModel.ODLM;
-using Common.Service.ServiceModel.Order;
-using Common.Service.ServiceModel.Promemoria;
-using Common.Service.ServiceModel.ProofOfPurchase;
-using Common.Service.ServiceModel.QueryParam;
-using Common.Service.ServiceModel.Rubrica;
-using Common.Service.ServiceModel.ShoppingBasket;
-using Common.Service.ServiceModel.Spedizioni;
-using Common.Service.ServiceModel.StatisticheConsumiOrdini;
-using Common.Service.ServiceModel.StatisticheMacchine;
-using Common.Service.ServiceModel.Stats;
-using Common.Service.ServiceModel.StatsVarie;
-using Common.Service.ServiceModel.SubBase;
-using Common.Service.ServiceModel.TablesDescription;
-using Common.Service.ServiceModel.Tags;
-using Common.Service.ServiceModel.Tavolo;
-using Common.Service.ServiceModel.Telephony;
-using Common.Service.ServiceModel.Warehouses;
 using Common.Service.ServiceModel.LettureIa;
-using Common.Service.ServiceModel.Tickets;
 using DbManager;
 using DbManager.Interfaces;
-using ODLM_DevManager;
 using ServiceStack;
 using StandardHelper;
 using System;
@@ -68,21 +24,11 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Timers;
-using Common.Service.ServiceModel.Servizi;
-using Common.Service.ServiceModel.Common.Account;
-using Common.Service.ServiceModel.Common.Accessories;
-using Common.Service.ServiceModel.Common.Articles;
-using Common.Service.ServiceModel.Common.ComboItem;
-using Common.Service.ServiceModel.Common.Customers;
-using Common.Service.ServiceModel.Common.Materiali;
-using Common.Service.ServiceModel.Common.Order;
-using Common.Service.ServiceModel.Common.Servizi;
-using Common.Service.ServiceModel.Common.ShoppingBasket;
 
 
 namespace Server.FenvoRia
 {
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
 
         /// <summary>
@@ -110,7 +56,6 @@ namespace Server.FenvoRia
         private const int MaxFileIa = 3;
         private const int MaxColonneGraficoIa = 4;
         private const int PuntiGraficoIa = 30;
-        private const int MaxPuntiGraficoIa = 60;
         private const int MaxFetteIa = 8;
         private const int MaxTestoFileIa = 100000;
         private const int MaxTitoloGraficoIa = 120;
@@ -128,7 +73,6 @@ namespace Server.FenvoRia
         private const string StrumentoPromozioneIa = "proposta_promozione";
         private const string CartellaArchivioIa = "AssistenteIA\\Archive";
 
-        private const int MaxDettagliIa = 50;
         private const int MinutiCalcoloAvvisi = 4;
         private const int SecondiAggiornaAvvisi = 30;
         private const int MinutiCreditoAvvisi = 30;
@@ -141,7 +85,6 @@ namespace Server.FenvoRia
         private static readonly TipoAvviso[] _avvisiAmministratori = { TipoAvviso.CreditoFatture, TipoAvviso.FattureEmesse, TipoAvviso.StatisticheDaCalcolare, TipoAvviso.BackupDatabase, TipoAvviso.Aggiornamenti, TipoAvviso.FrasiRigatexti };
         private const string AvvisiDaAggiornare = "Nel database del gestionale mancano le impostazioni degli avvisi: va eseguito l'aggiornamento del database.";
 
-        private const double DefaultOnTheFlyTableSize = 80d;
         private static readonly ConcurrentDictionary<long, object> _orderLocks = new ConcurrentDictionary<long, object>();
         private static readonly object _offlineOpenLock = new object();
         private const string BisSuffix = "Bis";

@@ -1,31 +1,7 @@
 using Common.Helper;
-using Common.Licensing;
 using Common.Model;
-using Common.Model.Cash;
-using Common.Model.Finance;
-using Common.Model.Finance.VM;
-using Common.Model.Finance.VM.ParameterObjects;
-using Common.Model.Logistics;
-using Common.Model.UserGroups;
-using Common.Model.ViewModel;
-using Common.RF.Conventions;
-using Common.RF.Models.Db;
-using Common.RF.Models.ViewModel;
-using Common.Service.ServiceModel.Cash.Request;
-using Common.Service.ServiceModel.Cash.Response;
-using Common.Service.ServiceModel.Finance.Request;
-using Common.Service.ServiceModel.Finance.Response;
-using Common.Service.ServiceModel.Logistics.Request;
-using Common.Service.ServiceModel.Logistics.Response;
-using DbCashManager.Interfaces;
 using DbManager.Interfaces;
 using ServiceStack;
-using Common.Model.Finance.DataAccess;
-using Common.Model.Finance.DataAccess.Import;
-using Common.Helper.CustomModels;
-using Common.Helper.XmlCache;
-using Common.Service.ServiceModel.Finance.Request.ImportBankDataTransaction;
-using Common.Service.ServiceModel.Finance.Response.ImportBankDataTransaction;
 using Common.Service.ServiceModel.ItemLeadgerEntry;
 using Common.Service.ServiceModel.ItemLeadgerEntry.Request;
 using Common.Service.ServiceModel.ItemLeadgerEntry.Response;
@@ -34,7 +10,6 @@ using Common.Service.ServiceModel.ItemValueLeadgerEntry.Request;
 using Common.Service.ServiceModel.ItemValueLeadgerEntry.Response;
 using DbManager;
 using Common.Service.ServiceModel.AccountingLeadgerEntry;
-using Common.Model.Filters;
 using Common.Service.ServiceModel.Restaurant.Request;
 using Common.Service.ServiceModel.Restaurant.Response;
 using Common.Service.ServiceModel.Restaurant;
@@ -46,9 +21,6 @@ using Common.Service.ServiceModel.ItemLists.Response;
 using Common.Service.ServiceModel.ItemsCategories.Request;
 using Common.Service.ServiceModel.ItemsCategories.Response;
 using Server.SF_InvoiceManager;
-using Common.Model.Filters.ExpressionFinder;
-using Common.Model.Filters.ExpressionFinder.FilterParams.Table;
-using Common.Service.ServiceModel.Finance.Request.ExpressionFinders;
 using Common.Service.ServiceModel.ItemsLotsAndExpirations;
 
 namespace Server.FenvoRia
@@ -65,7 +37,7 @@ namespace Server.FenvoRia
     /// La connessione con il DB viene aperta automaticamente prima dell'esecuzione del servizio.
     /// La connessione viene chiusa automaticamente a fine esecuzione.
     /// </summary>
-    public partial class Services : Service
+    public partial class Services : ServiceStack.Service
     {
         /// <summary>
         /// Private, yet visible in every partial file of Services, because all the parts compile

@@ -1,0 +1,6 @@
+namespace Common.Model.Filter
+{
+    public class CustomersFilter : FilterBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Model
+{
+    public partial class OrderModel
+    {
+        public long ID { get; set; }
+    }
+}
