@@ -1,4 +1,5 @@
-// Temporary while ServicesExample.cs is out of the build: its two constants. Removed when it is joined.
+// Temporary, while areas are joined one by one: what lets the files of one area build before the
+// others are in. Removed when the last area is joined.
 namespace Server.FenvoRia
 {
     public partial class Services
@@ -7,3 +8,7 @@ namespace Server.FenvoRia
         private const int MaxDettagliIa = 50;
     }
 }
+
+namespace Common.Service.ServiceModel.Documents { }
+namespace Common.Service.ServiceModel.Balances { }
+namespace Server.SF_InvoiceManager { }

@@ -9,6 +9,7 @@ namespace DbManager.DbOperatons
     public partial class DatabaseEntities
     {
         public DbSet<ItemModel> Items { get; set; }
+        public DbSet<BarcodeModel> Barcodes { get; set; }
         public DbSet<SellPromoModel> SellPromo { get; set; }
         public DbSet<CashBarrierModel> CashBarrier { get; set; }
         public DbSet<BalanceModel> Balances { get; set; }

@@ -1,0 +1,9 @@
+namespace Common.Model
+{
+    public partial class BarcodeModel
+    {
+        public long ID { get; set; }
+        public long ItemId { get; set; }
+        public string Barcode { get; set; }
+    }
+}
