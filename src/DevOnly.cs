@@ -12,3 +12,4 @@ namespace Server.FenvoRia
 namespace Common.Service.ServiceModel.Documents { }
 namespace Common.Service.ServiceModel.Balances { }
 namespace Server.SF_InvoiceManager { }
+namespace Z.EntityFramework.Extensions { }

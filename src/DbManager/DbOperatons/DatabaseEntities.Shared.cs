@@ -15,5 +15,6 @@ namespace DbManager.DbOperatons
         public DbSet<BalanceModel> Balances { get; set; }
         public DbSet<PluModel> PLUTable { get; set; }
         public DbSet<ServerSlaveModel> ServerSlave { get; set; }
+        public DbSet<SupplierModel> Suppliers { get; set; }
     }
 }

@@ -1,0 +1,9 @@
+namespace Common.Enum
+{
+    public enum NumerationType
+    {
+        Order = 0,
+        ItemList = 1,
+        RESTAURANT_ORDER = 2
+    }
+}
