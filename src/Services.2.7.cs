@@ -58,7 +58,7 @@ namespace Server.FenvoRia
             {
                 Logger.Error(ex);
 
-                return null;
+                return new AddOrUpdateNumerationResponse(ex);
             }
         }
 

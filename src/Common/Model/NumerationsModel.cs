@@ -9,6 +9,7 @@ namespace Common.Model
         public string Prefix { get; set; }
         public string Suffix { get; set; }
         public long Value { get; set; }
+        public bool Default { get; set; }
 
         /// <summary>
         /// The number with its prefix and suffix.
