@@ -13,6 +13,7 @@ using ServiceStack;
 using System.Linq;
 using Common.Service.ServiceModel.CashBarrier.Request;
 using Common.Service.ServiceModel.CashBarrier.Response;
+using Z.EntityFramework.Extensions;
 
 namespace Server.FenvoRia
 {

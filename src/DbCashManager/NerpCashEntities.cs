@@ -19,6 +19,8 @@ namespace DbCashManager
             _timeout = timeout;
             if (noTracking)
                 ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.NoTracking;
+            // A register's database file that is new gets its schema here.
+            Database.EnsureCreated();
         }
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)

@@ -83,4 +83,20 @@ namespace Common.Service.ServiceModel.GiftCard
         public GetGiftCardForCashResponse(Exception ex) : base(ex) { }
         public GetGiftCardForCashResponse(GiftCardsModel giftCardsModel) { GiftCardsModel = giftCardsModel; }
     }
+
+    /// <summary>
+    /// A coupon is a gift card that the till redeems by its code.
+    /// </summary>
+    public class GetCouponForCashRequest : IReturn<GetCouponForCashResponse>
+    {
+        public string Code { get; set; }
+    }
+
+    public class GetCouponForCashResponse : ResponseBase
+    {
+        public GiftCardsModel GiftCardsModel { get; set; }
+        public GetCouponForCashResponse() { }
+        public GetCouponForCashResponse(Exception ex) : base(ex) { }
+        public GetCouponForCashResponse(GiftCardsModel giftCardsModel) { GiftCardsModel = giftCardsModel; }
+    }
 }
