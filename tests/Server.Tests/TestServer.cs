@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -20,6 +21,10 @@ namespace Server.Tests
     {
         public string Url { get; }
         public string Folder { get; }
+        /// <summary>
+        /// The AI service stand-in, at the address of the LicenseApiUrl setting.
+        /// </summary>
+        public IaService.IaStandIn Ia { get; } = new IaService.IaStandIn();
         private readonly AppHost _host;
 
         public ServerFixture()
@@ -30,6 +35,13 @@ namespace Server.Tests
             GlobalServerProperty.Instance().ServerBasePath = Folder;
             using (var db = new DatabaseEntities(false))
                 db.Database.EnsureCreated();
+            var iaUrl = $"http://127.0.0.1:{FreePort()}/api/";
+            Ia.Start(iaUrl);
+            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove("LicenseApiUrl");
+            config.AppSettings.Settings.Add("LicenseApiUrl", iaUrl);
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
             Url = $"http://127.0.0.1:{FreePort()}/";
             _host = new AppHost();
             _host.Init();
@@ -48,6 +60,7 @@ namespace Server.Tests
         public void Dispose()
         {
             _host.Stop();
+            Ia.Stop();
             try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
     }
