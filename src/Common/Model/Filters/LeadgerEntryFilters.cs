@@ -1,0 +1,41 @@
+using System;
+using Common.Model.Filter;
+
+namespace Common.Model.Filters
+{
+    public class LeadgerEntryFilter : FilterBase
+    {
+        public DateTime? DateFrom { get; set; }
+        public DateTime? DateTo { get; set; }
+        public long? DocumentId { get; set; }
+    }
+
+    public class AccountingLeadgerEntryFilter : LeadgerEntryFilter
+    {
+        public long? AccountingAccountId { get; set; }
+    }
+
+    public class PaymentLeadgerEntryFilter : LeadgerEntryFilter
+    {
+        public long? PaymentId { get; set; }
+        public long? CustomerId { get; set; }
+        public long? SupplierId { get; set; }
+    }
+
+    public class ItemLeadgerEntryFilter : LeadgerEntryFilter
+    {
+        public long? ItemId { get; set; }
+        public long? WarehouseId { get; set; }
+    }
+
+    public class ItemValueLeadgerEntryFilter : LeadgerEntryFilter
+    {
+        public long? ItemId { get; set; }
+        public long? WarehouseId { get; set; }
+    }
+
+    public class PointFidelityLeadgerEntryFilter : LeadgerEntryFilter
+    {
+        public long? CustomerId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Model
+{
+    public partial class ServerConfigModel
+    {
+        public long? MainAccountingAccountId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Common.Model;
+
+namespace DbManager.Interfaces
+{
+    public partial interface IDbServerConfig
+    {
+        AccountingAccountsModel GetMainAccount();
+    }
+}
