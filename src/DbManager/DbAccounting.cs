@@ -12,168 +12,112 @@ using DbManager.Interfaces;
 
 namespace DbManager
 {
-    internal static class Codes
+    // list and count share where; list(filter, false) ignores the page
+    public abstract class DbAccountingStore<T, F> where T : class where F : FilterBase
     {
-        /// <summary>
-        /// Saves a model whose code is required and must be used by no other row (<paramref name="same"/>).
-        /// </summary>
-        public static T Save<T>(T model, string code, Func<IQueryable<T>, IQueryable<T>> same) where T : class
+        public int GetCount(F filter) => EntityStore.Count<T>(q => where(q, filter));
+
+        protected T[] list(F filter, bool paged = true) => EntityStore.List<T>(q => where(q, filter), paged ? filter : null);
+
+        protected abstract IQueryable<T> where(IQueryable<T> q, F f);
+    }
+
+    public abstract class DbCoded<T, F> : DbAccountingStore<T, F> where T : CodedModel where F : FilterBase
+    {
+        protected static T save(T model)
         {
-            if (string.IsNullOrWhiteSpace(code))
+            if (string.IsNullOrWhiteSpace(model?.Code))
                 throw new ArgumentException("Codice mancante.");
-            if (EntityStore.Count(same) > 0)
-                throw new ArgumentException("Codice già usato: " + code);
+            if (EntityStore.Count<T>(q => q.Where(w => w.Code == model.Code && w.ID != model.ID)) > 0)
+                throw new ArgumentException("Codice già usato: " + model.Code);
             return EntityStore.AddOrUpdate(model);
         }
+
+        protected override IQueryable<T> where(IQueryable<T> q, F f)
+            => string.IsNullOrEmpty(f?.Search) ? q : q.Where(w => w.Code.Contains(f.Search) || w.Description.Contains(f.Search));
     }
 
-    public class DbAccountingAccounts : IDbAccountingAccounts
+    public class DbAccountingAccounts : DbCoded<AccountingAccountsModel, AccountingAccountsFilter>, IDbAccountingAccounts
     {
-        public AccountingAccountsModel[] GetAccountingAccounts(AccountingAccountsFilter filter) => EntityStore.List<AccountingAccountsModel>(q => where(q, filter), filter);
+        public AccountingAccountsModel[] GetAccountingAccounts(AccountingAccountsFilter filter) => list(filter);
 
-        public int GetCount(AccountingAccountsFilter filter) => EntityStore.Count<AccountingAccountsModel>(q => where(q, filter));
-
-        public AccountingAccountsModel AddOrUpdateAccountingAccount(AccountingAccountsModel model)
-            => Codes.Save(model, model?.Code, q => q.Where(w => w.Code == model.Code && w.ID != model.ID));
+        public AccountingAccountsModel AddOrUpdateAccountingAccount(AccountingAccountsModel model) => save(model);
 
         public bool DeleteAccountingAccount(AccountingAccountsModel model) => EntityStore.Delete(new[] { model });
-
-        private static IQueryable<AccountingAccountsModel> where(IQueryable<AccountingAccountsModel> query, AccountingAccountsFilter filter)
-        {
-            if (!string.IsNullOrWhiteSpace(filter?.Search))
-                query = query.Where(w => w.Code.Contains(filter.Search) || w.Description.Contains(filter.Search));
-            return query;
-        }
     }
 
-    internal static class Leadger
+    public abstract class DbLeadger<T, F> : DbAccountingStore<T, F> where T : LeadgerEntryModel where F : LeadgerEntryFilter
     {
-        /// <summary>
-        /// The members every ledger filter shares; the summaries total what this selects, unpaged.
-        /// </summary>
-        public static IQueryable<T> Where<T>(IQueryable<T> query, LeadgerEntryFilter filter) where T : LeadgerEntryModel
-        {
-            if (filter == null)
-                return query;
-            if (filter.DateFrom.HasValue)
-                query = query.Where(w => w.Date >= filter.DateFrom);
-            if (filter.DateTo.HasValue)
-                query = query.Where(w => w.Date <= filter.DateTo);
-            if (filter.DocumentId.HasValue)
-                query = query.Where(w => w.DocumentId == filter.DocumentId);
-            if (!string.IsNullOrWhiteSpace(filter.Search))
-                query = query.Where(w => w.Description.Contains(filter.Search));
-            return query;
-        }
+        protected override IQueryable<T> where(IQueryable<T> q, F f) => f == null ? q : own(q.Where(w => (f.DateFrom == null || w.Date >= f.DateFrom)
+            && (f.DateTo == null || w.Date <= f.DateTo) && (string.IsNullOrEmpty(f.Search) || w.Description.Contains(f.Search))), f);
+
+        protected abstract IQueryable<T> own(IQueryable<T> q, F f);
     }
 
-    public class DbAccountingLeadgerEntry : IDbAccountingLeadgerEntry
+    public class DbAccountingLeadgerEntry : DbLeadger<AccountingLeadgerEntryModel, AccountingLeadgerEntryFilter>, IDbAccountingLeadgerEntry
     {
-        public AccountingLeadgerEntryModel[] GetAccountingLeadgerEntryModels(AccountingLeadgerEntryFilter filter) => EntityStore.List<AccountingLeadgerEntryModel>(q => where(q, filter), filter);
-
-        public int GetCount(AccountingLeadgerEntryFilter filter) => EntityStore.Count<AccountingLeadgerEntryModel>(q => where(q, filter));
+        public AccountingLeadgerEntryModel[] GetAccountingLeadgerEntryModels(AccountingLeadgerEntryFilter filter) => list(filter);
 
         public GetSummaryAccountingLegerEntryResponse GetSummaryAccountingLegerEntry(AccountingLeadgerEntryFilter filter)
         {
-            var rows = EntityStore.List<AccountingLeadgerEntryModel>(q => where(q, filter));
+            var rows = list(filter, false);
             return new GetSummaryAccountingLegerEntryResponse { Debit = rows.Sum(r => r.Debit), Credit = rows.Sum(r => r.Credit), Balance = rows.Sum(r => r.Debit - r.Credit) };
         }
 
-        private static IQueryable<AccountingLeadgerEntryModel> where(IQueryable<AccountingLeadgerEntryModel> query, AccountingLeadgerEntryFilter filter)
-        {
-            query = Leadger.Where(query, filter);
-            if (filter?.AccountingAccountId != null)
-                query = query.Where(w => w.AccountingAccountId == filter.AccountingAccountId);
-            return query;
-        }
+        protected override IQueryable<AccountingLeadgerEntryModel> own(IQueryable<AccountingLeadgerEntryModel> q, AccountingLeadgerEntryFilter f)
+            => q.Where(w => f.AccountingAccountId == null || w.AccountingAccountId == f.AccountingAccountId);
     }
 
-    public class DbPaymentLeadgerEntry : IDbPaymentLeadgerEntry
+    public class DbPaymentLeadgerEntry : DbLeadger<PaymentLeadgerEntryModel, PaymentLeadgerEntryFilter>, IDbPaymentLeadgerEntry
     {
-        public PaymentLeadgerEntryModel[] GetPaymentLeadgerEntryModels(PaymentLeadgerEntryFilter filter) => EntityStore.List<PaymentLeadgerEntryModel>(q => where(q, filter), filter);
-
-        public int GetCount(PaymentLeadgerEntryFilter filter) => EntityStore.Count<PaymentLeadgerEntryModel>(q => where(q, filter));
+        public PaymentLeadgerEntryModel[] GetPaymentLeadgerEntryModels(PaymentLeadgerEntryFilter filter) => list(filter);
 
         public GetSummaryPaymentsLegerEntryResponse GetSummaryPaymentsLegerEntry(PaymentLeadgerEntryFilter filter)
-            => new GetSummaryPaymentsLegerEntryResponse { Total = EntityStore.List<PaymentLeadgerEntryModel>(q => where(q, filter)).Sum(r => r.Amount) };
+            => new GetSummaryPaymentsLegerEntryResponse { Total = list(filter, false).Sum(r => r.Amount) };
 
-        private static IQueryable<PaymentLeadgerEntryModel> where(IQueryable<PaymentLeadgerEntryModel> query, PaymentLeadgerEntryFilter filter)
-        {
-            query = Leadger.Where(query, filter);
-            if (filter?.PaymentId != null)
-                query = query.Where(w => w.PaymentId == filter.PaymentId);
-            if (filter?.CustomerId != null)
-                query = query.Where(w => w.CustomerId == filter.CustomerId);
-            if (filter?.SupplierId != null)
-                query = query.Where(w => w.SupplierId == filter.SupplierId);
-            return query;
-        }
+        protected override IQueryable<PaymentLeadgerEntryModel> own(IQueryable<PaymentLeadgerEntryModel> q, PaymentLeadgerEntryFilter f)
+            => q.Where(w => (f.CustomerId == null || w.CustomerId == f.CustomerId) && (f.SupplierId == null || w.SupplierId == f.SupplierId));
     }
 
-    public class DbItemLeadgerEntry : IDbItemLeadgerEntry
+    public class DbItemLeadgerEntry : DbLeadger<ItemLeadgerEntryModel, ItemLeadgerEntryFilter>, IDbItemLeadgerEntry
     {
-        public ItemLeadgerEntryModel[] GetItemLeadgerEntryModels(ItemLeadgerEntryFilter filter) => EntityStore.List<ItemLeadgerEntryModel>(q => where(q, filter), filter);
-
-        public int GetCount(ItemLeadgerEntryFilter filter) => EntityStore.Count<ItemLeadgerEntryModel>(q => where(q, filter));
+        public ItemLeadgerEntryModel[] GetItemLeadgerEntryModels(ItemLeadgerEntryFilter filter) => list(filter);
 
         public GetSummaryItemLegerEntryResponse GetSummaryItemLegerEntry(ItemLeadgerEntryFilter filter)
         {
-            var rows = EntityStore.List<ItemLeadgerEntryModel>(q => where(q, filter));
-            return new GetSummaryItemLegerEntryResponse { Loaded = rows.Where(r => r.Quantity > 0).Sum(r => r.Quantity), Unloaded = -rows.Where(r => r.Quantity < 0).Sum(r => r.Quantity), Balance = rows.Sum(r => r.Quantity) };
+            var rows = list(filter, false);
+            return new GetSummaryItemLegerEntryResponse { Loaded = rows.Where(r => r.Quantity > 0).Sum(r => r.Quantity), Unloaded = rows.Where(r => r.Quantity < 0).Sum(r => -r.Quantity), Balance = rows.Sum(r => r.Quantity) };
         }
 
-        private static IQueryable<ItemLeadgerEntryModel> where(IQueryable<ItemLeadgerEntryModel> query, ItemLeadgerEntryFilter filter)
-        {
-            query = Leadger.Where(query, filter);
-            if (filter?.ItemId != null)
-                query = query.Where(w => w.ItemId == filter.ItemId);
-            if (filter?.WarehouseId != null)
-                query = query.Where(w => w.WarehouseId == filter.WarehouseId);
-            return query;
-        }
+        protected override IQueryable<ItemLeadgerEntryModel> own(IQueryable<ItemLeadgerEntryModel> q, ItemLeadgerEntryFilter f)
+            => q.Where(w => (f.ItemId == null || w.ItemId == f.ItemId) && (f.WarehouseId == null || w.WarehouseId == f.WarehouseId));
     }
 
-    public class DbItemValueLeadgerEntry : IDbItemValueLeadgerEntry
+    public class DbItemValueLeadgerEntry : DbLeadger<ItemValueLeadgerEntryModel, ItemValueLeadgerEntryFilter>, IDbItemValueLeadgerEntry
     {
-        public ItemValueLeadgerEntryModel[] GetItemValueLeadgerEntryModels(ItemValueLeadgerEntryFilter filter) => EntityStore.List<ItemValueLeadgerEntryModel>(q => where(q, filter), filter);
-
-        public int GetCount(ItemValueLeadgerEntryFilter filter) => EntityStore.Count<ItemValueLeadgerEntryModel>(q => where(q, filter));
+        public ItemValueLeadgerEntryModel[] GetItemValueLeadgerEntryModels(ItemValueLeadgerEntryFilter filter) => list(filter);
 
         public GetSummaryItemValueLegerEntryResponse GetSummaryItemValueLegerEntry(ItemValueLeadgerEntryFilter filter)
         {
-            var rows = EntityStore.List<ItemValueLeadgerEntryModel>(q => where(q, filter));
+            var rows = list(filter, false);
             return new GetSummaryItemValueLegerEntryResponse { Quantity = rows.Sum(r => r.Quantity), Value = rows.Sum(r => r.Value) };
         }
 
-        private static IQueryable<ItemValueLeadgerEntryModel> where(IQueryable<ItemValueLeadgerEntryModel> query, ItemValueLeadgerEntryFilter filter)
-        {
-            query = Leadger.Where(query, filter);
-            if (filter?.ItemId != null)
-                query = query.Where(w => w.ItemId == filter.ItemId);
-            if (filter?.WarehouseId != null)
-                query = query.Where(w => w.WarehouseId == filter.WarehouseId);
-            return query;
-        }
+        protected override IQueryable<ItemValueLeadgerEntryModel> own(IQueryable<ItemValueLeadgerEntryModel> q, ItemValueLeadgerEntryFilter f)
+            => q.Where(w => (f.ItemId == null || w.ItemId == f.ItemId) && (f.WarehouseId == null || w.WarehouseId == f.WarehouseId));
     }
 
-    public class DbPointFidelityLeadgerEntry : IDbPointFidelityLeadgerEntry
+    public class DbPointFidelityLeadgerEntry : DbLeadger<PointFidelityLeadgerEntryModel, PointFidelityLeadgerEntryFilter>, IDbPointFidelityLeadgerEntry
     {
-        public PointFidelityLeadgerEntryModel[] GetPointFidelityLeadgerEntryModels(PointFidelityLeadgerEntryFilter filter) => EntityStore.List<PointFidelityLeadgerEntryModel>(q => where(q, filter), filter);
-
-        public int GetCount(PointFidelityLeadgerEntryFilter filter) => EntityStore.Count<PointFidelityLeadgerEntryModel>(q => where(q, filter));
+        public PointFidelityLeadgerEntryModel[] GetPointFidelityLeadgerEntryModels(PointFidelityLeadgerEntryFilter filter) => list(filter);
 
         public GetSummaryPointFidelityLegerEntryResponse GetSummaryPointFidelityLeadgerEntryEntry(PointFidelityLeadgerEntryFilter filter)
         {
-            var rows = EntityStore.List<PointFidelityLeadgerEntryModel>(q => where(q, filter));
-            return new GetSummaryPointFidelityLegerEntryResponse { Loaded = rows.Where(r => r.Points > 0).Sum(r => r.Points), Used = -rows.Where(r => r.Points < 0).Sum(r => r.Points), Balance = rows.Sum(r => r.Points) };
+            var rows = list(filter, false);
+            return new GetSummaryPointFidelityLegerEntryResponse { Loaded = rows.Where(r => r.Points > 0).Sum(r => r.Points), Used = rows.Where(r => r.Points < 0).Sum(r => -r.Points), Balance = rows.Sum(r => r.Points) };
         }
 
-        private static IQueryable<PointFidelityLeadgerEntryModel> where(IQueryable<PointFidelityLeadgerEntryModel> query, PointFidelityLeadgerEntryFilter filter)
-        {
-            query = Leadger.Where(query, filter);
-            if (filter?.CustomerId != null)
-                query = query.Where(w => w.CustomerId == filter.CustomerId);
-            return query;
-        }
+        protected override IQueryable<PointFidelityLeadgerEntryModel> own(IQueryable<PointFidelityLeadgerEntryModel> q, PointFidelityLeadgerEntryFilter f)
+            => q.Where(w => f.CustomerId == null || w.CustomerId == f.CustomerId);
     }
 }

@@ -10,7 +10,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace DbManager
 {
-    public class DbPayment : IDbPayment
+    public class DbPayment : DbAccountingStore<PaymentsModel, PaymentsFilter>, IDbPayment
     {
         public PaymentsModel GetPayment(long id)
         {
@@ -18,18 +18,12 @@ namespace DbManager
             return db.Payments.Include(i => i.Rates).FirstOrDefault(f => f.ID == id);
         }
 
-        public PaymentsModel[] GetPayments(PaymentsFilter filter) => EntityStore.List<PaymentsModel>(q => where(q, filter), filter);
+        public PaymentsModel[] GetPayments(PaymentsFilter filter) => list(filter);
 
-        public int GetCount(PaymentsFilter filter) => EntityStore.Count<PaymentsModel>(q => where(q, filter));
-
-        /// <summary>
-        /// The payment is saved with the instalments (Rates) it carries.
-        /// </summary>
+        // saved with the instalments (Rates) it carries
         public PaymentsModel AddOrUpdatePayment(PaymentsModel model) => EntityStore.AddOrUpdate(model);
 
-        /// <summary>
-        /// Confirms the stored payment of that ID as paid now and writes it in the payment ledger.
-        /// </summary>
+        // the stored payment is paid now, and written in the payment ledger
         public PaymentsModel ConfirmPayment(PaymentsModel model)
         {
             using var db = new DatabaseEntities(false);
@@ -38,17 +32,8 @@ namespace DbManager
                 throw new InvalidOperationException("Pagamento già confermato.");
             payment.Confirmed = true;
             payment.ConfirmedDate = DateTime.Now;
-            db.PaymentLeadgerEntries.Add(new PaymentLeadgerEntryModel
-            {
-                Date = payment.ConfirmedDate.Value,
-                Description = payment.Description,
-                DocumentId = payment.DocumentId,
-                PaymentId = payment.ID,
-                PaymentMethodId = payment.PaymentMethodId,
-                CustomerId = payment.CustomerId,
-                SupplierId = payment.SupplierId,
-                Amount = payment.Amount
-            });
+            db.PaymentLeadgerEntries.Add(new PaymentLeadgerEntryModel { Date = payment.ConfirmedDate.Value, Description = payment.Description, PaymentId = payment.ID,
+                PaymentMethodId = payment.PaymentMethodId, CustomerId = payment.CustomerId, SupplierId = payment.SupplierId, Amount = payment.Amount });
             db.SaveChanges();
             return payment;
         }
@@ -57,38 +42,21 @@ namespace DbManager
 
         public GetSummaryPaymentsResponse GetSummaryPayments(PaymentsFilter filter)
         {
-            var rows = EntityStore.List<PaymentsModel>(q => where(q, filter));
-            var confirmed = rows.Where(r => r.Confirmed).Sum(r => r.Amount);
-            return new GetSummaryPaymentsResponse { Total = rows.Sum(r => r.Amount), Confirmed = confirmed, ToConfirm = rows.Sum(r => r.Amount) - confirmed };
+            var rows = list(filter, false);
+            return new GetSummaryPaymentsResponse { Total = rows.Sum(r => r.Amount), Confirmed = rows.Where(r => r.Confirmed).Sum(r => r.Amount), ToConfirm = rows.Where(r => !r.Confirmed).Sum(r => r.Amount) };
         }
 
-        private static IQueryable<PaymentsModel> where(IQueryable<PaymentsModel> query, PaymentsFilter filter)
-        {
-            if (filter == null)
-                return query;
-            if (!string.IsNullOrWhiteSpace(filter.Search))
-                query = query.Where(w => w.Description.Contains(filter.Search));
-            if (filter.CustomerId.HasValue)
-                query = query.Where(w => w.CustomerId == filter.CustomerId);
-            if (filter.SupplierId.HasValue)
-                query = query.Where(w => w.SupplierId == filter.SupplierId);
-            if (filter.Confirmed.HasValue)
-                query = query.Where(w => w.Confirmed == filter.Confirmed);
-            if (filter.DateFrom.HasValue)
-                query = query.Where(w => w.DueDate >= filter.DateFrom);
-            if (filter.DateTo.HasValue)
-                query = query.Where(w => w.DueDate <= filter.DateTo);
-            return query;
-        }
+        protected override IQueryable<PaymentsModel> where(IQueryable<PaymentsModel> q, PaymentsFilter f)
+            => f == null ? q : q.Where(w => (string.IsNullOrEmpty(f.Search) || w.Description.Contains(f.Search))
+                && (f.CustomerId == null || w.CustomerId == f.CustomerId) && (f.SupplierId == null || w.SupplierId == f.SupplierId) && (f.Confirmed == null || w.Confirmed == f.Confirmed)
+                && (f.DateFrom == null || w.DueDate >= f.DateFrom) && (f.DateTo == null || w.DueDate <= f.DateTo));
     }
 
-    public class DbRates : IDbRates
+    public class DbRates : DbAccountingStore<RatesModel, RatesFilter>, IDbRates
     {
         public RatesModel GetRate(long id) => EntityStore.Get<RatesModel>(id);
 
-        public RatesModel[] GetRates(RatesFilter filter) => EntityStore.List<RatesModel>(q => where(q, filter), filter);
-
-        public int GetCount(RatesFilter filter) => EntityStore.Count<RatesModel>(q => where(q, filter));
+        public RatesModel[] GetRates(RatesFilter filter) => list(filter);
 
         public RatesModel PaymentRate(RatesModel rate, string paymentInfo, DateTime datePayment)
         {
@@ -105,68 +73,37 @@ namespace DbManager
 
         public GetSummaryRatesResponse GetSummaryRates(RatesFilter filter)
         {
-            var rows = EntityStore.List<RatesModel>(q => where(q, filter));
-            var paid = rows.Where(r => r.Paid).Sum(r => r.Amount);
-            return new GetSummaryRatesResponse { Total = rows.Sum(r => r.Amount), Paid = paid, ToPay = rows.Sum(r => r.Amount) - paid };
+            var rows = list(filter, false);
+            return new GetSummaryRatesResponse { Total = rows.Sum(r => r.Amount), Paid = rows.Where(r => r.Paid).Sum(r => r.Amount), ToPay = rows.Where(r => !r.Paid).Sum(r => r.Amount) };
         }
 
-        private static IQueryable<RatesModel> where(IQueryable<RatesModel> query, RatesFilter filter)
-        {
-            if (filter == null)
-                return query;
-            if (filter.PaymentId.HasValue)
-                query = query.Where(w => w.PaymentId == filter.PaymentId);
-            if (filter.Paid.HasValue)
-                query = query.Where(w => w.Paid == filter.Paid);
-            if (filter.DateFrom.HasValue)
-                query = query.Where(w => w.DueDate >= filter.DateFrom);
-            if (filter.DateTo.HasValue)
-                query = query.Where(w => w.DueDate <= filter.DateTo);
-            return query;
-        }
+        protected override IQueryable<RatesModel> where(IQueryable<RatesModel> q, RatesFilter f)
+            => f == null ? q : q.Where(w => (f.PaymentId == null || w.PaymentId == f.PaymentId) && (f.Paid == null || w.Paid == f.Paid)
+                && (f.DateFrom == null || w.DueDate >= f.DateFrom) && (f.DateTo == null || w.DueDate <= f.DateTo));
     }
 
-    public class DbPaymentMethods : IDbPaymentMethods
+    public class DbPaymentMethods : DbCoded<PaymentMethodModel, PaymentMethodsFilter>, IDbPaymentMethods
     {
         public PaymentMethodModel GetPaymentMethod(long id) => EntityStore.Get<PaymentMethodModel>(id);
 
-        public PaymentMethodModel[] GetPaymentMethods(PaymentMethodsFilter filter) => EntityStore.List<PaymentMethodModel>(q => where(q, filter), filter);
+        public PaymentMethodModel[] GetPaymentMethods(PaymentMethodsFilter filter) => list(filter);
 
-        public int GetCount(PaymentMethodsFilter filter) => EntityStore.Count<PaymentMethodModel>(q => where(q, filter));
-
-        public PaymentMethodModel AddOrUpdatePaymentMethod(PaymentMethodModel model)
-            => Codes.Save(model, model?.Code, q => q.Where(w => w.Code == model.Code && w.ID != model.ID));
+        public PaymentMethodModel AddOrUpdatePaymentMethod(PaymentMethodModel model) => save(model);
 
         public bool DeletePaymentMethods(PaymentMethodModel[] models) => EntityStore.Delete(models);
 
-        private static IQueryable<PaymentMethodModel> where(IQueryable<PaymentMethodModel> query, PaymentMethodsFilter filter)
-        {
-            if (!string.IsNullOrWhiteSpace(filter?.Search))
-                query = query.Where(w => w.Code.Contains(filter.Search) || w.Description.Contains(filter.Search));
-            if (filter?.Enabled != null)
-                query = query.Where(w => w.Enabled == filter.Enabled);
-            return query;
-        }
+        protected override IQueryable<PaymentMethodModel> where(IQueryable<PaymentMethodModel> q, PaymentMethodsFilter f)
+            => f?.Enabled == null ? base.where(q, f) : base.where(q, f).Where(w => w.Enabled == f.Enabled);
     }
 
-    public class DbPaymentTypes : IDbPaymentTypes
+    public class DbPaymentTypes : DbCoded<PaymentTypesModel, PaymentTypesFilter>, IDbPaymentTypes
     {
         public PaymentTypesModel GetPaymentType(long id) => EntityStore.Get<PaymentTypesModel>(id);
 
-        public PaymentTypesModel[] GetPaymentTypes(PaymentTypesFilter filter) => EntityStore.List<PaymentTypesModel>(q => where(q, filter), filter);
+        public PaymentTypesModel[] GetPaymentTypes(PaymentTypesFilter filter) => list(filter);
 
-        public int GetCount(PaymentTypesFilter filter) => EntityStore.Count<PaymentTypesModel>(q => where(q, filter));
-
-        public PaymentTypesModel AddOrUpdatePaymentType(PaymentTypesModel model)
-            => Codes.Save(model, model?.Code, q => q.Where(w => w.Code == model.Code && w.ID != model.ID));
+        public PaymentTypesModel AddOrUpdatePaymentType(PaymentTypesModel model) => save(model);
 
         public bool DeletePaymentTypes(PaymentTypesModel[] models) => EntityStore.Delete(models);
-
-        private static IQueryable<PaymentTypesModel> where(IQueryable<PaymentTypesModel> query, PaymentTypesFilter filter)
-        {
-            if (!string.IsNullOrWhiteSpace(filter?.Search))
-                query = query.Where(w => w.Code.Contains(filter.Search) || w.Description.Contains(filter.Search));
-            return query;
-        }
     }
 }

@@ -5,9 +5,6 @@ namespace DbManager
 {
     public partial class DbServerConfig
     {
-        /// <summary>
-        /// The account the configuration names as main, or null while it names none.
-        /// </summary>
         public AccountingAccountsModel GetMainAccount()
         {
             var id = GetServerConfig().MainAccountingAccountId;

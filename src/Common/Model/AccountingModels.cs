@@ -4,22 +4,20 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Common.Model
 {
-    public class AccountingAccountsModel
+    public abstract class CodedModel
     {
         public long ID { get; set; }
         public string Code { get; set; }
         public string Description { get; set; }
     }
 
-    /// <summary>
-    /// What every ledger entry has; each ledger is its own set.
-    /// </summary>
+    public class AccountingAccountsModel : CodedModel { }
+
     public abstract class LeadgerEntryModel
     {
         public long ID { get; set; }
         public DateTime Date { get; set; }
         public string Description { get; set; }
-        public long? DocumentId { get; set; }
     }
 
     public class AccountingLeadgerEntryModel : LeadgerEntryModel
@@ -38,13 +36,11 @@ namespace Common.Model
         public double Amount { get; set; }
     }
 
-    /// <summary>
-    /// Quantity is positive for a load, negative for an unload.
-    /// </summary>
     public class ItemLeadgerEntryModel : LeadgerEntryModel
     {
         public long ItemId { get; set; }
         public long? WarehouseId { get; set; }
+        // positive for a load, negative for an unload
         public double Quantity { get; set; }
     }
 
@@ -56,22 +52,17 @@ namespace Common.Model
         public double Value { get; set; }
     }
 
-    /// <summary>
-    /// Points are positive when loaded, negative when used.
-    /// </summary>
     public class PointFidelityLeadgerEntryModel : LeadgerEntryModel
     {
         public long CustomerId { get; set; }
+        // positive when loaded, negative when used
         public double Points { get; set; }
     }
 
-    /// <summary>
-    /// A scheduled payment (due on DueDate), with the instalments it is split into.
-    /// </summary>
+    // a scheduled payment, with the instalments it is split into
     public class PaymentsModel
     {
         public long ID { get; set; }
-        public long? DocumentId { get; set; }
         public long? CustomerId { get; set; }
         public long? SupplierId { get; set; }
         public long? PaymentMethodId { get; set; }
@@ -96,10 +87,5 @@ namespace Common.Model
         public string PaymentInfo { get; set; }
     }
 
-    public class PaymentTypesModel
-    {
-        public long ID { get; set; }
-        public string Code { get; set; }
-        public string Description { get; set; }
-    }
+    public class PaymentTypesModel : CodedModel { }
 }

@@ -1,10 +1,7 @@
 namespace Common.Model
 {
-    public class PaymentMethodModel
+    public class PaymentMethodModel : CodedModel
     {
-        public long ID { get; set; }
-        public string Code { get; set; }
-        public string Description { get; set; }
         public bool Enabled { get; set; }
     }
 }

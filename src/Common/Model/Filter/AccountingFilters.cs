@@ -4,9 +4,7 @@ namespace Common.Model.Filter
 {
     public class AccountingAccountsFilter : FilterBase { }
 
-    /// <summary>
-    /// DateFrom / DateTo bound the due date.
-    /// </summary>
+    // DateFrom / DateTo bound the due date
     public class PaymentsFilter : FilterBase
     {
         public long? CustomerId { get; set; }

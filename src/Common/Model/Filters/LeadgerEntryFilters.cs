@@ -7,7 +7,6 @@ namespace Common.Model.Filters
     {
         public DateTime? DateFrom { get; set; }
         public DateTime? DateTo { get; set; }
-        public long? DocumentId { get; set; }
     }
 
     public class AccountingLeadgerEntryFilter : LeadgerEntryFilter
@@ -17,7 +16,6 @@ namespace Common.Model.Filters
 
     public class PaymentLeadgerEntryFilter : LeadgerEntryFilter
     {
-        public long? PaymentId { get; set; }
         public long? CustomerId { get; set; }
         public long? SupplierId { get; set; }
     }
@@ -28,11 +26,7 @@ namespace Common.Model.Filters
         public long? WarehouseId { get; set; }
     }
 
-    public class ItemValueLeadgerEntryFilter : LeadgerEntryFilter
-    {
-        public long? ItemId { get; set; }
-        public long? WarehouseId { get; set; }
-    }
+    public class ItemValueLeadgerEntryFilter : ItemLeadgerEntryFilter { }
 
     public class PointFidelityLeadgerEntryFilter : LeadgerEntryFilter
     {
