@@ -1,4 +1,3 @@
-using Common.Model.Filters;
 using Common.Service.ServiceModel.AccountingLeadgerEntry;
 using DbManager;
 using DbManager.Interfaces;
