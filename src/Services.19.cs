@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Common.Enum;
-using Common.Enum.Documents;
 using Common.Helper;
 using Common.Model;
 using Common.Model.Filter;

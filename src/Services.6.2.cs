@@ -1,5 +1,3 @@
-using Common.Model.Filters;
-using Common.Service.ServiceModel.ItemsCategories;
 using Common.Service.ServiceModel.ItemsCategories.Request;
 using Common.Service.ServiceModel.ItemsCategories.Response;
 using DbManager;

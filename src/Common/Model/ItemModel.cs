@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel.DataAnnotations.Schema;
+
 namespace Common.Model
 {
     public partial class ItemModel
@@ -11,5 +14,26 @@ namespace Common.Model
         public bool Trasmitted { get; set; }
         public bool PromoVariation { get; set; }
         public bool PriceVariation { get; set; }
+        public long? CategoryId { get; set; }
+        public string Brand { get; set; }
+        public int? Plu { get; set; }
+        /// <summary>
+        /// The base price, used for a price group that has no price of its own in Prices.
+        /// </summary>
+        public decimal Price { get; set; }
+        public ItemPriceModel[] Prices { get; set; }
+        public string UpdateBy { get; set; }
+        public DateTime? UpdateDate { get; set; }
+        /// <summary>
+        /// Stored as rows of the Barcodes set.
+        /// </summary>
+        [NotMapped]
+        public string[] Barcodes { get; set; }
+    }
+
+    public class ItemPriceModel
+    {
+        public long PriceGroupId { get; set; }
+        public decimal Price { get; set; }
     }
 }

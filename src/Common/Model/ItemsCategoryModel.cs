@@ -12,6 +12,7 @@ namespace Common.Model
         public bool IsSubCategory { get; set; }
         public long? PrinterId { get; set; }
         public bool SkipKitchenPrint { get; set; }
+        public byte[] Image { get; set; }
         /// <summary>
         /// The children of this category, built when the tree is read.
         /// </summary>

@@ -1,3 +1,4 @@
+using System;
 using Common.Enum;
 
 namespace Common.Model.Filter
@@ -7,6 +8,10 @@ namespace Common.Model.Filter
         public bool OnlyActive { get; set; }
         public long? ID { get; set; }
         public long? MenuCategoryId { get; set; }
+        public long? CategoryId { get; set; }
+        /// <summary>
+        /// Without it the items come back without their Prices per price group.
+        /// </summary>
         public bool WithPricingInfo { get; set; }
         public bool WithRestaurantIngredients { get; set; }
 
@@ -30,5 +35,23 @@ namespace Common.Model.Filter
         {
             CategoryType = categoryType;
         }
+    }
+
+    public class ItemVariantsFilter : FilterBase
+    {
+        public long? ItemId { get; set; }
+    }
+
+    public class ItemsReferencesFilter : FilterBase
+    {
+        public long? ItemId { get; set; }
+        public long? SupplierId { get; set; }
+    }
+
+    public class ItemsLotsFilter : FilterBase
+    {
+        public long? ItemId { get; set; }
+        public long? WarehouseId { get; set; }
+        public DateTime? ExpiringBefore { get; set; }
     }
 }
