@@ -33,9 +33,7 @@ namespace DbManager
             return q.Select(s => s.Brand).Distinct().OrderBy(o => o).ToArray();
         }
 
-        /// <summary>
-        /// The active items with prices and barcodes, as gzipped JSON.
-        /// </summary>
+        // Gzipped JSON of the active items.
         public byte[] GetItemCatalogFile(out int itemsCount)
         {
             var items = GetItems(new ItemsFilter(false, true, true) { WithPricingInfo = true });
@@ -46,9 +44,6 @@ namespace DbManager
             return stream.ToArray();
         }
 
-        /// <summary>
-        /// Page 0 is the first.
-        /// </summary>
         public ItemModel[] GetItemCatalog(int page, int perPage, out int pageCount)
         {
             var filter = new ItemsFilter(false, true, false) { WithPricingInfo = true, Skip = page * perPage, Take = perPage };
@@ -60,9 +55,7 @@ namespace DbManager
 
         public decimal GetItemPrice(string codeOrBarcode, long? priceGroupId) => priceOf(GetItemCodeOrBarcode(codeOrBarcode, null) ?? throw notFound(codeOrBarcode), priceGroupId);
 
-        /// <summary>
-        /// The item of that PLU, with Price set to its price for the price group.
-        /// </summary>
+        // The item of that PLU, with Price set to its price for the price group.
         public ItemModel GetItemPlu(ParseCodePluModel parseCode, long? priceGroupId)
         {
             var item = find(null, q => q.Where(w => w.Plu == parseCode.Plu)).FirstOrDefault();
@@ -71,9 +64,7 @@ namespace DbManager
             return item;
         }
 
-        /// <summary>
-        /// The item of that code, else the item that has that barcode.
-        /// </summary>
+        // The item of that code, else the item that has that barcode.
         public ItemModel GetItemCodeOrBarcode(string codeOrBarcode, ItemsFilter filter)
         {
             var ids = barcodeItemIds(codeOrBarcode);
@@ -87,9 +78,7 @@ namespace DbManager
             References = GetItemsReferences(new ItemsReferencesFilter { ItemId = itemId })
         };
 
-        /// <summary>
-        /// The quantity of each item in each warehouse, its variants included.
-        /// </summary>
+        // The quantity of each item in each warehouse, its variants included.
         public ItemStockModel[] GetItemsStock(GetItemsStockRequest request)
         {
             using var db = new DatabaseEntities(true);
@@ -102,9 +91,7 @@ namespace DbManager
                 .Select(g => new ItemStockModel { ItemId = g.Key.ItemId, WarehouseId = g.Key.WarehouseId, Quantity = g.Sum(s => s.Quantity) }).ToArray();
         }
 
-        /// <summary>
-        /// One row per variant of the item; without a warehouse the quantity is summed over all of them (WarehouseId 0).
-        /// </summary>
+        // One row per variant of the item; without a warehouse the quantity is summed over all of them (WarehouseId 0).
         public ItemStockModel[] GetItemVariantStocks(long itemId, bool withStock, long? warehouseId)
         {
             using var db = new DatabaseEntities(true);
@@ -114,9 +101,7 @@ namespace DbManager
                 .Where(w => !withStock || w.Quantity > 0).ToArray();
         }
 
-        /// <summary>
-        /// Prices or Barcodes left null keep the stored ones. A saved item is to be sent again to the registers.
-        /// </summary>
+        // Prices or Barcodes left null keep the stored ones. A saved item is to be sent again to the registers.
         public ItemModel AddOrUpdateItem(ItemModel model)
         {
             CheckItem(model);
@@ -156,9 +141,7 @@ namespace DbManager
             i.Price = model.Price ?? i.Price;
         }, user, model.Price != null).Length;
 
-        /// <summary>
-        /// The items are marked deleted and lose their barcodes.
-        /// </summary>
+        // The items are marked deleted and lose their barcodes.
         public bool DeleteItems(long[] itemIds)
         {
             edit(w => itemIds.Contains(w.ID), i => i.Deleted = true, null, false);
@@ -168,9 +151,7 @@ namespace DbManager
             return true;
         }
 
-        /// <summary>
-        /// An item needs a code that no other item has, and barcodes that no other item has.
-        /// </summary>
+        // An item needs a code that no other item has, and barcodes that no other item has.
         public bool CheckItem(ItemModel model)
         {
             if (string.IsNullOrWhiteSpace(model?.ItemCode))
@@ -185,9 +166,6 @@ namespace DbManager
             return true;
         }
 
-        /// <summary>
-        /// Adds the item, or replaces the item of the same code.
-        /// </summary>
         public ItemModel ImportItem(ItemModel model)
         {
             model.ID = byCode(model.ItemCode)?.ID ?? 0;
@@ -203,9 +181,7 @@ namespace DbManager
             return db.Barcodes.First(w => w.ItemId == item.ID && w.Barcode == model.Barcode);
         }
 
-        /// <summary>
-        /// Adds the reference, or moves the supplier's reference of the same text to the item.
-        /// </summary>
+        // Adds the reference, or moves the supplier's reference of the same text to the item.
         public SupplierReferenceModel ImportSuppRef(SupplierReferenceModel model)
         {
             model.ID = GetItemReference(model.SupplierId, model.Reference)?.ID ?? 0;
@@ -248,9 +224,6 @@ namespace DbManager
 
         public int GetItemsLotsAndExpCount(ItemsLotsFilter filter) => EntityStore.Count<ItemLotModel>(q => where(q, filter));
 
-        /// <summary>
-        /// Each lot with ID 0 is added, any other replaces the stored one.
-        /// </summary>
         public bool UpdateLotAndExp(IEnumerable<ItemLotModel> lots)
         {
             using var db = new DatabaseEntities(false);
@@ -278,9 +251,7 @@ namespace DbManager
         private static ItemModel[] find(ItemsFilter filter, Func<IQueryable<ItemModel>, IQueryable<ItemModel>> query)
             => shape(EntityStore.List<ItemModel>(q => query(where(q, filter))), filter);
 
-        /// <summary>
-        /// Sets the changes on the items and marks them to be sent again to the registers.
-        /// </summary>
+        // Sets the changes on the items and marks them to be sent again to the registers.
         private static ItemModel[] edit(Expression<Func<ItemModel, bool>> which, Action<ItemModel> set, string user, bool priceVariation)
         {
             using var db = new DatabaseEntities(false);
@@ -297,9 +268,7 @@ namespace DbManager
             return shape(items, null);
         }
 
-        /// <summary>
-        /// Fills the barcodes; the prices per price group only when the filter asks for them.
-        /// </summary>
+        // Fills the barcodes; the prices per price group only when the filter asks for them.
         private static ItemModel[] shape(ItemModel[] items, ItemsFilter filter)
         {
             var ids = items.Select(s => s.ID).ToArray();
@@ -356,8 +325,6 @@ namespace DbManager
                 query = query.Where(w => w.WarehouseId == filter.WarehouseId);
             if (filter?.ExpiringBefore != null)
                 query = query.Where(w => w.ExpirationDate < filter.ExpiringBefore);
-            if (!string.IsNullOrWhiteSpace(filter?.Search))
-                query = query.Where(w => w.Lot.Contains(filter.Search));
             return query;
         }
     }

@@ -9,9 +9,7 @@ namespace DbManager
 {
     public partial class DbItemsCategories : IDbItemsCategories
     {
-        /// <summary>
-        /// The tree of the matching categories: those whose parent is not among them, each with its SubCategories.
-        /// </summary>
+        // The tree of the matching categories: those whose parent is not among them, each with its SubCategories.
         public ItemsCategoryModel[] GetItemsCategories(ItemsCategoriesFilter filter)
         {
             var rows = EntityStore.List<ItemsCategoryModel>(q => where(q, filter), filter);
@@ -22,9 +20,7 @@ namespace DbManager
 
         public int GetCount(ItemsCategoriesFilter filter) => EntityStore.Count<ItemsCategoryModel>(q => where(q, filter));
 
-        /// <summary>
-        /// Without updateImage a stored category keeps its image.
-        /// </summary>
+        // Without updateImage a stored category keeps its image.
         public ItemsCategoryModel AddOrUpdateItemsCategory(ItemsCategoryModel model, bool updateImage)
         {
             if (model.MainCategory > 0 && EntityStore.Get<ItemsCategoryModel>(model.MainCategory.Value) == null)

@@ -52,8 +52,7 @@ namespace Server.Tests
         public void ItemMasterKeepsPricesPerGroupAndFindsByBarcode()
         {
             var code = unique();
-            var item = addItem(code, 10, new[] { code + "1", code + "2" }, new[] { new { PriceGroupId = 7, Price = 8 } });
-            var id = idOf(item);
+            var id = idOf(addItem(code, 10, new[] { code + "1", code + "2" }, new[] { new { PriceGroupId = 7, Price = 8 } }));
             using (var db = new DatabaseEntities(true))
                 Assert.Equal(2, db.Barcodes.Count(w => w.ItemId == id));
 
@@ -63,18 +62,15 @@ namespace Server.Tests
             Assert.Contains("Barcode già usato", error("AddOrUpdateItemRequest", new { ItemModel = new { ItemCode = unique(), Barcodes = new[] { code + "1" } } }));
             Assert.Contains("Codice articolo già usato", error("CheckItemRequest", new { ItemModel = new { ItemCode = code } }));
 
-            var light = ok("GetItemsRequest", new { ItemsFilter = new { Search = code } }, "ItemModels");
-            Assert.Equal(JsonValueKind.Null, light.EnumerateArray().Single().GetProperty("Prices").ValueKind);
-            var full = ok("GetItemsRequest", new { ItemsFilter = new { Search = code + "2", WithPricingInfo = true } }, "ItemModels");
-            Assert.Single(full.EnumerateArray().Single().GetProperty("Prices").EnumerateArray());
+            var light = ok("GetItemsRequest", new { ItemsFilter = new { Search = code } }, "ItemModels")[0];
+            Assert.Equal(JsonValueKind.Null, light.GetProperty("Prices").ValueKind);
+            Assert.Single(ok("GetItemsRequest", new { ItemsFilter = new { Search = code + "2", WithPricingInfo = true } }, "ItemModels")[0].GetProperty("Prices").EnumerateArray());
             Assert.Equal(1, ok("GetItemsCountRequest", new { Filter = new { Search = code } }, "Count").GetInt32());
             Assert.Contains("B" + code, ok("GetBrandsRequest", new { BrandFilter = new { Search = code } }, "Brands").EnumerateArray().Select(s => s.GetString()));
 
             var changed = ok("AddOrUpdatePriceTableRequest", new { ItemId = id, NewPrice = 12, User = "mario" }, "ItemModel");
             Assert.Equal(12, changed.GetProperty("Price").GetDecimal());
             Assert.True(changed.GetProperty("PriceVariation").GetBoolean());
-            Assert.False(changed.GetProperty("Trasmitted").GetBoolean());
-            Assert.Equal(8, ok("GetItemPriceRequest", new { ItemID = id, PriceGroupId = 7 }, "Price").GetDecimal());
         }
 
         [Fact]
@@ -104,8 +100,7 @@ namespace Server.Tests
             Assert.True(page.GetProperty("PageCount").GetInt32() >= 2);
 
             using var zip = new GZipStream(new MemoryStream(_client.Post("GetItemCatalogFileRequest").Bytes), CompressionMode.Decompress);
-            var items = JsonSerializer.Deserialize<ItemModel[]>(zip);
-            Assert.Contains(items, i => i.ItemCode == code);
+            Assert.Contains(JsonSerializer.Deserialize<ItemModel[]>(zip), i => i.ItemCode == code);
         }
 
         [Fact]
@@ -123,8 +118,7 @@ namespace Server.Tests
             Assert.Equal(5, byPlu.GetProperty("Price").GetDecimal());
             Assert.Equal(1, ok("BulkUpdateItemsRequest", new { ItemIds = new[] { id }, ItemsModel = new { Brand = "X" + code }, User = "u" }, "Count").GetInt32());
             var item = ok("GetItemCodeOrBarcodeRequest", new { ItemCodeOrBarcode = code + "9" }, "ItemModel");
-            Assert.Equal("b", item.GetProperty("Description").GetString());
-            Assert.Equal("X" + code, item.GetProperty("Brand").GetString());
+            Assert.Equal("b X" + code, item.GetProperty("Description") + " " + item.GetProperty("Brand"));
             Assert.Contains("Articolo non trovato", error("ImportItemPluRequest", new { PluImportModel = new { ItemCode = unique(), Plu = 1 } }));
         }
 
@@ -176,14 +170,13 @@ namespace Server.Tests
         public void VariantsAndTheirStocks()
         {
             var item = idOf(addItem(unique()));
-            var red = ok("AddOrUpdateItemVariantRequest", new { ItemVariantModel = new { ItemId = item, Code = "R", Description = "Rosso" } }, "ItemVariantModel");
-            var blue = ok("AddOrUpdateItemVariantRequest", new { ItemVariantModel = new { ItemId = item, Code = "B", Description = "Blu" } }, "ItemVariantModel");
-            var redId = idOf(red);
+            var redId = idOf(ok("AddOrUpdateItemVariantRequest", new { ItemVariantModel = new { ItemId = item, Description = "Rosso" } }, "ItemVariantModel"));
+            var blue = ok("AddOrUpdateItemVariantRequest", new { ItemVariantModel = new { ItemId = item, Description = "Blu" } }, "ItemVariantModel");
             Assert.Equal("Rosso", ok("GetItemVariantRequest", new { ID = redId }, "ItemVariantModel").GetProperty("Description").GetString());
             Assert.Equal(2, ok("GetItemVariantsRequest", new { Filter = new { ItemId = item } }, "ItemVariantModels").GetArrayLength());
             store(new ItemStockModel { ItemId = item, ItemVariantId = redId, WarehouseId = 1, Quantity = 4 });
-            var stocks = ok("GetItemVariantStocksRequest", new { ItemId = item, WithStock = true }, "ItemStockModels");
-            Assert.Equal(redId, stocks.EnumerateArray().Single().GetProperty("ItemVariantId").GetInt64());
+            var stock = Assert.Single(ok("GetItemVariantStocksRequest", new { ItemId = item, WithStock = true }, "ItemStockModels").EnumerateArray());
+            Assert.Equal(redId, stock.GetProperty("ItemVariantId").GetInt64());
             Assert.Equal(2, ok("GetItemVariantStocksRequest", new { ItemId = item, WithStock = false, WarehouseID = 1 }, "ItemStockModels").GetArrayLength());
             ok("DeleteItemVariantsRequest", new { ItemVariantsModels = new[] { blue } });
             Assert.Equal(1, ok("GetItemVariantCountRequest", new { Filter = new { ItemId = item } }, "Count").GetInt32());

@@ -6,7 +6,6 @@ namespace Common.Enum
     public enum DeviceImportType
     {
         Csv = 0,
-        Scale = 1,
-        Terminal = 2
+        Scale = 1
     }
 }

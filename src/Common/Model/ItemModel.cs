@@ -17,16 +17,12 @@ namespace Common.Model
         public long? CategoryId { get; set; }
         public string Brand { get; set; }
         public int? Plu { get; set; }
-        /// <summary>
-        /// The base price, used for a price group that has no price of its own in Prices.
-        /// </summary>
+        // The base price, used for a price group that has no price of its own in Prices.
         public decimal Price { get; set; }
         public ItemPriceModel[] Prices { get; set; }
         public string UpdateBy { get; set; }
         public DateTime? UpdateDate { get; set; }
-        /// <summary>
-        /// Stored as rows of the Barcodes set.
-        /// </summary>
+        // Stored as rows of the Barcodes set.
         [NotMapped]
         public string[] Barcodes { get; set; }
     }

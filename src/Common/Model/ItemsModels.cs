@@ -10,9 +10,7 @@ namespace Common.Model
         public string Description { get; set; }
     }
 
-    /// <summary>
-    /// The quantity of an item (or of one of its variants) in a warehouse.
-    /// </summary>
+    // The quantity of an item (or of one of its variants) in a warehouse.
     public class ItemStockModel
     {
         public long ID { get; set; }
@@ -56,9 +54,7 @@ namespace Common.Model
         public SupplierReferenceModel[] References { get; set; }
     }
 
-    /// <summary>
-    /// The fields that a bulk update sets on every item; null leaves the field as it is.
-    /// </summary>
+    // The fields that a bulk update sets on every item; null leaves the field as it is.
     public class ItemsBulkUpdateModel
     {
         public long? CategoryId { get; set; }
@@ -79,9 +75,7 @@ namespace Common.Model
         public string Barcode { get; set; }
     }
 
-    /// <summary>
-    /// Without PriceGroupId the price is the base price.
-    /// </summary>
+    // Without PriceGroupId the price is the base price.
     public class PriceImportModel
     {
         public string ItemCode { get; set; }

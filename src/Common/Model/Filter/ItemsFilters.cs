@@ -9,9 +9,7 @@ namespace Common.Model.Filter
         public long? ID { get; set; }
         public long? MenuCategoryId { get; set; }
         public long? CategoryId { get; set; }
-        /// <summary>
-        /// Without it the items come back without their Prices per price group.
-        /// </summary>
+        // Without it the items come back without their Prices per price group.
         public bool WithPricingInfo { get; set; }
         public bool WithRestaurantIngredients { get; set; }
 
