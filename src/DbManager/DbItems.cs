@@ -44,6 +44,7 @@ namespace DbManager
             return stream.ToArray();
         }
 
+        // Page 0 is the first.
         public ItemModel[] GetItemCatalog(int page, int perPage, out int pageCount)
         {
             var filter = new ItemsFilter(false, true, false) { WithPricingInfo = true, Skip = page * perPage, Take = perPage };
@@ -166,6 +167,7 @@ namespace DbManager
             return true;
         }
 
+        // Adds the item, or replaces the one of the same code.
         public ItemModel ImportItem(ItemModel model)
         {
             model.ID = byCode(model.ItemCode)?.ID ?? 0;
