@@ -53,9 +53,35 @@ namespace DbManager
             return first;
         }
 
+        /// <summary>
+        /// A line for each active item that the supplier references (of the department, when given), at its cost
+        /// in the warehouse. With loadMrp the quantity is what brings the warehouse stock back to zero; else 0.
+        /// </summary>
         public OrderModel GetPreOrder(long supplierId, long warehouseId, bool loadPromo, bool loadMrp, long? departmentId)
         {
-            throw new NotImplementedException();
+            using var db = new DatabaseEntities(true);
+            var items = db.Items.Where(i => i.Active && !i.Deleted && (departmentId == null || i.DepartmentId == departmentId)
+                && db.SupplierReferences.Any(r => r.ItemId == i.ID && r.SupplierId == supplierId)).OrderBy(i => i.ItemCode).ToArray();
+            var ids = items.Select(i => i.ID).ToArray();
+            var stock = db.ItemsStock.Where(s => s.WarehouseId == warehouseId && ids.Contains(s.ItemId)).ToArray()
+                .GroupBy(s => s.ItemId).ToDictionary(g => g.Key, g => (double)g.Sum(s => s.Quantity));
+            var cost = db.ItemsCost.Where(c => c.WarehouseId == warehouseId && ids.Contains(c.ItemId)).ToArray()
+                .GroupBy(c => c.ItemId).ToDictionary(g => g.Key, g => (double)(g.First().LastCost > 0 ? g.First().LastCost : g.First().AvgCost));
+            return new OrderModel
+            {
+                Date = DateTime.Today,
+                SupplierId = supplierId,
+                WarehouseId = warehouseId,
+                DepartmentId = departmentId,
+                Lines = items.Select(i => new OrderLineModel
+                {
+                    ItemId = i.ID,
+                    ItemCode = i.ItemCode,
+                    Description = i.Description,
+                    Price = cost.GetValueOrDefault(i.ID),
+                    Quantity = loadMrp ? Math.Max(0, -stock.GetValueOrDefault(i.ID)) : 0
+                }).ToList()
+            };
         }
 
         private static IQueryable<OrderModel> where(IQueryable<OrderModel> query, OrdersFilter filter)

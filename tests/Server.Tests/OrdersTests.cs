@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
 using System.Text.Json;
-using System.Threading.Tasks;
+using Common.Model;
+using DbManager.DbOperatons;
 using Xunit;
 
 namespace Server.Tests
@@ -78,6 +79,30 @@ namespace Server.Tests
 
             ok("DeleteOrdersRequest", new { OrderModels = new[] { new { ID = a }, new { ID = c } } });
             Assert.Equal(0, ok("GetOrdersCountRequest", filter).GetProperty("Count").GetInt32());
+        }
+
+        [Fact]
+        public void PreOrderProposesTheSuppliersItemsOfTheDepartmentWithTheirShortage()
+        {
+            long supplier = Random.Shared.NextInt64(1_000_000, long.MaxValue / 2), dept = supplier, wh = supplier;
+            var code = "P" + Guid.NewGuid().ToString("N")[..8];
+            using (var db = new DatabaseEntities(false))
+            {
+                ItemModel item(string c, long d, bool active = true) => db.Items.Add(new ItemModel { ItemCode = code + c, Active = active, DepartmentId = d }).Entity;
+                var items = new[] { item("A", dept), item("B", dept), item("C", dept + 1), item("D", dept, false) };
+                item("E", dept);
+                db.SaveChanges();
+                db.SupplierReferences.AddRange(items.Select(i => new SupplierReferenceModel { ItemId = i.ID, SupplierId = supplier }));
+                db.ItemsStock.AddRange(new ItemStockModel { ItemId = items[0].ID, WarehouseId = wh, Quantity = -3 },
+                    new ItemStockModel { ItemId = items[1].ID, WarehouseId = wh, Quantity = 5 }, new ItemStockModel { ItemId = items[0].ID, WarehouseId = wh + 1, Quantity = -9 });
+                db.ItemsCost.Add(new ItemCostModel { ItemId = items[0].ID, WarehouseId = wh, LastCost = 2 });
+                db.SaveChanges();
+            }
+            var lines = ok("GetPreOrderRequest", new { SupplierId = supplier, WarehouseId = wh, LoadMrp = true, DepartmentId = dept })
+                .GetProperty("OrderModel").GetProperty("Lines").EnumerateArray()
+                .Select(l => (l.GetProperty("ItemCode").GetString(), l.GetProperty("Quantity").GetDouble(), l.GetProperty("Price").GetDouble()));
+            Assert.Equal(new[] { (code + "A", 3.0, 2.0), (code + "B", 0.0, 0.0) }, lines);
+            Assert.Equal(3, ok("GetPreOrderRequest", new { SupplierId = supplier, WarehouseId = wh }).GetProperty("OrderModel").GetProperty("Lines").GetArrayLength());
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace Common.Model
+{
+    public partial class ItemModel
+    {
+        public long? DepartmentId { get; set; }
+    }
+}
