@@ -6,7 +6,6 @@ using Common.Service.ServiceModel.Balances;
 using DbManager;
 using DbManager.DbOperatons;
 using DbManager.DbOperatons.Model;
-using DbManager.Extension;
 using DbManager.Interfaces;
 using ServiceStack;
 using StandardHelper;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using Common.Enum;
 
 namespace Common.Model
@@ -19,6 +20,16 @@ namespace Common.Model
         public string ClientGuid { get; set; }
         public string UpdateBy { get; set; }
         public DateTime? UpdateDate { get; set; }
+        public DateTime DocumentDate { get; set; }
+        public long? SupplierId { get; set; }
+        public long? CustomerId { get; set; }
+        public long? CashBarrierId { get; set; }
+        public int? TicketNo { get; set; }
+        public bool Deleted { get; set; }
+        /// <summary>
+        /// The lines; stored through the DocumentLines relation of the stored document.
+        /// </summary>
+        [NotMapped]
         public List<DocumentLinesModel> DocLinesModel { get; set; }
 
         public DocumentsModel() { }
@@ -33,6 +44,15 @@ namespace Common.Model
     public partial class DocumentLinesModel
     {
         public long ID { get; set; }
+        public long DocumentId { get; set; }
+        /// <summary>
+        /// A Common.Enums.DocumentLineTypeEnum value.
+        /// </summary>
+        public long LineType { get; set; }
+        /// <summary>
+        /// The document this line refers to (a document converted or transferred into this one).
+        /// </summary>
+        public long? RefDocId { get; set; }
         public long? ItemId { get; set; }
         public string Description { get; set; }
         public double Quantity { get; set; }
@@ -41,6 +61,7 @@ namespace Common.Model
         public double UnitIngredientsVariation { get; set; }
         public double TotalLineVat { get; set; }
         public double TotalLineNoVat { get; set; }
+        public double VatRate { get; set; }
         public string Info { get; set; }
         public long CashBarrierId { get; set; }
         public string LineGuid { get; set; }
@@ -66,5 +87,13 @@ namespace Common.Model
         public string IngredientDescription { get; set; }
         public RestaurantIngredientAction Action { get; set; }
         public double Price { get; set; }
+    }
+
+    public class StatisticModel
+    {
+        public string Key { get; set; }
+        public string Description { get; set; }
+        public double Quantity { get; set; }
+        public double Total { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Common.Enum;
 
 namespace Common.Model.Filter
@@ -9,6 +10,11 @@ namespace Common.Model.Filter
         public long? TableId { get; set; }
         public bool? Closed { get; set; }
         public string ClientGuid { get; set; }
+        public DateTime? DateFrom { get; set; }
+        public DateTime? DateTo { get; set; }
+        public long? SupplierId { get; set; }
+        public long? CustomerId { get; set; }
+        public long? CashBarrierId { get; set; }
 
         public DocumentsFilter() { }
 
@@ -19,5 +25,27 @@ namespace Common.Model.Filter
             IncludeDeleted = includeDeleted;
             All = all;
         }
+    }
+
+    public class DocumentLinesFilter : FilterBase
+    {
+        public long? DocumentId { get; set; }
+        public long? ItemId { get; set; }
+    }
+
+    /// <summary>
+    /// The documents a statistic counts: of DocType (receipts when none), not deleted.
+    /// </summary>
+    public class StatisticsFilter : FilterBase
+    {
+        public DocumentType? DocType { get; set; }
+        public long? CashBarrierId { get; set; }
+    }
+
+    public class ImportsBufferFilter : FilterBase
+    {
+        public int? ImportType { get; set; }
+        public string DocumentNumber { get; set; }
+        public long? SupplierId { get; set; }
     }
 }

@@ -1,0 +1,7 @@
+namespace Common.Model
+{
+    public partial class ItemListModel
+    {
+        public long ID { get; set; }
+    }
+}
