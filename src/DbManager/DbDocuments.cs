@@ -39,8 +39,8 @@ namespace DbManager
         public int GetCount(DocumentsFilter filter) => EntityStore.Count<Document>(q => where(q, filter));
 
         /// <summary>
-        /// Stores the document and its lines: lines no longer in the list are removed, new ones get
-        /// their IDs. The total is the sum of the lines. A document from the cashier is final (confirmed).
+        /// Lines no longer in the list are removed; the total is the sum of the lines. A document
+        /// from the cashier is final (confirmed).
         /// </summary>
         public DocumentsModel AddOrUpdateDocument(DocumentsModel model, bool fromCashier)
         {
@@ -87,31 +87,20 @@ namespace DbManager
 
         private string firstError(DocumentsModel model)
         {
-            if (model == null)
-                return "Documento mancante.";
-            if (string.IsNullOrWhiteSpace(model.DocumentCode))
-                return "Numero del documento mancante.";
-            if (isSupplierDocument(model.DocumentType) && model.SupplierId == null)
-                return "Fornitore mancante.";
-            if (model.DocumentType != DocumentType.RECEIPT && !isSupplierDocument(model.DocumentType) && model.CustomerId == null)
-                return "Cliente mancante.";
-            var lines = model.DocLinesModel ?? new List<DocumentLinesModel>();
-            if (lines.Count == 0)
-                return "Documento senza righe.";
-            for (var i = 0; i < lines.Count; i++)
-            {
-                if (lines[i].ItemId == null && string.IsNullOrWhiteSpace(lines[i].Description))
-                    return $"Riga {i + 1}: articolo o descrizione mancante.";
-                if (lines[i].Quantity == 0)
-                    return $"Riga {i + 1}: quantità mancante.";
-            }
-            if (model.ID != 0 && GetDocument(model.ID, false)?.Confirmed == true)
-                return "Documento già confermato: annullarne la conferma per modificarlo.";
-            return null;
+            var lines = model?.DocLinesModel ?? new List<DocumentLinesModel>();
+            var supplier = model != null && isSupplierDocument(model.DocumentType);
+            return model == null ? "Documento mancante."
+                : string.IsNullOrWhiteSpace(model.DocumentCode) ? "Numero del documento mancante."
+                : supplier && model.SupplierId == null ? "Fornitore mancante."
+                : !supplier && model.DocumentType != DocumentType.RECEIPT && model.CustomerId == null ? "Cliente mancante."
+                : lines.Count == 0 ? "Documento senza righe."
+                : lines.Select((l, i) => l.ItemId == null && string.IsNullOrWhiteSpace(l.Description) ? $"Riga {i + 1}: articolo o descrizione mancante."
+                    : l.Quantity == 0 ? $"Riga {i + 1}: quantità mancante." : null).FirstOrDefault(e => e != null)
+                ?? (model.ID != 0 && GetDocument(model.ID, false)?.Confirmed == true ? "Documento già confermato: annullarne la conferma per modificarlo." : null);
         }
 
         /// <summary>
-        /// Marks the documents as deleted: they stay for IncludeDeleted.
+        /// Marks the documents deleted: they stay for IncludeDeleted.
         /// </summary>
         public bool DeleteDocuments(long[] ids)
         {
@@ -120,9 +109,6 @@ namespace DbManager
             return true;
         }
 
-        /// <summary>
-        /// Takes back the confirmation of the documents, so that they can be changed again.
-        /// </summary>
         public bool RevertDocuments(long[] ids, string user)
         {
             var now = DateTime.Now;
@@ -133,7 +119,7 @@ namespace DbManager
         }
 
         /// <summary>
-        /// Stores the document confirmed; a confirmed sale then goes to the CeDi when asked.
+        /// A confirmed sale then goes to the CeDi when asked.
         /// </summary>
         public DocumentsModel ConfirmedDocument(DocumentsModel model, bool sendToCedi)
         {
@@ -167,13 +153,8 @@ namespace DbManager
                     .Concat(db.Barcodes.Where(b => codes.Contains(b.Barcode)).Select(b => new { Code = b.Barcode, ID = b.ItemId })).ToList();
                 var added = rows.Select(r => new DocumentLinesModel
                 {
-                    ItemId = items.FirstOrDefault(i => i.Code == r.ItemCode)?.ID,
-                    Description = r.Description,
-                    Quantity = r.Quantity,
-                    UnitPrice = r.UnitPrice,
-                    VatRate = r.VatRate,
-                    TotalLineNoVat = Math.Round(r.Quantity * r.UnitPrice, 2),
-                    TotalLineVat = Math.Round(r.Quantity * r.UnitPrice * (1 + r.VatRate / 100), 2)
+                    ItemId = items.FirstOrDefault(i => i.Code == r.ItemCode)?.ID, Description = r.Description, Quantity = r.Quantity, UnitPrice = r.UnitPrice,
+                    VatRate = r.VatRate, TotalLineNoVat = Math.Round(r.Quantity * r.UnitPrice, 2), TotalLineVat = Math.Round(r.Quantity * r.UnitPrice * (1 + r.VatRate / 100), 2)
                 }).ToList();
                 document.DocLinesModel.AddRange(added);
                 AddOrUpdateDocument(document, false);
@@ -186,9 +167,7 @@ namespace DbManager
         public GetSellCashTicketResponse GetSellCashTicket(long documentTicketId)
         {
             var ticket = GetDocument(documentTicketId, true);
-            if (ticket == null || ticket.DocumentType != DocumentType.RECEIPT)
-                throw new ArgumentException("Scontrino non trovato.");
-            return new GetSellCashTicketResponse(ticket);
+            return ticket?.DocumentType == DocumentType.RECEIPT ? new GetSellCashTicketResponse(ticket) : throw new ArgumentException("Scontrino non trovato.");
         }
 
         /// <summary>
@@ -218,14 +197,11 @@ namespace DbManager
             => GetDocuments(new DocumentsFilter { DocType = DocumentType.RECEIPT, CashBarrierId = cashId, CustomerId = customerId, DateFrom = date, DateTo = date, IncludeLines = true });
 
         /// <summary>
-        /// Quantity and total of the lines of the documents between the two days, by item, day or register.
+        /// Quantity and total of the lines between the two days, by item, day or register.
         /// </summary>
         public StatisticModel[] GetStatistics(StatisticType statisticType, DateTime fromDate, DateTime toDate, StatisticsFilter filter)
         {
-            var docs = GetDocuments(new DocumentsFilter
-            {
-                DocType = filter?.DocType ?? DocumentType.RECEIPT, CashBarrierId = filter?.CashBarrierId, DateFrom = fromDate, DateTo = toDate, IncludeLines = true
-            });
+            var docs = GetDocuments(new DocumentsFilter { DocType = filter?.DocType ?? DocumentType.RECEIPT, CashBarrierId = filter?.CashBarrierId, DateFrom = fromDate, DateTo = toDate, IncludeLines = true });
             return docs.SelectMany(d => d.DocLinesModel.Select(l => (d, l)))
                 .GroupBy(x => statisticType == StatisticType.Items ? x.l.ItemId?.ToString() ?? x.l.Description
                     : statisticType == StatisticType.Days ? x.d.DocumentDate.ToString("yyyy-MM-dd") : x.d.CashBarrierId?.ToString())
@@ -273,49 +249,39 @@ namespace DbManager
             var invoice = new DocumentsModel(destination)
             {
                 DocumentCode = (EntityStore.Count<Document>(q => q.Where(d => d.DocumentType == destination)) + 1).ToString(),
-                DocumentDate = DateTime.Now,
-                SupplierId = docs[0].SupplierId,
-                CustomerId = docs[0].CustomerId
+                DocumentDate = DateTime.Now, SupplierId = docs[0].SupplierId, CustomerId = docs[0].CustomerId
             };
             invoice.DocLinesModel.AddRange(docs.SelectMany(d => d.DocLinesModel.Select(l => refLine(l, d.ID, 1))));
             return new ConvertIntoInvoiceResponse(AddOrUpdateDocument(invoice, false));
         }
 
         /// <summary>
-        /// Posts the sale as JSON to the CeDi address of the configuration. Unless throwOnError, a
-        /// failure is only logged and nothing is sent when no address is set.
+        /// Posts the sale as JSON to the CeDi. Unless throwOnError, a failure is only logged and
+        /// nothing is sent without an address.
         /// </summary>
         public void SendSell(DocumentsModel document, bool throwOnError)
         {
             var url = new DbServerConfig().GetServerConfig().CediUrl;
-            if (string.IsNullOrWhiteSpace(url) && !throwOnError)
-                return;
             try
             {
                 if (string.IsNullOrWhiteSpace(url))
                     throw new InvalidOperationException("Indirizzo del CeDi non configurato.");
-                using (var http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) })
-                using (var reply = http.Send(new HttpRequestMessage(HttpMethod.Post, url)
-                {
-                    Content = new StringContent(JsonSerializer.Serialize(document), Encoding.UTF8, "application/json")
-                }))
-                {
-                    if (!reply.IsSuccessStatusCode)
-                        throw new InvalidOperationException("Il CeDi non ha accettato la vendita: " + (int)reply.StatusCode);
-                }
+                using var http = new HttpClient();
+                using var reply = http.Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new StringContent(JsonSerializer.Serialize(document), Encoding.UTF8, "application/json") });
+                if (!reply.IsSuccessStatusCode)
+                    throw new InvalidOperationException("Il CeDi non ha accettato la vendita: " + (int)reply.StatusCode);
             }
             catch (Exception ex) when (!throwOnError)
             {
-                Logger.Error(ex);
+                if (!string.IsNullOrWhiteSpace(url))
+                    Logger.Error(ex);
             }
         }
 
         private T summary<T>(DocumentType type, DocumentsFilter filter) where T : DocumentsSummaryResponse, new()
         {
             filter ??= new DocumentsFilter();
-            filter.DocType = type;
-            filter.IncludeLines = true;
-            filter.All = true;
+            (filter.DocType, filter.IncludeLines, filter.All) = (type, true, true);
             var docs = GetDocuments(filter);
             var taxable = Math.Round(docs.Sum(d => d.DocLinesModel.Sum(l => l.TotalLineNoVat)), 2);
             var total = Math.Round(docs.Sum(d => d.Total), 2);
@@ -325,19 +291,11 @@ namespace DbManager
         private static bool isSupplierDocument(DocumentType type)
             => type == DocumentType.SUPPLIER_INVOICE || type == DocumentType.SUPPLIER_PACKING_SLIP;
 
-        /// <summary>
-        /// A new copy of a line, referring to the document it comes from.
-        /// </summary>
         private static DocumentLinesModel refLine(DocumentLinesModel line, long refDocId, int sign)
         {
             var copy = JsonSerializer.Deserialize<DocumentLinesModel>(JsonSerializer.Serialize(line));
-            copy.ID = 0;
-            copy.DocumentId = 0;
-            copy.LineGuid = null;
-            copy.RefDocId = refDocId;
-            copy.Quantity *= sign;
-            copy.TotalLineVat *= sign;
-            copy.TotalLineNoVat *= sign;
+            (copy.ID, copy.DocumentId, copy.LineGuid, copy.RefDocId) = (0, 0, null, refDocId);
+            (copy.Quantity, copy.TotalLineVat, copy.TotalLineNoVat) = (sign * copy.Quantity, sign * copy.TotalLineVat, sign * copy.TotalLineNoVat);
             return copy;
         }
 
@@ -359,43 +317,22 @@ namespace DbManager
         private static IQueryable<Document> lines(IQueryable<Document> query, bool withLines)
             => withLines ? query.Include(d => d.DocumentLines) : query;
 
-        private static IQueryable<Document> where(IQueryable<Document> query, DocumentsFilter filter)
+        private static IQueryable<Document> where(IQueryable<Document> query, DocumentsFilter f)
         {
-            filter ??= new DocumentsFilter();
-            if (!filter.IncludeDeleted)
-                query = query.Where(d => !d.Deleted);
-            if (filter.DocType.HasValue)
-                query = query.Where(d => d.DocumentType == filter.DocType.Value);
-            if (filter.TableId.HasValue)
-                query = query.Where(d => d.TableId == filter.TableId);
-            if (filter.Closed.HasValue)
-                query = query.Where(d => d.Closed == filter.Closed.Value);
-            if (!string.IsNullOrWhiteSpace(filter.ClientGuid))
-                query = query.Where(d => d.ClientGuid == filter.ClientGuid);
-            if (filter.DateFrom.HasValue)
-                query = query.Where(d => d.DocumentDate >= filter.DateFrom.Value.Date);
-            if (filter.DateTo.HasValue)
-                query = query.Where(d => d.DocumentDate < filter.DateTo.Value.Date.AddDays(1));
-            if (filter.SupplierId.HasValue)
-                query = query.Where(d => d.SupplierId == filter.SupplierId);
-            if (filter.CustomerId.HasValue)
-                query = query.Where(d => d.CustomerId == filter.CustomerId);
-            if (filter.CashBarrierId.HasValue)
-                query = query.Where(d => d.CashBarrierId == filter.CashBarrierId);
-            if (!string.IsNullOrWhiteSpace(filter.Search))
-                query = query.Where(d => d.DocumentCode.Contains(filter.Search));
-            return query;
+            f ??= new DocumentsFilter();
+            DateTime? from = f.DateFrom?.Date, to = f.DateTo?.Date.AddDays(1);
+            return query.Where(d => (f.IncludeDeleted || !d.Deleted) && (f.DocType == null || d.DocumentType == f.DocType)
+                && (f.TableId == null || d.TableId == f.TableId) && (f.Closed == null || d.Closed == f.Closed)
+                && (string.IsNullOrEmpty(f.ClientGuid) || d.ClientGuid == f.ClientGuid) && (from == null || d.DocumentDate >= from) && (to == null || d.DocumentDate < to)
+                && (f.SupplierId == null || d.SupplierId == f.SupplierId) && (f.CustomerId == null || d.CustomerId == f.CustomerId)
+                && (f.CashBarrierId == null || d.CashBarrierId == f.CashBarrierId) && (string.IsNullOrEmpty(f.Search) || d.DocumentCode.Contains(f.Search)));
         }
 
-        private static IQueryable<DocumentLinesModel> where(IQueryable<DocumentLinesModel> query, DocumentLinesFilter filter)
+        private static IQueryable<DocumentLinesModel> where(IQueryable<DocumentLinesModel> query, DocumentLinesFilter f)
         {
-            if (filter?.DocumentId != null)
-                query = query.Where(l => l.DocumentId == filter.DocumentId);
-            if (filter?.ItemId != null)
-                query = query.Where(l => l.ItemId == filter.ItemId);
-            if (!string.IsNullOrWhiteSpace(filter?.Search))
-                query = query.Where(l => l.Description.Contains(filter.Search));
-            return query;
+            f ??= new DocumentLinesFilter();
+            return query.Where(l => (f.DocumentId == null || l.DocumentId == f.DocumentId) && (f.ItemId == null || l.ItemId == f.ItemId)
+                && (string.IsNullOrEmpty(f.Search) || l.Description.Contains(f.Search)));
         }
     }
 }

@@ -32,14 +32,8 @@ namespace DbManager
         {
             using (var db = new DatabaseEntities(true))
             {
-                var query = distinct(db, filter).OrderBy(o => o.DocumentDate).ThenBy(o => o.DocumentNumber).AsQueryable();
-                if (filter != null && !filter.All && (filter.Skip > 0 || filter.Take > 0))
-                {
-                    query = query.Skip(filter.Skip);
-                    if (filter.Take > 0)
-                        query = query.Take(filter.Take);
-                }
-                return query.ToArray();
+                var query = distinct(db, filter).OrderBy(o => o.DocumentDate).ThenBy(o => o.DocumentNumber).Skip(filter?.All == false ? filter.Skip : 0);
+                return (filter?.All == false && filter.Take > 0 ? query.Take(filter.Take) : query).ToArray();
             }
         }
 
@@ -55,17 +49,11 @@ namespace DbManager
                 ImportType = s.ImportType, DocumentNumber = s.DocumentNumber, DocumentDate = s.DocumentDate, SupplierId = s.SupplierId
             }).Distinct();
 
-        private static IQueryable<ImportsBufferModel> where(IQueryable<ImportsBufferModel> query, ImportsBufferFilter filter)
+        private static IQueryable<ImportsBufferModel> where(IQueryable<ImportsBufferModel> query, ImportsBufferFilter f)
         {
-            if (filter?.ImportType != null)
-                query = query.Where(w => w.ImportType == filter.ImportType);
-            if (!string.IsNullOrWhiteSpace(filter?.DocumentNumber))
-                query = query.Where(w => w.DocumentNumber == filter.DocumentNumber);
-            if (filter?.SupplierId != null)
-                query = query.Where(w => w.SupplierId == filter.SupplierId);
-            if (!string.IsNullOrWhiteSpace(filter?.Search))
-                query = query.Where(w => w.Description.Contains(filter.Search) || w.DocumentNumber.Contains(filter.Search));
-            return query;
+            f ??= new ImportsBufferFilter();
+            return query.Where(w => (f.ImportType == null || w.ImportType == f.ImportType) && (string.IsNullOrEmpty(f.DocumentNumber) || w.DocumentNumber == f.DocumentNumber)
+                && (f.SupplierId == null || w.SupplierId == f.SupplierId) && (string.IsNullOrEmpty(f.Search) || w.Description.Contains(f.Search) || w.DocumentNumber.Contains(f.Search)));
         }
     }
 }

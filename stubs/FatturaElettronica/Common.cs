@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 namespace FatturaElettronica.Common
 {
-    /// <summary>
-    /// A party of the invoice: the seller (CedentePrestatore) or the buyer (CessionarioCommittente).
-    /// </summary>
     public class Soggetto
     {
         public string IdPaese { get; set; } = "IT";
@@ -30,8 +27,5 @@ namespace FatturaElettronica.Common
     {
         public List<ValidationError> Errors { get; } = new List<ValidationError>();
         public bool IsValid => Errors.Count == 0;
-
-        public void Add(string propertyName, string errorMessage)
-            => Errors.Add(new ValidationError { PropertyName = propertyName, ErrorMessage = errorMessage });
     }
 }

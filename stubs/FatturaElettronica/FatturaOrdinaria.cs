@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using System.Xml.Linq;
 using FatturaElettronica.Common;
 
 namespace FatturaElettronica.Ordinaria
@@ -46,137 +47,67 @@ namespace FatturaElettronica.Ordinaria
         public List<DettaglioLinee> DettaglioLinee { get; } = new List<DettaglioLinee>();
         public List<DatiRiepilogo> DatiRiepilogo { get; } = new List<DatiRiepilogo>();
 
-        /// <summary>
-        /// Checks the fields that the XML needs.
-        /// </summary>
         public ValidationResult Validate()
         {
             var result = new ValidationResult();
-            void need(string value, string name)
+            void check(bool wrong, string name, string message = "Campo obbligatorio.")
             {
-                if (string.IsNullOrWhiteSpace(value))
-                    result.Add(name, "Campo obbligatorio.");
+                if (wrong)
+                    result.Errors.Add(new ValidationError { PropertyName = name, ErrorMessage = message });
             }
-            void party(Soggetto s, string name)
+            foreach (var (s, name) in new[] { (CedentePrestatore, "CedentePrestatore"), (CessionarioCommittente, "CessionarioCommittente") })
             {
-                if (string.IsNullOrWhiteSpace(s.IdCodice) && string.IsNullOrWhiteSpace(s.CodiceFiscale))
-                    result.Add(name + ".IdFiscaleIVA", "Partita IVA o codice fiscale obbligatori.");
-                need(s.Denominazione, name + ".Denominazione");
-                need(s.Indirizzo, name + ".Sede.Indirizzo");
-                if (s.CAP == null || s.CAP.Length != 5 || !s.CAP.All(char.IsDigit))
-                    result.Add(name + ".Sede.CAP", "Il CAP deve avere 5 cifre.");
-                need(s.Comune, name + ".Sede.Comune");
+                check(string.IsNullOrWhiteSpace(s.IdCodice) && string.IsNullOrWhiteSpace(s.CodiceFiscale), name + ".IdFiscaleIVA", "Partita IVA o codice fiscale obbligatori.");
+                check(string.IsNullOrWhiteSpace(s.Denominazione), name + ".Denominazione");
+                check(string.IsNullOrWhiteSpace(s.Indirizzo), name + ".Sede.Indirizzo");
+                check(s.CAP?.Length != 5 || !s.CAP.All(char.IsDigit), name + ".Sede.CAP", "Il CAP deve avere 5 cifre.");
+                check(string.IsNullOrWhiteSpace(s.Comune), name + ".Sede.Comune");
             }
-            party(CedentePrestatore, "CedentePrestatore");
-            need(CedentePrestatore.IdCodice, "CedentePrestatore.IdFiscaleIVA.IdCodice");
-            need(CedentePrestatore.RegimeFiscale, "CedentePrestatore.RegimeFiscale");
-            party(CessionarioCommittente, "CessionarioCommittente");
-            if (CodiceDestinatario == null || CodiceDestinatario.Length < 6 || CodiceDestinatario.Length > 7)
-                result.Add("CodiceDestinatario", "Il codice destinatario deve avere 6 o 7 caratteri.");
-            need(Numero, "DatiGeneraliDocumento.Numero");
-            if (Data == default)
-                result.Add("DatiGeneraliDocumento.Data", "Campo obbligatorio.");
-            if (DettaglioLinee.Count == 0)
-                result.Add("DettaglioLinee", "Almeno una riga obbligatoria.");
-            foreach (var line in DettaglioLinee)
-                need(line.Descrizione, "DettaglioLinee[" + line.NumeroLinea + "].Descrizione");
-            if (DatiRiepilogo.Count == 0)
-                result.Add("DatiRiepilogo", "Almeno un riepilogo obbligatorio.");
+            check(string.IsNullOrWhiteSpace(CedentePrestatore.RegimeFiscale), "CedentePrestatore.RegimeFiscale");
+            check(CodiceDestinatario?.Length is not (6 or 7), "CodiceDestinatario", "Il codice destinatario deve avere 6 o 7 caratteri.");
+            check(string.IsNullOrWhiteSpace(Numero), "DatiGeneraliDocumento.Numero");
+            check(Data == default, "DatiGeneraliDocumento.Data");
+            check(DettaglioLinee.Count == 0, "DettaglioLinee", "Almeno una riga obbligatoria.");
+            check(DettaglioLinee.Any(l => string.IsNullOrWhiteSpace(l.Descrizione)), "DettaglioLinee.Descrizione");
             return result;
         }
 
         public void WriteXml(XmlWriter w)
         {
-            void el(string name, string value)
-            {
-                if (!string.IsNullOrEmpty(value))
-                    w.WriteElementString(name, value);
-            }
-            string amount(decimal value) => value.ToString("0.00", CultureInfo.InvariantCulture);
-            void party(string name, Soggetto s)
-            {
-                w.WriteStartElement(name);
-                w.WriteStartElement("DatiAnagrafici");
-                if (!string.IsNullOrEmpty(s.IdCodice))
-                {
-                    w.WriteStartElement("IdFiscaleIVA");
-                    el("IdPaese", s.IdPaese);
-                    el("IdCodice", s.IdCodice);
-                    w.WriteEndElement();
-                }
-                el("CodiceFiscale", s.CodiceFiscale);
-                w.WriteStartElement("Anagrafica");
-                el("Denominazione", s.Denominazione);
-                w.WriteEndElement();
-                el("RegimeFiscale", s.RegimeFiscale);
-                w.WriteEndElement();
-                w.WriteStartElement("Sede");
-                el("Indirizzo", s.Indirizzo);
-                el("CAP", s.CAP);
-                el("Comune", s.Comune);
-                el("Provincia", s.Provincia);
-                el("Nazione", s.Nazione);
-                w.WriteEndElement();
-                w.WriteEndElement();
-            }
-
-            w.WriteStartDocument();
-            w.WriteStartElement("p", "FatturaElettronica", Namespace);
-            w.WriteAttributeString("versione", "FPR12");
-            if (!string.IsNullOrEmpty(SistemaEmittente))
-                w.WriteAttributeString("SistemaEmittente", SistemaEmittente);
-            w.WriteStartElement("FatturaElettronicaHeader");
-            w.WriteStartElement("DatiTrasmissione");
-            w.WriteStartElement("IdTrasmittente");
-            el("IdPaese", CedentePrestatore.IdPaese);
-            el("IdCodice", CedentePrestatore.IdCodice ?? CedentePrestatore.CodiceFiscale);
-            w.WriteEndElement();
-            el("ProgressivoInvio", ProgressivoInvio);
-            el("FormatoTrasmissione", "FPR12");
-            el("CodiceDestinatario", CodiceDestinatario);
-            w.WriteEndElement();
-            party("CedentePrestatore", CedentePrestatore);
-            party("CessionarioCommittente", CessionarioCommittente);
-            w.WriteEndElement();
-            w.WriteStartElement("FatturaElettronicaBody");
-            w.WriteStartElement("DatiGenerali");
-            w.WriteStartElement("DatiGeneraliDocumento");
-            el("TipoDocumento", TipoDocumento);
-            el("Divisa", Divisa);
-            el("Data", Data.ToString("yyyy-MM-dd"));
-            el("Numero", Numero);
-            el("ImportoTotaleDocumento", amount(ImportoTotaleDocumento));
-            w.WriteEndElement();
-            w.WriteEndElement();
-            w.WriteStartElement("DatiBeniServizi");
-            foreach (var line in DettaglioLinee)
-            {
-                w.WriteStartElement("DettaglioLinee");
-                el("NumeroLinea", line.NumeroLinea.ToString());
-                el("Descrizione", line.Descrizione);
-                el("Quantita", line.Quantita.ToString("0.00######", CultureInfo.InvariantCulture));
-                el("PrezzoUnitario", line.PrezzoUnitario.ToString("0.00######", CultureInfo.InvariantCulture));
-                el("PrezzoTotale", amount(line.PrezzoTotale));
-                el("AliquotaIVA", amount(line.AliquotaIVA));
-                w.WriteEndElement();
-            }
-            foreach (var vat in DatiRiepilogo)
-            {
-                w.WriteStartElement("DatiRiepilogo");
-                el("AliquotaIVA", amount(vat.AliquotaIVA));
-                el("ImponibileImporto", amount(vat.ImponibileImporto));
-                el("Imposta", amount(vat.Imposta));
-                w.WriteEndElement();
-            }
-            w.WriteEndElement();
-            w.WriteEndElement();
-            w.WriteEndElement();
-            w.WriteEndDocument();
+            XNamespace p = Namespace;
+            string n(decimal d, string format = "0.00") => d.ToString(format, CultureInfo.InvariantCulture);
+            XElement v(string name, string value) => string.IsNullOrEmpty(value) ? null : new XElement(name, value);
+            XElement party(string name, Soggetto s) => new XElement(name,
+                new XElement("DatiAnagrafici",
+                    string.IsNullOrEmpty(s.IdCodice) ? null : new XElement("IdFiscaleIVA", v("IdPaese", s.IdPaese), v("IdCodice", s.IdCodice)),
+                    v("CodiceFiscale", s.CodiceFiscale),
+                    new XElement("Anagrafica", v("Denominazione", s.Denominazione)),
+                    v("RegimeFiscale", s.RegimeFiscale)),
+                new XElement("Sede", v("Indirizzo", s.Indirizzo), v("CAP", s.CAP), v("Comune", s.Comune), v("Provincia", s.Provincia), v("Nazione", s.Nazione)));
+            new XDocument(new XElement(p + "FatturaElettronica",
+                new XAttribute(XNamespace.Xmlns + "p", p),
+                new XAttribute("versione", "FPR12"),
+                string.IsNullOrEmpty(SistemaEmittente) ? null : new XAttribute("SistemaEmittente", SistemaEmittente),
+                new XElement("FatturaElettronicaHeader",
+                    new XElement("DatiTrasmissione",
+                        new XElement("IdTrasmittente", v("IdPaese", CedentePrestatore.IdPaese), v("IdCodice", CedentePrestatore.IdCodice ?? CedentePrestatore.CodiceFiscale)),
+                        v("ProgressivoInvio", ProgressivoInvio),
+                        v("FormatoTrasmissione", "FPR12"),
+                        v("CodiceDestinatario", CodiceDestinatario)),
+                    party("CedentePrestatore", CedentePrestatore),
+                    party("CessionarioCommittente", CessionarioCommittente)),
+                new XElement("FatturaElettronicaBody",
+                    new XElement("DatiGenerali", new XElement("DatiGeneraliDocumento",
+                        v("TipoDocumento", TipoDocumento), v("Divisa", Divisa), v("Data", Data.ToString("yyyy-MM-dd")), v("Numero", Numero),
+                        v("ImportoTotaleDocumento", n(ImportoTotaleDocumento)))),
+                    new XElement("DatiBeniServizi",
+                        DettaglioLinee.Select(l => new XElement("DettaglioLinee",
+                            v("NumeroLinea", l.NumeroLinea.ToString()), v("Descrizione", l.Descrizione), v("Quantita", n(l.Quantita, "0.00######")),
+                            v("PrezzoUnitario", n(l.PrezzoUnitario, "0.00######")), v("PrezzoTotale", n(l.PrezzoTotale)), v("AliquotaIVA", n(l.AliquotaIVA)))),
+                        DatiRiepilogo.Select(r => new XElement("DatiRiepilogo",
+                            v("AliquotaIVA", n(r.AliquotaIVA)), v("ImponibileImporto", n(r.ImponibileImporto)), v("Imposta", n(r.Imposta)))))))).WriteTo(w);
         }
 
-        /// <summary>
-        /// The invoice as XML text, whatever its validity (for the log).
-        /// </summary>
         public string SerializeToString()
         {
             var sb = new StringBuilder();

@@ -2,15 +2,9 @@ namespace Common.Enums
 {
     public enum DocumentLineTypeEnum
     {
-        /// <summary>
-        /// The goods or services of the document: the default.
-        /// </summary>
-        Expense = 0,
+        Expense = 0, // the goods or services: the default
         AdditionalCost = 1,
-        /// <summary>
-        /// Brings in the document of RefDocId.
-        /// </summary>
-        ToTransfer = 2
+        ToTransfer = 2 // brings in the document of RefDocId
     }
 
     public enum StatisticType

@@ -26,10 +26,7 @@ namespace Common.Model
         public long? CashBarrierId { get; set; }
         public int? TicketNo { get; set; }
         public bool Deleted { get; set; }
-        /// <summary>
-        /// The lines; stored through the DocumentLines relation of the stored document.
-        /// </summary>
-        [NotMapped]
+        [NotMapped] // stored as the DocumentLines of DbManager.DbOperatons.Model.Document
         public List<DocumentLinesModel> DocLinesModel { get; set; }
 
         public DocumentsModel() { }
@@ -50,7 +47,7 @@ namespace Common.Model
         /// </summary>
         public long LineType { get; set; }
         /// <summary>
-        /// The document this line refers to (a document converted or transferred into this one).
+        /// The document this line comes from (converted or transferred into this one).
         /// </summary>
         public long? RefDocId { get; set; }
         public long? ItemId { get; set; }

@@ -85,9 +85,6 @@ namespace Common.Model
         public DeleteImportedBufferFromFilterResponse(bool deleted) : base(deleted) { }
     }
 
-    /// <summary>
-    /// One row per buffered document (import type, number, date, supplier).
-    /// </summary>
     public class GetImportedBufferDistinctRequest : IReturn<GetImportedBufferDistinctResponse>
     {
         public ImportsBufferFilter Filter { get; set; }

@@ -1,8 +1,5 @@
 namespace Common.Model
 {
-    /// <summary>
-    /// The company data that the electronic invoice needs, and the CeDi (central server) address.
-    /// </summary>
     public partial class ServerConfigModel
     {
         public string CompanyName { get; set; }
@@ -13,11 +10,11 @@ namespace Common.Model
         public string CompanyCity { get; set; }
         public string CompanyProvince { get; set; }
         /// <summary>
-        /// The tax regime code of the electronic invoice (RF01 = ordinary).
+        /// RegimeFiscale of the electronic invoice (RF01: ordinary).
         /// </summary>
         public string CompanyTaxRegime { get; set; }
         /// <summary>
-        /// Where confirmed sales are posted (plain HTTP); none: they are not sent.
+        /// Where confirmed sales are posted; none: they are not sent.
         /// </summary>
         public string CediUrl { get; set; }
     }

@@ -31,24 +31,19 @@ namespace Server.SF_InvoiceManager
                     TipoDocumento = document.DocumentType == DocumentType.CUSTOMER_CREDIT_NOTE ? "TD04" : "TD01",
                     Data = document.DocumentDate,
                     Numero = document.DocumentCode,
-                    ImportoTotaleDocumento = money(document.Total)
+                    ImportoTotaleDocumento = money(document.Total),
+                    CedentePrestatore =
+                    {
+                        IdCodice = config.CompanyVatNumber, CodiceFiscale = config.CompanyFiscalCode, Denominazione = config.CompanyName,
+                        RegimeFiscale = config.CompanyTaxRegime, Indirizzo = config.CompanyAddress, CAP = config.CompanyCap,
+                        Comune = config.CompanyCity, Provincia = config.CompanyProvince
+                    },
+                    CessionarioCommittente =
+                    {
+                        IdCodice = customer?.VatNumber, CodiceFiscale = customer?.FiscalCode, Denominazione = customer?.CompanyName,
+                        Indirizzo = customer?.Address, CAP = customer?.Cap, Comune = customer?.City
+                    }
                 };
-                var seller = invoice.CedentePrestatore;
-                seller.IdCodice = config.CompanyVatNumber;
-                seller.CodiceFiscale = config.CompanyFiscalCode;
-                seller.Denominazione = config.CompanyName;
-                seller.RegimeFiscale = config.CompanyTaxRegime;
-                seller.Indirizzo = config.CompanyAddress;
-                seller.CAP = config.CompanyCap;
-                seller.Comune = config.CompanyCity;
-                seller.Provincia = config.CompanyProvince;
-                var buyer = invoice.CessionarioCommittente;
-                buyer.IdCodice = customer?.VatNumber;
-                buyer.CodiceFiscale = customer?.FiscalCode;
-                buyer.Denominazione = customer?.CompanyName;
-                buyer.Indirizzo = customer?.Address;
-                buyer.CAP = customer?.Cap;
-                buyer.Comune = customer?.City;
                 invoice.DettaglioLinee.AddRange(lines.Select((l, i) => new DettaglioLinee
                 {
                     NumeroLinea = i + 1,

@@ -33,9 +33,6 @@ namespace Common.Model.Filter
         public long? ItemId { get; set; }
     }
 
-    /// <summary>
-    /// The documents a statistic counts: of DocType (receipts when none), not deleted.
-    /// </summary>
     public class StatisticsFilter : FilterBase
     {
         public DocumentType? DocType { get; set; }

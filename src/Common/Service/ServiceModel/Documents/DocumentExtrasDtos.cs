@@ -3,6 +3,7 @@ using Common.Enum;
 using Common.Enums;
 using Common.Model;
 using Common.Model.Filter;
+using Common.Service.ServiceModel.Documents.Response;
 using ServiceStack;
 
 namespace Common.Service.ServiceModel.Documents
@@ -12,17 +13,13 @@ namespace Common.Service.ServiceModel.Documents
         public long DocumentTicketId { get; set; }
     }
 
-    public class GetSellCashTicketResponse : ResponseBase
+    public class GetSellCashTicketResponse : GetDocumentResponse
     {
-        public DocumentsModel DocumentsModel { get; set; }
         public GetSellCashTicketResponse() { }
         public GetSellCashTicketResponse(Exception ex) : base(ex) { }
-        public GetSellCashTicketResponse(DocumentsModel documentsModel) { DocumentsModel = documentsModel; }
+        public GetSellCashTicketResponse(DocumentsModel documentsModel) : base(documentsModel) { }
     }
 
-    /// <summary>
-    /// The lines of the ticket TicketNo of the register CashCode on Date, for a customer document.
-    /// </summary>
     public class GetCustDocLineFromTicketRequest : IReturn<GetCustDocLineFromTicketResponse>
     {
         public DateTime Date { get; set; }
@@ -32,12 +29,11 @@ namespace Common.Service.ServiceModel.Documents
         public bool NotaCredito { get; set; }
     }
 
-    public class GetCustDocLineFromTicketResponse : ResponseBase
+    public class GetCustDocLineFromTicketResponse : GetDocumentLinesResponse
     {
-        public DocumentLinesModel[] DocumentLinesModels { get; set; }
         public GetCustDocLineFromTicketResponse() { }
         public GetCustDocLineFromTicketResponse(Exception ex) : base(ex) { }
-        public GetCustDocLineFromTicketResponse(DocumentLinesModel[] documentLinesModels) { DocumentLinesModels = documentLinesModels; }
+        public GetCustDocLineFromTicketResponse(DocumentLinesModel[] documentLinesModels) : base(documentLinesModels) { }
     }
 
     public class CanDeleteDocumentRequest : IReturn<CanDeleteDocumentResponse>
@@ -60,12 +56,11 @@ namespace Common.Service.ServiceModel.Documents
         public long? CustomerID { get; set; }
     }
 
-    public class GetTicketsFromCashDatetimeResponse : ResponseBase
+    public class GetTicketsFromCashDatetimeResponse : GetDocumentsResponse
     {
-        public DocumentsModel[] DocumentsModels { get; set; }
         public GetTicketsFromCashDatetimeResponse() { }
         public GetTicketsFromCashDatetimeResponse(Exception ex) : base(ex) { }
-        public GetTicketsFromCashDatetimeResponse(DocumentsModel[] documentsModels) { DocumentsModels = documentsModels; }
+        public GetTicketsFromCashDatetimeResponse(DocumentsModel[] documentsModels) : base(documentsModels) { }
     }
 
     public class GetStatisticsRequest : IReturn<GetStatisticsResponse>
@@ -116,9 +111,6 @@ namespace Common.Service.ServiceModel.Documents
         public CheckCostsDocumentResponse(bool result) { Result = result; }
     }
 
-    /// <summary>
-    /// The documents of one type that the filter matches, and their totals.
-    /// </summary>
     public class DocumentsSummaryResponse : ResponseBase
     {
         public int Count { get; set; }
@@ -178,9 +170,6 @@ namespace Common.Service.ServiceModel.Documents
         public DocumentsFilter Filter { get; set; }
     }
 
-    /// <summary>
-    /// The receipts of the registers (CashBarrierId of the filter: one register).
-    /// </summary>
     public class GetSummarySellCashBarrierResponse : DocumentsSummaryResponse
     {
         public GetSummarySellCashBarrierResponse() { }
@@ -193,15 +182,11 @@ namespace Common.Service.ServiceModel.Documents
         public bool WithLine { get; set; }
     }
 
-    /// <summary>
-    /// The document that took in SlaveDocId (one of its lines refers to it); none: not taken in.
-    /// </summary>
-    public class GetDocumentMainDocumentOfResponse : ResponseBase
+    public class GetDocumentMainDocumentOfResponse : GetDocumentResponse
     {
-        public DocumentsModel DocumentsModel { get; set; }
         public GetDocumentMainDocumentOfResponse() { }
         public GetDocumentMainDocumentOfResponse(Exception ex) : base(ex) { }
-        public GetDocumentMainDocumentOfResponse(DocumentsModel documentsModel) { DocumentsModel = documentsModel; }
+        public GetDocumentMainDocumentOfResponse(DocumentsModel documentsModel) : base(documentsModel) { }
     }
 
     public class ConvertIntoInvoiceRequest : IReturn<ConvertIntoInvoiceResponse>
@@ -210,12 +195,11 @@ namespace Common.Service.ServiceModel.Documents
         public DocumentType DocumentTypeDestination { get; set; }
     }
 
-    public class ConvertIntoInvoiceResponse : ResponseBase
+    public class ConvertIntoInvoiceResponse : GetDocumentResponse
     {
-        public DocumentsModel DocumentsModel { get; set; }
         public ConvertIntoInvoiceResponse() { }
         public ConvertIntoInvoiceResponse(Exception ex) : base(ex) { }
-        public ConvertIntoInvoiceResponse(DocumentsModel documentsModel) { DocumentsModel = documentsModel; }
+        public ConvertIntoInvoiceResponse(DocumentsModel documentsModel) : base(documentsModel) { }
     }
 
     public class ReSendSellToCediRequest : IReturn<ReSendSellToCediResponse>

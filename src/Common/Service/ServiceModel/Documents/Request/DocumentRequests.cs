@@ -58,9 +58,6 @@ namespace Common.Service.ServiceModel.Documents.Request
     {
     }
 
-    /// <summary>
-    /// Loads the buffered lines of the supplier's document DocumentNo of that date into the document DocId.
-    /// </summary>
     public class LoadDocLineRequest : IReturn<LoadDocLineResponse>
     {
         public long DocId { get; set; }
