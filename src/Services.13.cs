@@ -10,6 +10,7 @@ using Common.Service.ServiceModel.Documents;
 using DbManager;
 using DbManager.DbOperatons;
 using DbManager.Interfaces;
+using FatturaElettronica;
 using ServiceStack;
 using Server.SF_InvoiceManager;
 using System.ComponentModel;
