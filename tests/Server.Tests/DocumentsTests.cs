@@ -159,6 +159,16 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void InventoryListsOneRowPerBarcode()
+        {
+            var item = EntityStore.AddOrUpdate(new ItemModel { ItemCode = _id }).ID;
+            foreach (var code in new[] { "1" + _id, "2" + _id })
+                EntityStore.AddOrUpdate(new BarcodeModel { ItemId = item, Barcode = code });
+            var rows = ok("GetInventaryItemsRequest", new { }).GetProperty("InventaryItems").EnumerateArray().Where(r => r.GetProperty("ID").GetInt64() == item);
+            Assert.Equal(2, rows.Count());
+        }
+
+        [Fact]
         public void ConfirmedSalesReachTheCedi()
         {
             var url = $"http://127.0.0.1:{ServerFixture.FreePort()}/";
