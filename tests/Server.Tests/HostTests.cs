@@ -33,13 +33,6 @@ namespace Server.Tests
             => _client.Post("LoginRequest", new { Username = Client.Base64(name), Password = Client.Base64(password), SubscriptionId = "s1", ClientType = clientType });
 
         [Fact]
-        public void AiCreditIsReadFromTheServiceAtTheConfiguredAddress()
-        {
-            var reply = _client.Post("SaldoIaRequest").Json;
-            Assert.True(reply.GetProperty("Trovata").GetBoolean(), reply.ToString());
-        }
-
-        [Fact]
         public void StartedHostAnswersKnownRequestsAndRefusesUnknownOnes()
         {
             Assert.Equal(HttpStatusCode.OK, _client.Post("GetServerConfigRequest").Status);

@@ -134,6 +134,26 @@ namespace Common.Service.ServiceModel.LettureIa
     {
         [DataMember(Name = "sezioni")]
         public string[] Sezioni { get; set; }
+        // Dates as "AAAA-MM-GG" text, both days included.
+        [DataMember(Name = "dal")]
+        public string Dal { get; set; }
+        [DataMember(Name = "al")]
+        public string Al { get; set; }
+        // The customer, item, order or supplier the tool is about.
+        [DataMember(Name = "id")]
+        public long? Id { get; set; }
+        [DataMember(Name = "testo")]
+        public string Testo { get; set; }
+        [DataMember(Name = "limite")]
+        public int? Limite { get; set; }
+        [DataMember(Name = "fornitore")]
+        public long? Fornitore { get; set; }
+        [DataMember(Name = "articoli")]
+        public long[] Articoli { get; set; }
+        [DataMember(Name = "magazzino")]
+        public long? Magazzino { get; set; }
+        [DataMember(Name = "sconto")]
+        public double? Sconto { get; set; }
         /// <summary>
         /// Set by the server, never by the assistant: the table keeps all its rows.
         /// </summary>
