@@ -12,6 +12,5 @@ namespace Common.Model
         public string Cap { get; set; }
         public string Email { get; set; }
         public string Phone { get; set; }
-        public bool Deleted { get; set; }
     }
 }

@@ -1,0 +1,16 @@
+namespace StandardHelper.Enum
+{
+    public enum MobileStatisticType
+    {
+        Revenue,
+        Receipts,
+        Quantity
+    }
+
+    public enum AggregationType
+    {
+        Day,
+        Month,
+        Year
+    }
+}
