@@ -22,13 +22,6 @@ namespace Server.Tests
 
         private static string Key() => "M" + Interlocked.Increment(ref _key);
 
-        private static void Seed(params object[] rows)
-        {
-            using var db = new DatabaseEntities(false);
-            db.AddRange(rows);
-            db.SaveChanges();
-        }
-
         [Theory]
         [InlineData("Customer", "CustomerModel", "CustomerModel", "Customers", "CustomerModels", "GetCustomerCount", "CustomersModel", "CompanyName", "Code", "GetCustomer")]
         [InlineData("Supplier", "SupplierModel", "SupplierModel", "Suppliers", "SupplierModels", "GetSuppliersCount", "SupplierModels", "CompanyName", "Code", null)]
@@ -98,11 +91,22 @@ namespace Server.Tests
                     .Select(p => r.GetProperty(p).GetInt32()).ToArray();
             }
             var before = counters();
-            Seed(new ItemModel { PromoVariation = true }, new ItemModel { PriceVariation = true }, new ItemModel { Trasmitted = true, PriceVariation = true },
+            var rows = new object[] {new ItemModel { PromoVariation = true }, new ItemModel { PriceVariation = true }, new ItemModel { Trasmitted = true, PriceVariation = true },
                 new SellPromoModel { Active = true }, new SellPromoModel { Active = true, SellPromoType = 1 },
                 new CashBarrierModel { Enabled = true }, new CashBarrierModel { Enabled = true, State = 1 }, new CashBarrierModel { State = 1 },
-                new BalanceModel { Active = true, State = 2 }, new ServerSlaveModel { Enabled = true }, new ServerSlaveModel { Enabled = true, State = 1 });
-            Assert.Equal(new[] { 2, 1, 1, 1, 1, 1, 0, 1, 1, 1 }, counters().Zip(before, (a, b) => a - b));
+                new BalanceModel { Active = true, State = 2 }, new ServerSlaveModel { Enabled = true }, new ServerSlaveModel { Enabled = true, State = 1 } };
+            using (var db = new DatabaseEntities(false))
+            {
+                db.AddRange(rows);
+                db.SaveChanges();
+            }
+            var after = counters();
+            using (var db = new DatabaseEntities(false))
+            {
+                db.RemoveRange(rows);
+                db.SaveChanges();
+            }
+            Assert.Equal(new[] { 2, 1, 1, 1, 1, 1, 0, 1, 1, 1 }, after.Zip(before, (a, b) => a - b));
 
             var old = Post("AddOrUpdateEvent", new { EventModel = new { Description = key + " vecchio", Date = new DateTime(2020, 1, 1) } }).GetProperty("EventModel").GetProperty("ID").GetInt64();
             Assert.True(Post("AddOrUpdateEvent", new { EventModel = new { Source = key, Description = "Bilancia in errore" } }).GetProperty("EventModel").GetProperty("Date").GetDateTime() > DateTime.Now.AddMinutes(-1));
