@@ -153,5 +153,31 @@ namespace Server.Tests
             using var db = new DatabaseEntities(true);
             Assert.Equal("{\"x\":1}", db.MobileData.Single(w => w.DataType == key).Data);
         }
+
+        [Fact]
+        public void ViewsJoinItemsBarcodesReferencesAndSuppliers()
+        {
+            var key = Key();
+            var supplier = new SupplierModel { CompanyName = key + " srl" };
+            var (a, b) = (new ItemModel { ItemCode = key + "A", Active = true }, new ItemModel { ItemCode = key + "B" });
+            using (var db = new DatabaseEntities(false))
+            {
+                db.AddRange(supplier, a, b);
+                db.SaveChanges();
+                db.AddRange(new BarcodeModel { ItemId = a.ID, Barcode = key + "8001" }, new SupplierReferenceModel { ItemId = a.ID, SupplierId = supplier.ID, Reference = "R1" });
+                db.SaveChanges();
+            }
+            JsonElement list(string view, object filter) => Post($"Get{view}s", new { Filter = filter }).GetProperty(view + "Models")[0];
+            Assert.Equal(2, Post("GetViewItemsCount", new { Filter = new { Search = key } }).GetProperty("Count").GetInt32());
+            var item = list("ViewItem", new { Search = key + "8001", Enabled = true, SupplierId = supplier.ID });
+            Assert.Equal(new[] { key + "A", key + "8001", key + " srl" }, new[] { "Code", "Barcode", "SupplierDescription" }.Select(p => item.GetProperty(p).GetString()));
+            Assert.Equal(0, Post("GetViewItemsCount", new { Filter = new { Search = key, Enabled = false, SupplierId = supplier.ID } }).GetProperty("Count").GetInt32());
+            Assert.Equal(key + "B", Post("GetViewItem", new { ID = b.ID }).GetProperty("ViewItemModel").GetProperty("Code").GetString());
+
+            var reference = list("ViewItemReference", new { Search = key, SupplierId = supplier.ID });
+            Assert.Equal(key + "A", reference.GetProperty("ItemCode").GetString());
+            Assert.Equal(1, Post("GetViewItemReferencesCount", new { Filter = new { ItemId = a.ID } }).GetProperty("Count").GetInt32());
+            Assert.Equal(key + " srl", Post("GetViewItemReference", new { ID = reference.GetProperty("ID").GetInt64() }).GetProperty("ViewItemReferenceModel").GetProperty("SupplierDescription").GetString());
+        }
     }
 }

@@ -12,6 +12,5 @@ namespace Common.Model
         public long SupplierId { get; set; }
         public string SupplierDescription { get; set; }
         public string Reference { get; set; }
-        public decimal Price { get; set; }
     }
 }
