@@ -10,7 +10,7 @@ using Microsoft.EntityFrameworkCore;
 namespace DbManager
 {
     /// <summary>
-    /// The views are read from the stored items, supplier references, barcodes and suppliers.
+    /// The views are read from the stored items, supplier references, barcodes, lots and suppliers.
     /// </summary>
     public class DbViews : IDbViews
     {
@@ -29,9 +29,9 @@ namespace DbManager
 
         public int GetCount(ViewItemsFilter filter) => read(db => where(db, filter).Count());
 
-        public ViewMeatControlModel[] GetViewMeatControls(ViewMeatControlsFilter filter) => throw new NotImplementedException();
+        public ViewMeatControlModel[] GetViewMeatControls(ViewMeatControlsFilter filter) => read(db => page(meatControls(db, where(db, filter)), filter));
 
-        public int GetCount(ViewMeatControlsFilter filter) => throw new NotImplementedException();
+        public int GetCount(ViewMeatControlsFilter filter) => read(db => where(db, filter).Count());
 
         private static T read<T>(Func<DatabaseEntities, T> query)
         {
@@ -74,6 +74,34 @@ namespace DbManager
                    SupplierId = (long?)r.SupplierId,
                    SupplierDescription = db.Suppliers.Where(w => w.ID == r.SupplierId).Select(w => w.CompanyName).FirstOrDefault()
                };
+
+        private static IQueryable<ViewMeatControlModel> meatControls(DatabaseEntities db, IQueryable<ItemLotModel> query)
+            => from l in query
+               orderby l.ID
+               let i = db.Items.FirstOrDefault(w => w.ID == l.ItemId)
+               let r = db.SupplierReferences.Where(w => w.ItemId == l.ItemId).OrderBy(w => w.ID).FirstOrDefault()
+               select new ViewMeatControlModel
+               {
+                   ID = l.ID, ItemId = l.ItemId, ItemCode = i.ItemCode, ItemDescription = i.Description, Lot = l.Lot, ExpiryDate = l.ExpirationDate,
+                   SupplierId = (long?)r.SupplierId,
+                   SupplierDescription = db.Suppliers.Where(w => w.ID == r.SupplierId).Select(w => w.CompanyName).FirstOrDefault()
+               };
+
+        private static IQueryable<ItemLotModel> where(DatabaseEntities db, ViewMeatControlsFilter filter)
+        {
+            IQueryable<ItemLotModel> query = db.ItemsLots;
+            if (filter?.ItemId != null)
+                query = query.Where(w => w.ItemId == filter.ItemId);
+            if (filter?.SupplierId != null)
+                query = query.Where(w => db.SupplierReferences.Any(r => r.ItemId == w.ItemId && r.SupplierId == filter.SupplierId));
+            if (filter?.DateFrom != null)
+                query = query.Where(w => w.ExpirationDate >= filter.DateFrom);
+            if (filter?.DateTo != null)
+                query = query.Where(w => w.ExpirationDate <= filter.DateTo);
+            var s = MasterData.Pattern(filter);
+            return s == null ? query : query.Where(w => EF.Functions.Like(w.Lot, s)
+                || db.Items.Any(i => i.ID == w.ItemId && (EF.Functions.Like(i.ItemCode, s) || EF.Functions.Like(i.Description, s))));
+        }
 
         private static IQueryable<SupplierReferenceModel> where(DatabaseEntities db, ViewItemReferencesFilter filter)
         {

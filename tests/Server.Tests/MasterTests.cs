@@ -6,6 +6,7 @@ using System.Threading;
 using Common.Enum;
 using Common.Model;
 using DbManager.DbOperatons;
+using DbManager.DbOperatons.Model;
 using Xunit;
 
 namespace Server.Tests
@@ -164,7 +165,8 @@ namespace Server.Tests
             {
                 db.AddRange(supplier, a, b);
                 db.SaveChanges();
-                db.AddRange(new BarcodeModel { ItemId = a.ID, Barcode = key + "8001" }, new SupplierReferenceModel { ItemId = a.ID, SupplierId = supplier.ID, Reference = "R1" });
+                db.AddRange(new BarcodeModel { ItemId = a.ID, Barcode = key + "8001" }, new SupplierReferenceModel { ItemId = a.ID, SupplierId = supplier.ID, Reference = "R1" },
+                    new ItemLotModel { ItemId = a.ID, Lot = key, ExpirationDate = new DateTime(2030, 1, 1) });
                 db.SaveChanges();
             }
             JsonElement list(string view, object filter) => Post($"Get{view}s", new { Filter = filter }).GetProperty(view + "Models")[0];
@@ -174,10 +176,35 @@ namespace Server.Tests
             Assert.Equal(0, Post("GetViewItemsCount", new { Filter = new { Search = key, Enabled = false, SupplierId = supplier.ID } }).GetProperty("Count").GetInt32());
             Assert.Equal(key + "B", Post("GetViewItem", new { ID = b.ID }).GetProperty("ViewItemModel").GetProperty("Code").GetString());
 
+            Assert.Equal(key + " srl", list("ViewMeatControl", new { Search = key, DateFrom = new DateTime(2029, 1, 1) }).GetProperty("SupplierDescription").GetString());
+            Assert.Equal(0, Post("GetViewMeatControlsCount", new { Filter = new { Search = key, DateTo = new DateTime(2029, 1, 1) } }).GetProperty("Count").GetInt32());
             var reference = list("ViewItemReference", new { Search = key, SupplierId = supplier.ID });
             Assert.Equal(key + "A", reference.GetProperty("ItemCode").GetString());
             Assert.Equal(1, Post("GetViewItemReferencesCount", new { Filter = new { ItemId = a.ID } }).GetProperty("Count").GetInt32());
             Assert.Equal(key + " srl", Post("GetViewItemReference", new { ID = reference.GetProperty("ID").GetInt64() }).GetProperty("ViewItemReferenceModel").GetProperty("SupplierDescription").GetString());
+        }
+
+        [Fact]
+        public void StatisticsSumTheStoredReceipts()
+        {
+            var shop = new CashBarrierModel { WarehouseId = -7 };
+            DateTime day(int month, int d) => new DateTime(1950, month, d);
+            Document receipt(DateTime date, double total, long? cash, long? item, DocumentType type = DocumentType.RECEIPT) => new Document { DocumentType = type, DocumentDate = date, Total = total, CashBarrierId = cash,
+                DocumentLines = { new DocumentLinesModel { ItemId = item, Description = "Art" + item, Quantity = total / 5, TotalLineVat = total } } };
+            using (var db = new DatabaseEntities(false))
+            {
+                db.Add(shop);
+                db.SaveChanges();
+                db.AddRange(receipt(day(3, 1), 10, shop.ID, 1), receipt(day(3, 20), 5, shop.ID, 1), receipt(day(4, 2), 20, null, null), receipt(day(4, 3), 9, null, 1, DocumentType.SUPPLIER_INVOICE));
+                db.SaveChanges();
+            }
+            string stat(int type, int aggregation, long[] shops = null) => string.Join(" ", Post("GetMobileStatitics", new { MobileStatisticType = type, AggregationType = aggregation, FromDate = day(1, 1), ToDate = day(12, 31), WarehousesIds = shops })
+                .GetProperty("Statistics").EnumerateArray().Select(p => $"{p.GetProperty("Period").GetDateTime():MM-dd}={p.GetProperty("Value").GetDouble()}"));
+            Assert.Equal("03-01=15 04-01=20", stat(0, 1));
+            Assert.Equal("01-01=2", stat(1, 2, new long[] { -7 }));
+            Assert.Equal("03-01=2 03-20=1 04-02=4", stat(2, 0));
+            var items = Post("GetAdvancedStatistic", new { Filter = new { FromDate = day(3, 1), ToDate = day(4, 2) } }).GetProperty("AdvancedStatisticModels");
+            Assert.Equal("Art=4x20 Art1=3x15", string.Join(" ", items.EnumerateArray().Select(p => $"{p.GetProperty("Description")}={p.GetProperty("Quantity")}x{p.GetProperty("Amount")}")));
         }
     }
 }
