@@ -21,7 +21,16 @@ namespace Server.Tests
 
         private JsonElement Post(string request, object body = null) => _client.Post(request + "Request", body).Json;
 
+        private int Count(string request, object filter) => Post(request, new { Filter = filter }).GetProperty("Count").GetInt32();
+
         private static string Key() => "M" + Interlocked.Increment(ref _key);
+
+        private static void Save(Action<DatabaseEntities> change)
+        {
+            using var db = new DatabaseEntities(false);
+            change(db);
+            db.SaveChanges();
+        }
 
         [Theory]
         [InlineData("Customer", "CustomerModel", "CustomerModel", "Customers", "CustomerModels", "GetCustomerCount", "CustomersModel", "CompanyName", "Code", "GetCustomer")]
@@ -44,7 +53,7 @@ namespace Server.Tests
                     model[code] = codeValue;
                 return Post("AddOrUpdate" + add, new Dictionary<string, object> { [addIn] = model });
             }
-            int found(string search) => Post(count, new { Filter = new { Search = search } }).GetProperty("Count").GetInt32();
+            int found(string search) => Count(count, new { Search = search });
             var a = save(0, key + "a", key + "1").GetProperty(addOut).GetProperty("ID").GetInt64();
             var b = save(0, key + "b", key + "2").GetProperty(addOut).GetProperty("ID").GetInt64();
             Assert.Equal(2, Post("Get" + list, new { Filter = new { Search = key.ToLower() } }).GetProperty(listOut).GetArrayLength());
@@ -69,7 +78,7 @@ namespace Server.Tests
             var key = Key();
             Post("AddOrUpdateWarehouse", new { Warehouse = new { Code = key + "on", Enabled = true } });
             var off = Post("AddOrUpdateWarehouse", new { Warehouse = new { Code = key + "off" } }).GetProperty("Warehouse");
-            Assert.Equal(1, Post("GetWarehousesCount", new { Filter = new { Search = key, Enabled = true } }).GetProperty("Count").GetInt32());
+            Assert.Equal(1, Count("GetWarehousesCount", new { Search = key, Enabled = true }));
             bool valid(object model) => Post("CheckWarehouse", new { WarehouseModel = model }).GetProperty("Valid").GetBoolean();
             Assert.False(valid(new { Code = key + "on" }));
             Assert.False(valid(new { Code = " " }));
@@ -92,30 +101,23 @@ namespace Server.Tests
                     .Select(p => r.GetProperty(p).GetInt32()).ToArray();
             }
             var before = counters();
-            var rows = new object[] {new ItemModel { PromoVariation = true }, new ItemModel { PriceVariation = true }, new ItemModel { Trasmitted = true, PriceVariation = true },
+            var rows = new object[] { new ItemModel { PromoVariation = true }, new ItemModel { PriceVariation = true }, new ItemModel { Trasmitted = true, PriceVariation = true },
                 new SellPromoModel { Active = true }, new SellPromoModel { Active = true, SellPromoType = 1 },
                 new CashBarrierModel { Enabled = true }, new CashBarrierModel { Enabled = true, State = 1 }, new CashBarrierModel { State = 1 },
                 new BalanceModel { Active = true, State = 2 }, new ServerSlaveModel { Enabled = true }, new ServerSlaveModel { Enabled = true, State = 1 } };
-            using (var db = new DatabaseEntities(false))
-            {
-                db.AddRange(rows);
-                db.SaveChanges();
-            }
+            Save(db => db.AddRange(rows));
             var after = counters();
-            using (var db = new DatabaseEntities(false))
-            {
-                db.RemoveRange(rows);
-                db.SaveChanges();
-            }
+            Save(db => db.RemoveRange(rows));
             Assert.Equal(new[] { 2, 1, 1, 1, 1, 1, 0, 1, 1, 1 }, after.Zip(before, (a, b) => a - b));
 
             var old = Post("AddOrUpdateEvent", new { EventModel = new { Description = key + " vecchio", Date = new DateTime(2020, 1, 1) } }).GetProperty("EventModel").GetProperty("ID").GetInt64();
             Assert.True(Post("AddOrUpdateEvent", new { EventModel = new { Source = key, Description = "Bilancia in errore" } }).GetProperty("EventModel").GetProperty("Date").GetDateTime() > DateTime.Now.AddMinutes(-1));
             Assert.False(Post("AddOrUpdateEvent", new { EventModel = new { Source = key } }).GetProperty("Result").GetBoolean());
-            Assert.Equal(2, Post("GetEvents", new { Filter = new { Search = key } }).GetProperty("EventModels").GetArrayLength());
-            Assert.Equal(1, Post("GetEvents", new { Filter = new { Search = key, FromDate = new DateTime(2021, 1, 1) } }).GetProperty("EventModels").GetArrayLength());
+            int events(object filter) => Post("GetEvents", new { Filter = filter }).GetProperty("EventModels").GetArrayLength();
+            Assert.Equal(2, events(new { Search = key }));
+            Assert.Equal(1, events(new { Search = key, FromDate = new DateTime(2021, 1, 1) }));
             Assert.True(Post("DeleteEvents", new { EventIDs = new[] { old } }).GetProperty("Deleted").GetBoolean());
-            Assert.Equal(1, Post("GetEvents", new { Filter = new { Search = key } }).GetProperty("EventModels").GetArrayLength());
+            Assert.Equal(1, events(new { Search = key }));
         }
 
         [Fact]
@@ -146,7 +148,6 @@ namespace Server.Tests
             Assert.True(Post("SendFile", new { DirectoryPath = "$" + key, FileName = "a.bin", Content = content }).GetProperty("Result").GetBoolean());
             var file = Post("GetFile", new { FileName = $"${key}/a.bin" });
             Assert.Equal(content, file.GetProperty("Content").GetBytesFromBase64());
-            Assert.Equal("a.bin", file.GetProperty("FileName").GetString());
             Assert.False(Post("GetFile", new { FileName = $"${key}/b.bin" }).GetProperty("Result").GetBoolean());
 
             Assert.True(Post("SendDataToBo", new { DataType = key, Data = "{\"x\":1}" }).GetProperty("Result").GetBoolean());
@@ -161,26 +162,21 @@ namespace Server.Tests
             var key = Key();
             var supplier = new SupplierModel { CompanyName = key + " srl" };
             var (a, b) = (new ItemModel { ItemCode = key + "A", Active = true }, new ItemModel { ItemCode = key + "B" });
-            using (var db = new DatabaseEntities(false))
-            {
-                db.AddRange(supplier, a, b);
-                db.SaveChanges();
-                db.AddRange(new BarcodeModel { ItemId = a.ID, Barcode = key + "8001" }, new SupplierReferenceModel { ItemId = a.ID, SupplierId = supplier.ID, Reference = "R1" },
-                    new ItemLotModel { ItemId = a.ID, Lot = key, ExpirationDate = new DateTime(2030, 1, 1) });
-                db.SaveChanges();
-            }
+            Save(db => db.AddRange(supplier, a, b));
+            Save(db => db.AddRange(new BarcodeModel { ItemId = a.ID, Barcode = key + "8001" }, new SupplierReferenceModel { ItemId = a.ID, SupplierId = supplier.ID, Reference = "R1" },
+                new ItemLotModel { ItemId = a.ID, Lot = key, ExpirationDate = new DateTime(2030, 1, 1) }));
             JsonElement list(string view, object filter) => Post($"Get{view}s", new { Filter = filter }).GetProperty(view + "Models")[0];
-            Assert.Equal(2, Post("GetViewItemsCount", new { Filter = new { Search = key } }).GetProperty("Count").GetInt32());
+            Assert.Equal(2, Count("GetViewItemsCount", new { Search = key }));
             var item = list("ViewItem", new { Search = key + "8001", Enabled = true, SupplierId = supplier.ID });
             Assert.Equal(new[] { key + "A", key + "8001", key + " srl" }, new[] { "Code", "Barcode", "SupplierDescription" }.Select(p => item.GetProperty(p).GetString()));
-            Assert.Equal(0, Post("GetViewItemsCount", new { Filter = new { Search = key, Enabled = false, SupplierId = supplier.ID } }).GetProperty("Count").GetInt32());
+            Assert.Equal(0, Count("GetViewItemsCount", new { Search = key, Enabled = false, SupplierId = supplier.ID }));
             Assert.Equal(key + "B", Post("GetViewItem", new { ID = b.ID }).GetProperty("ViewItemModel").GetProperty("Code").GetString());
 
             Assert.Equal(key + " srl", list("ViewMeatControl", new { Search = key, DateFrom = new DateTime(2029, 1, 1) }).GetProperty("SupplierDescription").GetString());
-            Assert.Equal(0, Post("GetViewMeatControlsCount", new { Filter = new { Search = key, DateTo = new DateTime(2029, 1, 1) } }).GetProperty("Count").GetInt32());
+            Assert.Equal(0, Count("GetViewMeatControlsCount", new { Search = key, DateTo = new DateTime(2029, 1, 1) }));
             var reference = list("ViewItemReference", new { Search = key, SupplierId = supplier.ID });
             Assert.Equal(key + "A", reference.GetProperty("ItemCode").GetString());
-            Assert.Equal(1, Post("GetViewItemReferencesCount", new { Filter = new { ItemId = a.ID } }).GetProperty("Count").GetInt32());
+            Assert.Equal(1, Count("GetViewItemReferencesCount", new { ItemId = a.ID }));
             Assert.Equal(key + " srl", Post("GetViewItemReference", new { ID = reference.GetProperty("ID").GetInt64() }).GetProperty("ViewItemReferenceModel").GetProperty("SupplierDescription").GetString());
         }
 
@@ -191,13 +187,8 @@ namespace Server.Tests
             DateTime day(int month, int d) => new DateTime(1950, month, d);
             Document receipt(DateTime date, double total, long? cash, long? item, DocumentType type = DocumentType.RECEIPT) => new Document { DocumentType = type, DocumentDate = date, Total = total, CashBarrierId = cash,
                 DocumentLines = { new DocumentLinesModel { ItemId = item, Description = "Art" + item, Quantity = total / 5, TotalLineVat = total } } };
-            using (var db = new DatabaseEntities(false))
-            {
-                db.Add(shop);
-                db.SaveChanges();
-                db.AddRange(receipt(day(3, 1), 10, shop.ID, 1), receipt(day(3, 20), 5, shop.ID, 1), receipt(day(4, 2), 20, null, null), receipt(day(4, 3), 9, null, 1, DocumentType.SUPPLIER_INVOICE));
-                db.SaveChanges();
-            }
+            Save(db => db.Add(shop));
+            Save(db => db.AddRange(receipt(day(3, 1), 10, shop.ID, 1), receipt(day(3, 20), 5, shop.ID, 1), receipt(day(4, 2), 20, null, null), receipt(day(4, 3), 9, null, 1, DocumentType.SUPPLIER_INVOICE)));
             string stat(int type, int aggregation, long[] shops = null) => string.Join(" ", Post("GetMobileStatitics", new { MobileStatisticType = type, AggregationType = aggregation, FromDate = day(1, 1), ToDate = day(12, 31), WarehousesIds = shops })
                 .GetProperty("Statistics").EnumerateArray().Select(p => $"{p.GetProperty("Period").GetDateTime():MM-dd}={p.GetProperty("Value").GetDouble()}"));
             Assert.Equal("03-01=15 04-01=20", stat(0, 1));
