@@ -4,6 +4,7 @@ using System.Linq.Expressions;
 using Common.Model;
 using Common.Model.Filter;
 using DbManager.DbOperatons;
+using DbManager.DbOperatons.Model;
 using DbManager.Interfaces;
 using Microsoft.EntityFrameworkCore;
 
@@ -77,7 +78,16 @@ namespace DbManager
             return EntityStore.AddOrUpdate(model);
         }
 
-        public bool DeleteSuppliers(SupplierModel[] models) => EntityStore.Delete(models);
+        /// <summary>
+        /// A supplier of stored documents stays.
+        /// </summary>
+        public bool DeleteSuppliers(SupplierModel[] models)
+        {
+            var ids = (models ?? new SupplierModel[0]).Where(m => m != null).Select(m => (long?)m.ID).ToArray();
+            if (EntityStore.Count<Document>(q => q.Where(d => ids.Contains(d.SupplierId))) > 0)
+                throw new ArgumentException("Il fornitore ha dei documenti: non può essere eliminato.");
+            return EntityStore.Delete(models);
+        }
 
         private static IQueryable<SupplierModel> where(IQueryable<SupplierModel> query, SuppliersFilter filter)
         {

@@ -187,8 +187,12 @@ namespace Server.Tests
             DateTime day(int month, int d) => new DateTime(1950, month, d);
             Document receipt(DateTime date, double total, long? cash, long? item, DocumentType type = DocumentType.RECEIPT) => new Document { DocumentType = type, DocumentDate = date, Total = total, CashBarrierId = cash,
                 DocumentLines = { new DocumentLinesModel { ItemId = item, Description = "Art" + item, Quantity = total / 5, TotalLineVat = total } } };
-            Save(db => db.Add(shop));
-            Save(db => db.AddRange(receipt(day(3, 1), 10, shop.ID, 1), receipt(day(3, 20), 5, shop.ID, 1), receipt(day(4, 2), 20, null, null), receipt(day(4, 3), 9, null, 1, DocumentType.SUPPLIER_INVOICE)));
+            var supplier = new SupplierModel();
+            Save(db => db.AddRange(shop, supplier));
+            var invoice = receipt(day(4, 3), 9, null, 1, DocumentType.SUPPLIER_INVOICE);
+            invoice.SupplierId = supplier.ID;
+            Save(db => db.AddRange(receipt(day(3, 1), 10, shop.ID, 1), receipt(day(3, 20), 5, shop.ID, 1), receipt(day(4, 2), 20, null, null), invoice));
+            Assert.Contains("documenti", Post("DeleteSuppliers", new { SupplierModels = new[] { new { supplier.ID } } }).GetProperty("Error").GetString());
             string stat(int type, int aggregation, long[] shops = null) => string.Join(" ", Post("GetMobileStatitics", new { MobileStatisticType = type, AggregationType = aggregation, FromDate = day(1, 1), ToDate = day(12, 31), WarehousesIds = shops })
                 .GetProperty("Statistics").EnumerateArray().Select(p => $"{p.GetProperty("Period").GetDateTime():MM-dd}={p.GetProperty("Value").GetDouble()}"));
             Assert.Equal("03-01=15 04-01=20", stat(0, 1));
