@@ -1,11 +1,9 @@
 using Common.Helper;
 using Common.Service.ServiceModel.SellPromo.Response;
 using Common.Service.ServiceModel.SellPromo.Request;
-using Common.Service.Wcf;
 using DbManager;
 using DbManager.Interfaces;
 using System;
-using Common.Service.Functions;
 
 
 namespace Server.FenvoRia

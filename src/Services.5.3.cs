@@ -1,5 +1,4 @@
 using Common.Enum;
-using Common.Model.Filters;
 using Common.Service.ServiceModel.ItemLists.Request;
 using Common.Service.ServiceModel.ItemLists.Response;
 using DbManager;
