@@ -7,7 +7,6 @@ using Common.Service.ServiceModel.Restaurant.Response;
 using DbManager;
 using DbManager.Interfaces;
 using ServiceStack;
-using StandardHelper.MessageDictionary._SF_ServerServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;

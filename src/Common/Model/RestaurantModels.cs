@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using Common.Enum;
 
 namespace Common.Model
@@ -114,7 +115,15 @@ namespace Common.Model
         public long ID { get; set; }
         public long ItemId { get; set; }
         public double? Quantity { get; set; }
+        /// <summary>
+        /// The lines of open orders that ordered more of the item than was left. Computed when read.
+        /// </summary>
+        [NotMapped]
         public long[] OverLineIds { get; set; }
+        /// <summary>
+        /// The lines of open orders that already held the item when it was set sold out.
+        /// </summary>
+        public long[] LinesBefore { get; set; }
         public string CreatedBy { get; set; }
         public DateTime CreatedAt { get; set; }
     }
