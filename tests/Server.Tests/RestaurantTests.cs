@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text.Json;
@@ -45,10 +47,11 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void IngredientsPrintersHallsAndFormatsAreStoredListedAndDeleted()
+        public void IngredientsHallsPrintersAndFormatsAreStoredListedAndDeleted()
         {
             storeListAndDelete("RestaurantIngredient", (n, on) => new { Description = n, Price = 0.5, Enabled = on });
             storeListAndDelete("RestaurantHall", (n, on) => new { Hall = n, Enabled = on });
+            storeListAndDelete("RestaurantPrinter", (n, on) => new { Printer = n, Address = "127.0.0.1:9100", Enabled = on });
 
             var format = unique("Maxi");
             long saved = post("AddOrUpdateRestaurantFormatRequest", new { Format = new { Description = format, PriceVariation = 2.5 } }).GetProperty("RestaurantFormatModels")[0].GetProperty("ID").GetInt64();
@@ -148,6 +151,34 @@ namespace Server.Tests
             Assert.Equal((20.0, 4), (back.GetProperty("PosX").GetDouble(), back.GetProperty("Seats").GetInt32()));
             Assert.True(post("DeleteRestaurantTablesRequest", new { RestaurantTableModels = new[] { new { ID = t2 } } }).GetProperty("Deleted").GetBoolean());
             Assert.Equal(1, post("GetRestaurantTablesRequest", new { Filter = new { HallId = hall } }).GetProperty("RestaurantTableModels").GetArrayLength());
+        }
+
+        [Fact]
+        public void ARegisteredWaiterDeviceGetsTheMenuHallsAndTablesAsAGzipCatalogue()
+        {
+            string hw = unique("cam"), name = unique("Menu");
+            try
+            {
+                license(100000);
+                post("AddOrUpdateRestaurantWaiterDeviceRequest", new { RestaurantWaiterDeviceModel = new { HardwareId = hw, Enabled = true } });
+            }
+            finally
+            {
+                license(-1);
+            }
+            long category(long? main) => id(post("AddOrUpdateItemsCategoryRequest", new { ItemsCategoryModel = new { Description = name, CategoryType = "Menu", MainCategory = main } }), "ItemsCategoryModel");
+            long sub = category(category(null));
+            long item = id(post("AddOrUpdateItemRequest", new { ItemModel = new { ItemCode = name, Description = name, Active = true, MenuCategoryId = sub, Price = 7.5 } }), "ItemModel");
+            long hall = id(post("AddOrUpdateRestaurantHallRequest", new { RestaurantHallModel = new { Hall = name, Enabled = true } }), "RestaurantHallModel");
+            post("AddOrUpdateRestaurantTableRequest", new { RestaurantTableModel = new { HallId = hall, Table = name, Enabled = true } });
+
+            var reply = _client.Post("GetWaiterCatalogFileRequest", null, new Dictionary<string, string> { ["X-Nerp-Device-Type"] = "1", ["X-Nerp-Device-Id"] = hw });
+            using var json = new GZipStream(new MemoryStream(reply.Bytes), CompressionMode.Decompress);
+            var catalogue = JsonDocument.Parse(json).RootElement;
+            JsonElement[] all(string list) => catalogue.GetProperty(list).EnumerateArray().ToArray();
+            Assert.Contains(all("Categories"), c => c.GetProperty("SubCategories").EnumerateArray().Any(s => s.GetProperty("ID").GetInt64() == sub));
+            Assert.Equal(7.5m, all("Items").Single(i => i.GetProperty("ID").GetInt64() == item).GetProperty("Price").GetDecimal());
+            Assert.Equal(name, all("Tables").Single(t => t.GetProperty("HallId").GetInt64() == hall).GetProperty("Table").GetString());
         }
     }
 }
