@@ -1,3 +1,4 @@
+using Common.Service.ServiceModel.ItemsCategories;
 using Common.Service.ServiceModel.ItemsCategories.Request;
 using Common.Service.ServiceModel.ItemsCategories.Response;
 using DbManager;
