@@ -1,5 +1,4 @@
 using Common.Helper;
-using Common.Helper.Data;
 using Common.Service.ServiceModel.Avvisi;
 using DbManager;
 using DbManager.Interfaces;
@@ -11,14 +10,8 @@ using System.Data;
 using System.Linq;
 using System.Net.NetworkInformation;
 using Common.GlobalProperties;
-using Common.Helper.DbExtention;
 using Common.Helper.Extention;
 using Common.Model;
-using Common.Service.ServiceModel.Company;
-using Common.Service.ServiceModel.Company.Responses;
-using Common.Service.ServiceModel.Statistics;
-using Common.Service.ServiceModel.Statistics.Response;
-using DbManager.Attribute;
 using ServiceStack.Auth;
 
 namespace Server.FenvoRia

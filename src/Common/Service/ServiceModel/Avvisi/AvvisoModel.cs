@@ -10,7 +10,12 @@ namespace Common.Service.ServiceModel.Avvisi
         BackupDatabase,
         Aggiornamenti,
         FrasiRigatexti,
-        SaldoIaBasso
+        SaldoIaBasso,
+        LottiScaduti,
+        LottiCritici,
+        LottiImportanti,
+        PagamentiInScadenza,
+        PromoInScadenza
     }
 
     public enum LivelloAvviso
