@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Common.Model;
 using Common.Service.ServiceModel.Avvisi;
 using DbManager.DbOperatons;
 using DbManager.Interfaces;
@@ -25,7 +26,7 @@ namespace DbManager
             => EntityStore.List<StatoAvvisoUtente>(q => q.Where(w => w.UserId == userId)).ToDictionary(k => k.Tipo);
 
         /// <summary>
-        /// The cases read replace those read before: a new case makes the alert unread again.
+        /// The cases read now replace those read before.
         /// </summary>
         public bool AvvisiLetti(long userId, Dictionary<TipoAvviso, long[]> casi, DateTime adesso)
             => aggiorna(userId, casi.Keys, (s, t) => s.Letti = casi[t]);
@@ -53,7 +54,8 @@ namespace DbManager
 
         /// <summary>
         /// One alert for each type whose threshold is set and that has cases: lots (with quantity) expired in the last days,
-        /// expiring within the critical days and then within the important ones, unpaid payments due by the days set.
+        /// expiring within the critical days and then within the important ones; unpaid payments due by the days set (overdue
+        /// included); active promotions ending within the days set.
         /// </summary>
         public AvvisoModel[] CalcolaAvvisi(ImpostazioniAvvisiModel soglie, DateTime adesso)
         {
@@ -73,6 +75,15 @@ namespace DbManager
                 avvisi.Add(avviso(TipoAvviso.PagamentiInScadenza, LivelloAvviso.Importante, soglie.Pagamenti, pagamenti.FirstOrDefault()?.DueDate, oggi.AddDays(soglie.Pagamenti.Value),
                     pagamenti.Select(p => (p.ID, p.DueDate, (double?)p.Amount, $"{p.Description}: {p.Amount:0.00} euro, scadenza {p.DueDate:dd/MM/yyyy}"))));
             }
+            if (soglie.Promo.HasValue)
+            {
+                var fine = oggi.AddDays(soglie.Promo.Value + 1);
+                var promo = db.SellPromo.Where(w => w.Active && w.EndDate >= oggi && w.EndDate < fine).OrderBy(o => o.EndDate).ToArray();
+                var articoli = promo.SelectMany(p => p.Items ?? new List<SellPromoItemModel>()).Select(s => s.ItemId).Distinct().ToArray();
+                avvisi.Add(avviso(TipoAvviso.PromoInScadenza, LivelloAvviso.Informativo, soglie.Promo, oggi, oggi.AddDays(soglie.Promo.Value),
+                    promo.Select(p => (p.ID, p.EndDate.Value, (double?)null, $"{p.Description}: fine {p.EndDate:dd/MM/yyyy}")),
+                    db.Items.Where(w => articoli.Contains(w.ID)).Select(s => s.Description).ToArray(), promo.Select(s => s.Description).ToArray()));
+            }
             return avvisi.Where(w => w != null).ToArray();
         }
 
@@ -82,13 +93,11 @@ namespace DbManager
             var casi = db.ItemsLots.Where(w => w.ExpirationDate >= dal && w.ExpirationDate < fine)
                 .Join(db.Items, l => l.ItemId, i => i.ID, (l, i) => new { l.ID, l.Lot, l.Quantity, Data = l.ExpirationDate.Value, i.Description })
                 .AsEnumerable().Where(w => w.Quantity > 0).OrderBy(o => o.Data).ToArray();
-            var a = avviso(tipo, livello, giorni, dal, al, casi.Select(c => (c.ID, c.Data, (double?)null, $"{c.Description}, lotto {c.Lot}: scadenza {c.Data:dd/MM/yyyy}")));
-            if (a != null)
-                a.Articoli = casi.Select(s => s.Description).Distinct().ToArray();
-            return a;
+            return avviso(tipo, livello, giorni, dal, al, casi.Select(c => (c.ID, c.Data, (double?)null, $"{c.Description}, lotto {c.Lot}: scadenza {c.Data:dd/MM/yyyy}")),
+                casi.Select(s => s.Description).Distinct().ToArray());
         }
 
-        private static AvvisoModel avviso(TipoAvviso tipo, LivelloAvviso livello, int? giorni, DateTime? dal, DateTime al, IEnumerable<(long id, DateTime data, double? importo, string testo)> casi)
+        private static AvvisoModel avviso(TipoAvviso tipo, LivelloAvviso livello, int? giorni, DateTime? dal, DateTime al, IEnumerable<(long id, DateTime data, double? importo, string testo)> casi, string[] articoli = null, string[] promozioni = null)
         {
             var elenco = casi.ToArray();
             if (elenco.Length == 0)
@@ -104,6 +113,8 @@ namespace DbManager
                 Esempio = elenco[0].testo,
                 ElencoDal = dal,
                 ElencoAl = al,
+                Articoli = articoli,
+                Promozioni = promozioni,
                 Casi = elenco.Select(s => s.id).ToArray()
             };
         }

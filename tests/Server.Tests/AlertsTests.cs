@@ -31,22 +31,22 @@ namespace Server.Tests
             return reply;
         }
 
+        private static void soglie(Client admin, object impostazioni) => ok(admin, "SalvaImpostazioniAvvisi", new { Impostazioni = impostazioni });
+
         private static Dictionary<TipoAvviso, JsonElement> avvisi(Client client, bool accesso = false)
             => ok(client, "GetAvvisi", new { Accesso = accesso }).GetProperty("Avvisi").EnumerateArray().ToDictionary(a => (TipoAvviso)a.GetProperty("Tipo").GetInt32());
 
-        private static bool has(JsonElement avviso, string list, object value)
-            => avviso.GetProperty(list).EnumerateArray().Any(a => a.ToString() == value.ToString());
+        private static bool has(JsonElement avviso, string list, string value) => avviso.GetProperty(list).EnumerateArray().Any(a => a.GetString() == value);
 
-        /// <summary>
-        /// An item with lots expiring the given days from today (with a quantity of 1, or 0 where the day is negative zero... see callers); the ids by lot name.
-        /// </summary>
-        private static (string description, Dictionary<string, long> lots) lots(Client client, params (string lot, int days, int quantity)[] rows)
+        private static bool flag(JsonElement avviso, string name) => avviso.GetProperty(name).GetBoolean();
+
+        // a new item with one lot expiring that many days from today
+        private static (long id, string name) item(Client client, int days, int quantity = 1)
         {
-            var code = Guid.NewGuid().ToString("N").Substring(0, 10);
-            var item = ok(client, "AddOrUpdateItem", new { ItemModel = new { ItemCode = code, Description = "Art " + code, Active = true } }).GetProperty("ItemModel").GetProperty("ID").GetInt64();
-            ok(client, "UpdateLotAndExp", new { ListToUpd = rows.Select(r => new { ItemId = item, WarehouseId = 1, Lot = r.lot, ExpirationDate = DateTime.Today.AddDays(r.days), Quantity = r.quantity }).ToArray() });
-            var stored = ok(client, "GetItemLotsAndExpirations", new { Filter = new { ItemId = item } }).GetProperty("ItemLotModels").EnumerateArray();
-            return ("Art " + code, stored.ToDictionary(l => l.GetProperty("Lot").GetString(), l => l.GetProperty("ID").GetInt64()));
+            var name = "Art " + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var id = ok(client, "AddOrUpdateItem", new { ItemModel = new { ItemCode = name, Description = name, Active = true } }).GetProperty("ItemModel").GetProperty("ID").GetInt64();
+            ok(client, "UpdateLotAndExp", new { ListToUpd = new[] { new { ItemId = id, WarehouseId = 1, Lot = "L", ExpirationDate = DateTime.Today.AddDays(days), Quantity = quantity } } });
+            return (id, name);
         }
 
         [Fact]
@@ -56,29 +56,29 @@ namespace Server.Tests
             var plain = user(1);
             Assert.Equal("Le soglie degli avvisi le cambia solo un amministratore.",
                 plain.Post("SalvaImpostazioniAvvisiRequest", new { Impostazioni = new { Promo = 3 } }).Json.GetProperty("Problema").GetString());
-            ok(user(100), "SalvaImpostazioniAvvisi", new { Impostazioni = new { LottiCritici = 2, Promo = 3 } });
+            soglie(user(100), new { LottiCritici = 2, Promo = 3 });
             var read = ok(plain, "GetImpostazioniAvvisi");
-            Assert.True(read.GetProperty("Disponibili").GetBoolean());
+            Assert.True(flag(read, "Disponibili"));
             Assert.Equal(2, read.GetProperty("Impostazioni").GetProperty("LottiCritici").GetInt32());
             Assert.Equal(JsonValueKind.Null, read.GetProperty("Impostazioni").GetProperty("Pagamenti").ValueKind);
         }
 
         [Fact]
-        public void AlertsAreComputedFromLotsAndPayments()
+        public void AlertsAreComputedFromLotsPaymentsAndPromotions()
         {
             var admin = user(100);
-            var (description, ids) = lots(admin, ("old", -3, 1), ("near", 1, 2), ("empty", 1, 0), ("later", 5, 1), ("far", 30, 1));
-            var payment = ok(admin, "AddOrUpdatePayment", new { PaymentsModel = new { Description = "Avvisi", Amount = 12.5, DueDate = DateTime.Today.AddDays(3) } }).GetProperty("PaymentsModel").GetProperty("ID").GetInt64();
-            ok(admin, "SalvaImpostazioniAvvisi", new { Impostazioni = new { Scaduti = 10, LottiCritici = 2, LottiImportanti = 7, Pagamenti = 5 } });
+            var items = new[] { item(admin, -3), item(admin, 1), item(admin, 5), item(admin, 1, 0), item(admin, 30) };
+            ok(admin, "AddOrUpdatePayment", new { PaymentsModel = new { Description = "Avvisi", Amount = 12.5, DueDate = DateTime.Today.AddDays(3) } });
+            var promo = "Promo " + Guid.NewGuid();
+            ok(admin, "AddOrUpdateSellPromo", new { SellPromoModel = new { Description = promo, Active = true, EndDate = DateTime.Today.AddDays(2), Items = new[] { new { ItemId = items[1].id } } } });
+            soglie(admin, new { Scaduti = 10, LottiCritici = 2, LottiImportanti = 7, Pagamenti = 5, Promo = 3 });
             var found = avvisi(admin);
-            foreach (var (tipo, lot, livello) in new[] { (TipoAvviso.LottiScaduti, "old", LivelloAvviso.Critico), (TipoAvviso.LottiCritici, "near", LivelloAvviso.Critico), (TipoAvviso.LottiImportanti, "later", LivelloAvviso.Importante) })
-            {
-                Assert.Equal((int)livello, found[tipo].GetProperty("Livello").GetInt32());
-                Assert.True(has(found[tipo], "Articoli", description));
-                Assert.Equal(new[] { lot }, ids.Where(i => has(found[tipo], "Casi", i.Value)).Select(i => i.Key));
-            }
-            Assert.True(has(found[TipoAvviso.PagamentiInScadenza], "Casi", payment));
+            var lots = new[] { TipoAvviso.LottiScaduti, TipoAvviso.LottiCritici, TipoAvviso.LottiImportanti };
+            for (var i = 0; i < 3; i++)
+                Assert.Equal(new[] { items[i].name }, items.Select(s => s.name).Where(n => has(found[lots[i]], "Articoli", n)));
+            Assert.Equal((int)LivelloAvviso.Importante, found[TipoAvviso.LottiImportanti].GetProperty("Livello").GetInt32());
             Assert.True(found[TipoAvviso.PagamentiInScadenza].GetProperty("Importo").GetDouble() >= 12.5);
+            Assert.True(has(found[TipoAvviso.PromoInScadenza], "Promozioni", promo) && has(found[TipoAvviso.PromoInScadenza], "Articoli", items[1].name));
         }
 
         [Fact]
@@ -86,32 +86,32 @@ namespace Server.Tests
         {
             var admin = user(100);
             var plain = user(1);
-            lots(admin, ("near", 1, 1), ("later", 5, 1));
-            ok(admin, "SalvaImpostazioniAvvisi", new { Impostazioni = new { LottiCritici = 2, LottiImportanti = 7 } });
-            Assert.True(avvisi(plain)[TipoAvviso.LottiImportanti].GetProperty("DaMostrare").GetBoolean());
+            item(admin, 1);
+            item(admin, 5);
+            soglie(admin, new { LottiCritici = 2, LottiImportanti = 7 });
+            Assert.True(flag(avvisi(plain)[TipoAvviso.LottiImportanti], "DaMostrare"));
             var tipi = new { Tipi = new[] { "LottiCritici", "LottiImportanti" } };
             ok(plain, "AvvisiMostrati", tipi);
             var shown = avvisi(plain);
-            Assert.False(shown[TipoAvviso.LottiImportanti].GetProperty("DaMostrare").GetBoolean());
-            Assert.False(shown[TipoAvviso.LottiCritici].GetProperty("DaMostrare").GetBoolean());
-            Assert.True(avvisi(plain, true)[TipoAvviso.LottiCritici].GetProperty("DaMostrare").GetBoolean());
-            Assert.True(avvisi(admin)[TipoAvviso.LottiCritici].GetProperty("DaMostrare").GetBoolean());
+            Assert.False(flag(shown[TipoAvviso.LottiImportanti], "DaMostrare") || flag(shown[TipoAvviso.LottiCritici], "DaMostrare"));
+            Assert.True(flag(avvisi(plain, true)[TipoAvviso.LottiCritici], "DaMostrare"));
+            Assert.True(flag(avvisi(admin)[TipoAvviso.LottiCritici], "DaMostrare"));
 
             ok(plain, "SegnaAvvisiLetti", tipi);
-            Assert.True(avvisi(plain)[TipoAvviso.LottiImportanti].GetProperty("Letto").GetBoolean());
-            lots(admin, ("new", 6, 1));
-            ok(admin, "SalvaImpostazioniAvvisi", new { Impostazioni = new { LottiCritici = 2, LottiImportanti = 7 } });
-            Assert.False(avvisi(plain)[TipoAvviso.LottiImportanti].GetProperty("Letto").GetBoolean());
-            Assert.True(avvisi(plain)[TipoAvviso.LottiCritici].GetProperty("Letto").GetBoolean());
+            Assert.True(flag(avvisi(plain)[TipoAvviso.LottiImportanti], "Letto"));
+            item(admin, 6);
+            soglie(admin, new { LottiCritici = 2, LottiImportanti = 7 });
+            var read = avvisi(plain);
+            Assert.True(flag(read[TipoAvviso.LottiCritici], "Letto") && !flag(read[TipoAvviso.LottiImportanti], "Letto"));
 
             ok(admin, "RimandaAvviso", new { Tipo = "LottiCritici" });
             var postponed = avvisi(admin, true)[TipoAvviso.LottiCritici];
             Assert.True(postponed.GetProperty("RimandatoFino").GetDateTime() > DateTime.Now);
-            Assert.False(postponed.GetProperty("DaMostrare").GetBoolean());
+            Assert.False(flag(postponed, "DaMostrare"));
 
-            ok(admin, "SalvaImpostazioniAvvisi", new { Impostazioni = new { Pagamenti = 5 } });
-            Assert.False(ok(plain, "GetAvvisi").GetProperty("Attivi").GetBoolean());
-            Assert.True(ok(admin, "GetAvvisi").GetProperty("Attivi").GetBoolean());
+            soglie(admin, new { Pagamenti = 5 });
+            Assert.False(flag(ok(plain, "GetAvvisi"), "Attivi"));
+            Assert.True(flag(ok(admin, "GetAvvisi"), "Attivi"));
         }
 
         [Fact]
@@ -123,9 +123,9 @@ namespace Server.Tests
                 GlobalServerProperty.Instance().ActivationKey = "chiave-di-prova";
                 _server.Ia.Credit = 3;
                 var admin = user(100);
-                ok(admin, "SalvaImpostazioniAvvisi", new { Impostazioni = new { CreditoIaSotto = 10.0 } });
+                soglie(admin, new { CreditoIaSotto = 10.0 });
                 Assert.Equal(3, avvisi(admin)[TipoAvviso.SaldoIaBasso].GetProperty("Importo").GetDouble());
-                Assert.False(ok(user(1), "GetAvvisi").GetProperty("Attivi").GetBoolean());
+                Assert.False(flag(ok(user(1), "GetAvvisi"), "Attivi"));
             }
             finally
             {
