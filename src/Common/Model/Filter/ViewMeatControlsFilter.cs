@@ -2,6 +2,9 @@ using System;
 
 namespace Common.Model.Filter
 {
+    /// <summary>
+    /// DateFrom and DateTo select by expiry date.
+    /// </summary>
     public class ViewMeatControlsFilter : FilterBase
     {
         public long? ItemId { get; set; }
