@@ -3,12 +3,11 @@ using System;
 namespace Common.Model
 {
     /// <summary>
-    /// Read-only row of the meat controls view: a received lot of a meat item.
+    /// Read-only row of the meat controls view: a stored lot of an item, with the item's first supplier.
     /// </summary>
     public class ViewMeatControlModel
     {
         public long ID { get; set; }
-        public DateTime Date { get; set; }
         public long ItemId { get; set; }
         public string ItemCode { get; set; }
         public string ItemDescription { get; set; }
