@@ -245,7 +245,7 @@ namespace DbManager
                     ?? (t == "" ? null : q.Db.Items.Where(w => !w.Deleted && w.Description.ToLower().Contains(t)).OrderBy(w => w.ItemCode).FirstOrDefault());
                 if (i == null)
                     return errore(id == null && t == "" ? "Indicare l'articolo (id o testo)." : "Articolo non trovato.");
-                var f = fornitori(q);
+                var (f, m) = (fornitori(q), q.Db.Warehouses.Select(w => new { w.ID, w.Description }).ToDictionary(w => w.ID, w => w.Description));
                 var righe = new List<object[]>
                 {
                     new object[] { "ID", i.ID }, new object[] { "Codice", i.ItemCode }, new object[] { "Descrizione", i.Description }, new object[] { "Marca", i.Brand },
@@ -253,8 +253,8 @@ namespace DbManager
                     new object[] { "Prezzo", i.Price }, new object[] { "Attivo", i.Active },
                     new object[] { "Barcode", string.Join(", ", q.Db.Barcodes.Where(b => b.ItemId == i.ID).Select(b => b.Barcode)) }
                 };
-                righe.AddRange(q.Db.ItemsStock.Where(s => s.ItemId == i.ID).ToArray().Select(s => new object[] { "Giacenza magazzino " + s.WarehouseId, s.Quantity }));
-                righe.AddRange(q.Db.ItemsCost.Where(s => s.ItemId == i.ID).ToArray().Select(s => new object[] { "Costo magazzino " + s.WarehouseId, "ultimo " + cella(s.LastCost) + ", medio " + cella(s.AvgCost) }));
+                righe.AddRange(q.Db.ItemsStock.Where(s => s.ItemId == i.ID).ToArray().Select(s => new object[] { "Giacenza " + m.GetValueOrDefault(s.WarehouseId, "magazzino " + s.WarehouseId), s.Quantity }));
+                righe.AddRange(q.Db.ItemsCost.Where(s => s.ItemId == i.ID).ToArray().Select(s => new object[] { "Costo " + m.GetValueOrDefault(s.WarehouseId, "magazzino " + s.WarehouseId), "ultimo " + cella(s.LastCost) + ", medio " + cella(s.AvgCost) }));
                 righe.AddRange(q.Db.SupplierReferences.Where(r => r.ItemId == i.ID).ToArray().Select(r => new object[] { "Fornitore " + f.GetValueOrDefault(r.SupplierId), r.Reference }));
                 return tabella(q, "Articolo " + i.ItemCode + " " + i.Description, new[] { "Campo", "Valore" }, righe);
             },
@@ -285,7 +285,7 @@ namespace DbManager
         {
             DateTime d => d.ToString("yyyy-MM-dd"),
             double x => Math.Round(x, 2).ToString(CultureInfo.InvariantCulture),
-            decimal x => Math.Round(x, 2).ToString(CultureInfo.InvariantCulture),
+            decimal x => cella((double)x),
             bool b => b ? "si" : "no",
             _ => Convert.ToString(v, CultureInfo.InvariantCulture) ?? ""
         };
