@@ -67,6 +67,10 @@ namespace DbManager
                 .GroupBy(s => s.ItemId).ToDictionary(g => g.Key, g => (double)g.Sum(s => s.Quantity));
             var cost = db.ItemsCost.Where(c => c.WarehouseId == warehouseId && ids.Contains(c.ItemId)).ToArray()
                 .GroupBy(c => c.ItemId).ToDictionary(g => g.Key, g => (double)(g.First().LastCost > 0 ? g.First().LastCost : g.First().AvgCost));
+            // With LoadPromo the items of a promotion running today are ordered too: at least one each.
+            var today = DateTime.Today;
+            var promo = loadPromo ? db.SellPromo.Where(p => p.Active && (p.StartDate == null || p.StartDate <= today) && (p.EndDate == null || p.EndDate >= today)).ToArray()
+                .SelectMany(p => p.Items ?? new List<SellPromoItemModel>()).Select(i => i.ItemId).ToHashSet() : new HashSet<long>();
             return new OrderModel
             {
                 Date = DateTime.Today,
@@ -79,7 +83,7 @@ namespace DbManager
                     ItemCode = i.ItemCode,
                     Description = i.Description,
                     Price = cost.GetValueOrDefault(i.ID),
-                    Quantity = loadMrp ? Math.Max(0, -stock.GetValueOrDefault(i.ID)) : 0
+                    Quantity = Math.Max(promo.Contains(i.ID) ? 1 : 0, loadMrp ? Math.Max(0, -stock.GetValueOrDefault(i.ID)) : 0)
                 }).ToList()
             };
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using Common.Model;
@@ -103,6 +104,15 @@ namespace Server.Tests
                 .Select(l => (l.GetProperty("ItemCode").GetString(), l.GetProperty("Quantity").GetDouble(), l.GetProperty("Price").GetDouble()));
             Assert.Equal(new[] { (code + "A", 3.0, 2.0), (code + "B", 0.0, 0.0) }, lines);
             Assert.Equal(3, ok("GetPreOrderRequest", new { SupplierId = supplier, WarehouseId = wh }).GetProperty("OrderModel").GetProperty("Lines").GetArrayLength());
+            using (var db = new DatabaseEntities(false))
+            {
+                var b = db.Items.Single(i => i.ItemCode == code + "B").ID;
+                db.SellPromo.Add(new SellPromoModel { Active = true, EndDate = DateTime.Today, Items = new List<SellPromoItemModel> { new SellPromoItemModel { ItemId = b } } });
+                db.SaveChanges();
+            }
+            var promo = ok("GetPreOrderRequest", new { SupplierId = supplier, WarehouseId = wh, LoadPromo = true, DepartmentId = dept })
+                .GetProperty("OrderModel").GetProperty("Lines").EnumerateArray().Select(l => l.GetProperty("Quantity").GetDouble());
+            Assert.Equal(new[] { 0.0, 1.0 }, promo);
         }
     }
 }
