@@ -125,9 +125,13 @@ namespace Server.Tests
                 await worker.WaitForConnectionAsync();
                 return await new StreamReader(worker).ReadLineAsync();
             });
-            var saved = _client.Post("AddOrUpdateServerConfigRequest", new { ServerConfig = new { DailyClosingPath = "/tmp/closing.sh" } });
+            var group = _client.Post("AddOrUpdatePriceGroupsRequest", new { PriceGroupsModel = new { Description = "Listino base" } }).Json.GetProperty("PriceGroupsModel").GetProperty("ID").GetInt64();
+            var warehouse = _client.Post("AddOrUpdateWarehouseRequest", new { Warehouse = new { Code = "W" + Guid.NewGuid().ToString("N"), Description = "Centrale" } }).Json.GetProperty("Warehouse").GetProperty("ID").GetInt64();
+            var saved = _client.Post("AddOrUpdateServerConfigRequest", new { ServerConfig = new { DailyClosingPath = "/tmp/closing.sh", DefaultPriceGroupId = group, DefaultWarehouseId = warehouse } });
             Assert.True(saved.Json.GetProperty("Result").GetBoolean(), saved.Text);
             Assert.Equal("/tmp/closing.sh", _client.Post("GetServerConfigRequest").Json.GetProperty("ServerConfigModel").GetProperty("DailyClosingPath").GetString());
+            Assert.Equal(group, _client.Post("GetDefaultPriceGroupRequest").Json.GetProperty("PriceGroupsModel").GetProperty("ID").GetInt64());
+            Assert.Equal(warehouse, _client.Post("GetDefaultWarehouseRequest").Json.GetProperty("WarehouseModel").GetProperty("ID").GetInt64());
             Assert.True(received.Wait(5000));
             Assert.Contains("/tmp/closing.sh", received.Result);
         }
