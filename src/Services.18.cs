@@ -105,7 +105,7 @@ namespace Server.FenvoRia
                 // read.
                 if (lines.Length == 0) return response;
 
-                var roots = dbCategories.GetItemsCategories(new ItemsCategoriesFilter(Common.Enum.CategoryType.ItemCategory) { All = true }) ?? Array.Empty<ItemsCategoryModel>();
+                var roots = dbCategories.GetItemsCategories(new ItemsCategoriesFilter(Common.Enum.CategoryType.Menu) { All = true }) ?? Array.Empty<ItemsCategoryModel>();
                 var categories = flattenCategories(roots);
                 // ToDictionary throws on a duplicate printer ID, which fails the whole request
                 // through the outer catch.
@@ -211,7 +211,7 @@ namespace Server.FenvoRia
                     .ToArray();
                 if (lines.Length == 0) return response;
 
-                var roots = dbCategories.GetItemsCategories(new ItemsCategoriesFilter(Common.Enum.CategoryType.ItemCategory) { All = true }) ?? Array.Empty<ItemsCategoryModel>();
+                var roots = dbCategories.GetItemsCategories(new ItemsCategoriesFilter(Common.Enum.CategoryType.Menu) { All = true }) ?? Array.Empty<ItemsCategoryModel>();
                 var categories = flattenCategories(roots);
                 var printers = (db.GetRestaurantPrinters(new RestaurantPrintersFilter() { Enabled = true }) ?? Array.Empty<RestaurantPrinterModel>())
                     .ToDictionary(p => p.ID);
@@ -300,7 +300,7 @@ namespace Server.FenvoRia
                     return response;
                 }
 
-                var roots = dbCategories.GetItemsCategories(new ItemsCategoriesFilter(Common.Enum.CategoryType.ItemCategory) { All = true }) ?? Array.Empty<ItemsCategoryModel>();
+                var roots = dbCategories.GetItemsCategories(new ItemsCategoriesFilter(Common.Enum.CategoryType.Menu) { All = true }) ?? Array.Empty<ItemsCategoryModel>();
                 var categories = flattenCategories(roots);
                 var printers = (db.GetRestaurantPrinters(new RestaurantPrintersFilter() { Enabled = true }) ?? Array.Empty<RestaurantPrinterModel>())
                     .ToDictionary(p => p.ID);

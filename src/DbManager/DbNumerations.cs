@@ -67,7 +67,8 @@ namespace DbManager
         private static bool busy(DatabaseEntities db, NumerationsModel numeration)
         {
             var code = numeration.GetNumerationCode();
-            return numeration.NumerationType == NumerationType.Order && db.Orders.Any(w => w.Code == code);
+            return numeration.NumerationType == NumerationType.Order ? db.Orders.Any(w => w.Code == code)
+                : numeration.NumerationType == NumerationType.RESTAURANT_ORDER && db.Documents.Any(w => w.DocumentType == DocumentType.RECEIPT && w.DocumentCode == code);
         }
 
         private static IQueryable<NumerationsModel> series(IQueryable<NumerationsModel> query, string prefix, string suffix)

@@ -199,3 +199,24 @@ public class CloseRestaurantOrderRequest : IReturn<CloseRestaurantOrderResponse>
 }
 
 public class GetRestaurantOrderPaymentsRequest : IReturn<GetRestaurantOrderPaymentsResponse> { public RestaurantOrderPaymentsFilter Filter { get; set; } }
+
+public class SendRestaurantOrderToKitchenRequest : IReturn<SendRestaurantOrderToKitchenResponse>
+{
+    public long OrderId { get; set; }
+    public string CreatedBy { get; set; }
+}
+
+public class PrintRestaurantOrderRectificationRequest : IReturn<PrintRestaurantOrderRectificationResponse>
+{
+    public long OrderId { get; set; }
+    public long[] RowIds { get; set; }
+    public KitchenRectificationType RectificationType { get; set; }
+    public string CreatedBy { get; set; }
+}
+
+public class ReprintRestaurantOrderRequest : IReturn<ReprintRestaurantOrderResponse>
+{
+    public long OrderId { get; set; }
+    public long[] RowIds { get; set; }
+    public string CreatedBy { get; set; }
+}

@@ -500,3 +500,30 @@ public class GetRestaurantOrderPaymentsResponse : ResponseBase
     public GetRestaurantOrderPaymentsResponse(Exception ex) : base(ex) { }
     public GetRestaurantOrderPaymentsResponse(RestaurantOrderPaymentModel[] value) { RestaurantOrderPaymentModels = value; }
 }
+
+public class SendRestaurantOrderToKitchenResponse : ResponseBase
+{
+    public long[] SentRowIds { get; set; }
+    public long[] PendingRowIds { get; set; }
+    public string[] PrintedOn { get; set; }
+    public string[] Errors { get; set; }
+    public SendRestaurantOrderToKitchenResponse() { }
+    public SendRestaurantOrderToKitchenResponse(Exception ex, int errorCode) : base(ex, errorCode) { }
+}
+
+public class PrintRestaurantOrderRectificationResponse : ResponseBase
+{
+    public string[] PrintedOn { get; set; }
+    public string[] Errors { get; set; }
+    public PrintRestaurantOrderRectificationResponse() { }
+    public PrintRestaurantOrderRectificationResponse(Exception ex, int errorCode) : base(ex, errorCode) { }
+}
+
+public class ReprintRestaurantOrderResponse : ResponseBase
+{
+    public string[] PrintedOn { get; set; }
+    public string[] Errors { get; set; }
+    public int ReprintedRows { get; set; }
+    public ReprintRestaurantOrderResponse() { }
+    public ReprintRestaurantOrderResponse(Exception ex, int errorCode) : base(ex, errorCode) { }
+}
