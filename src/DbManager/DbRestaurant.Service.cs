@@ -61,10 +61,10 @@ public partial class DbRestaurant
     }
 
     /// <summary>
-    /// A line sent to the kitchen waits there as NonInviato until the kitchen starts it.
+    /// A line sent to the kitchen waits there as Inviato until the kitchen starts it.
     /// </summary>
     public void MarkDocumentLinesSent(long[] rowIds, DateTime sentAt)
-        => update(rowIds, s => s.SetProperty(l => l.KitchenStatus, RestaurantOrderRowStatus.NonInviato).SetProperty(l => l.SentAt, sentAt));
+        => update(rowIds, s => s.SetProperty(l => l.KitchenStatus, RestaurantOrderRowStatus.Inviato).SetProperty(l => l.SentAt, sentAt));
 
     private static void update(long[] rowIds, Action<UpdateSettersBuilder<DocumentLinesModel>> set)
     {

@@ -21,10 +21,11 @@ namespace Common.Enum
     public enum RestaurantOrderRowStatus
     {
         NonInviato = 0,
-        InPreparation = 1,
-        Ready = 2,
-        Served = 3,
-        Cancelled = 4
+        Inviato = 1,
+        InPreparation = 2,
+        Ready = 3,
+        Served = 4,
+        Cancelled = 5
     }
 
     public enum RestaurantIngredientAction
