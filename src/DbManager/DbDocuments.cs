@@ -19,7 +19,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace DbManager
 {
-    public partial class DbDocuments : IDbDocuments
+    public class DbDocuments : IDbDocuments
     {
         private static readonly PropertyInfo[] _columns = typeof(DocumentsModel).GetProperties()
             .Where(p => p.CanWrite && p.Name != nameof(DocumentsModel.DocLinesModel)).ToArray();

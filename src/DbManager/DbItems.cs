@@ -14,7 +14,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace DbManager
 {
-    public partial class DbItems : IDbItems
+    public class DbItems : IDbItems
     {
         public ItemModel[] GetItems(ItemsFilter filter) => shape(EntityStore.List<ItemModel>(q => where(q, filter), filter), filter);
 

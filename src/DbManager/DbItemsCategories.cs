@@ -7,7 +7,7 @@ using DbManager.Interfaces;
 
 namespace DbManager
 {
-    public partial class DbItemsCategories : IDbItemsCategories
+    public class DbItemsCategories : IDbItemsCategories
     {
         // The tree of the matching categories: those whose parent is not among them, each with its SubCategories.
         public ItemsCategoryModel[] GetItemsCategories(ItemsCategoriesFilter filter)

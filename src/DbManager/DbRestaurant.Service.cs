@@ -11,7 +11,7 @@ using Microsoft.EntityFrameworkCore.Query;
 namespace DbManager;
 
 /// <summary>
-/// The service of the restaurant (payments, closing, kitchen status): issue 11.
+/// The service of the restaurant: order payments, closing and the kitchen status of the lines.
 /// </summary>
 public partial class DbRestaurant
 {

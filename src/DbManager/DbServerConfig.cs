@@ -5,7 +5,7 @@ using DbManager.Interfaces;
 
 namespace DbManager
 {
-    public partial class DbServerConfig : IDbServerConfig
+    public class DbServerConfig : IDbServerConfig
     {
         /// <summary>
         /// The one stored configuration, or a new empty one before the first save.
@@ -33,6 +33,12 @@ namespace DbManager
         {
             var id = GetServerConfig().DefaultWarehouseId;
             return id.HasValue ? EntityStore.Get<WarehouseModel>(id.Value) : null;
+        }
+
+        public AccountingAccountsModel GetMainAccount()
+        {
+            var id = GetServerConfig().MainAccountingAccountId;
+            return id.HasValue ? EntityStore.Get<AccountingAccountsModel>(id.Value) : null;
         }
     }
 }

@@ -1,6 +1,6 @@
 namespace Common.Model
 {
-    public partial class BalanceModel
+    public class BalanceModel
     {
         public long ID { get; set; }
         public string Description { get; set; }
@@ -20,7 +20,7 @@ namespace Common.Model
     /// <summary>
     /// A PLU of a scale's list for a price group: the number the scale keys in for an item.
     /// </summary>
-    public partial class PluModel
+    public class PluModel
     {
         public long ID { get; set; }
         public long BalanceID { get; set; }

@@ -1,6 +1,6 @@
 namespace Common.Model
 {
-    public partial class BarcodeModel
+    public class BarcodeModel
     {
         public long ID { get; set; }
         public long ItemId { get; set; }

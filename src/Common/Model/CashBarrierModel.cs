@@ -3,7 +3,7 @@ using Common.Enum;
 
 namespace Common.Model
 {
-    public partial class CashBarrierModel
+    public class CashBarrierModel
     {
         public long ID { get; set; }
         public string Description { get; set; }
@@ -17,6 +17,10 @@ namespace Common.Model
         /// A DbManager.DbOperatons.CashBarrierState value.
         /// </summary>
         public int State { get; set; }
+        /// <summary>
+        /// The warehouse (shop) the register sells from: the mobile statistics select sales by it.
+        /// </summary>
+        public long? WarehouseId { get; set; }
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace Common.Model
 {
-    public partial class CustomerModel
+    public class CustomerModel
     {
         public long ID { get; set; }
         public string Code { get; set; }

@@ -5,7 +5,7 @@ using Common.Enum;
 
 namespace Common.Model
 {
-    public partial class DocumentsModel
+    public class DocumentsModel
     {
         public long ID { get; set; }
         public DocumentType DocumentType { get; set; }
@@ -38,7 +38,7 @@ namespace Common.Model
         }
     }
 
-    public partial class DocumentLinesModel
+    public class DocumentLinesModel
     {
         public long ID { get; set; }
         public long DocumentId { get; set; }

@@ -6,7 +6,7 @@ namespace Common.Model
     /// <summary>
     /// A list of items with their prices for a price group (none: the base price).
     /// </summary>
-    public partial class ItemListModel
+    public class ItemListModel
     {
         public long ID { get; set; }
         public string Code { get; set; }

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Common.Model
 {
-    public partial class ItemModel
+    public class ItemModel
     {
         public long ID { get; set; }
         public string ItemCode { get; set; }
@@ -25,6 +25,7 @@ namespace Common.Model
         // Stored as rows of the Barcodes set.
         [NotMapped]
         public string[] Barcodes { get; set; }
+        public long? DepartmentId { get; set; }
     }
 
     public class ItemPriceModel

@@ -3,7 +3,7 @@ using Common.Enum;
 
 namespace Common.Model
 {
-    public partial class ItemsCategoryModel
+    public class ItemsCategoryModel
     {
         public long ID { get; set; }
         public string Description { get; set; }

@@ -2,7 +2,7 @@ using Common.Enum;
 
 namespace Common.Model
 {
-    public partial class NumerationsModel
+    public class NumerationsModel
     {
         public long ID { get; set; }
         public NumerationType NumerationType { get; set; }

@@ -6,7 +6,7 @@ namespace Common.Model
     /// <summary>
     /// A purchase order to a supplier, for a warehouse; its lines are stored with it.
     /// </summary>
-    public partial class OrderModel
+    public class OrderModel
     {
         public long ID { get; set; }
         public string Code { get; set; }

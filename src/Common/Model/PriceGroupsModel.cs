@@ -1,6 +1,6 @@
 namespace Common.Model
 {
-    public partial class PriceGroupsModel
+    public class PriceGroupsModel
     {
         public long ID { get; set; }
         public string Description { get; set; }

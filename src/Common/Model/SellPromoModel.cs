@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Common.Model
 {
-    public partial class SellPromoModel
+    public class SellPromoModel
     {
         public long ID { get; set; }
         public string Description { get; set; }

@@ -1,6 +1,6 @@
 namespace Common.Model
 {
-    public partial class SupplierModel
+    public class SupplierModel
     {
         public long ID { get; set; }
         public string Code { get; set; }

@@ -8,7 +8,7 @@ using Common.Service.ServiceModel.Documents;
 
 namespace DbManager.Interfaces
 {
-    public partial interface IDbDocuments
+    public interface IDbDocuments
     {
         DocumentsModel[] GetDocuments(DocumentsFilter filter);
         DocumentsModel GetDocument(long id, bool withLines = true);

@@ -5,7 +5,7 @@ using Common.Service.ServiceModel.Items;
 
 namespace DbManager.Interfaces
 {
-    public partial interface IDbItems
+    public interface IDbItems
     {
         ItemModel[] GetItems(ItemsFilter filter);
         ItemModel GetItem(long id, ItemsFilter filter);
@@ -52,7 +52,7 @@ namespace DbManager.Interfaces
         bool DeleteItemVariants(ItemVariantModel[] models);
     }
 
-    public partial interface IDbItemsCategories
+    public interface IDbItemsCategories
     {
         ItemsCategoryModel[] GetItemsCategories(ItemsCategoriesFilter filter);
         int GetCount(ItemsCategoriesFilter filter);

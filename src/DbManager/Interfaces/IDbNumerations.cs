@@ -4,7 +4,7 @@ using Common.Model.Filter;
 
 namespace DbManager.Interfaces
 {
-    public partial interface IDbNumerations
+    public interface IDbNumerations
     {
         NumerationsModel TakeValue(NumerationType numerationType, bool checkIfBusy);
         NumerationsModel TakeValue(NumerationType numerationType, string prefix, string suffix, bool checkIfBusy);

@@ -5,7 +5,7 @@ using Common.Service.ServiceModel.ItemLists.Request;
 
 namespace DbManager.Interfaces
 {
-    public partial interface IDbItemList
+    public interface IDbItemList
     {
         ItemListModel GetItemList(long id);
         ItemListModel[] GetItemLists(ItemListsFilter filter);
@@ -14,6 +14,7 @@ namespace DbManager.Interfaces
         bool DeleteItemLists(ItemListModel[] models);
         ItemListItemModel[] GetChangedPrice(GetItemListPriceChangedRequest request);
         ItemListModel GenerateListFromFilter(GenerateListFromFilterRequest request);
+        ItemListModel GenerateItemList(long[] itemToList, string user, string documentNo);
     }
 
     public interface IDbPriceGroups

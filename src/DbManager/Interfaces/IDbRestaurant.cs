@@ -5,7 +5,7 @@ using Common.Model.Filter;
 
 namespace DbManager.Interfaces;
 
-public partial interface IDbRestaurant
+public interface IDbRestaurant
 {
     RestaurantHallModel[] GetRestaurantHalls(RestaurantHallsFilter filter);
     RestaurantHallModel GetRestaurantHall(long id);

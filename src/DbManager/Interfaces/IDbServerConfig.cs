@@ -2,11 +2,12 @@ using Common.Model;
 
 namespace DbManager.Interfaces
 {
-    public partial interface IDbServerConfig
+    public interface IDbServerConfig
     {
         ServerConfigModel GetServerConfig();
         ServerConfigModel AddOrUpdateServerConfig(ServerConfigModel model);
         PriceGroupsModel GetDefaultPriceGroup();
         WarehouseModel GetDefaultWarehouse();
+        AccountingAccountsModel GetMainAccount();
     }
 }

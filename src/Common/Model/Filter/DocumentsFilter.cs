@@ -3,7 +3,7 @@ using Common.Enum;
 
 namespace Common.Model.Filter
 {
-    public partial class DocumentsFilter : FilterBase
+    public class DocumentsFilter : FilterBase
     {
         public bool IncludeLines { get; set; }
         public DocumentType? DocType { get; set; }

@@ -3,7 +3,7 @@ using Common.Enum;
 
 namespace Common.Model.Filter
 {
-    public partial class ItemsFilter : FilterBase
+    public class ItemsFilter : FilterBase
     {
         public bool OnlyActive { get; set; }
         public long? ID { get; set; }
@@ -23,7 +23,7 @@ namespace Common.Model.Filter
         }
     }
 
-    public partial class ItemsCategoriesFilter : FilterBase
+    public class ItemsCategoriesFilter : FilterBase
     {
         public CategoryType CategoryType { get; set; }
 

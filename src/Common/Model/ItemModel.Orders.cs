@@ -1,7 +1,0 @@
-namespace Common.Model
-{
-    public partial class ItemModel
-    {
-        public long? DepartmentId { get; set; }
-    }
-}

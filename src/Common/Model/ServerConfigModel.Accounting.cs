@@ -1,7 +1,0 @@
-namespace Common.Model
-{
-    public partial class ServerConfigModel
-    {
-        public long? MainAccountingAccountId { get; set; }
-    }
-}

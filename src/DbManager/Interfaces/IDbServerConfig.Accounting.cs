@@ -1,9 +1,0 @@
-using Common.Model;
-
-namespace DbManager.Interfaces
-{
-    public partial interface IDbServerConfig
-    {
-        AccountingAccountsModel GetMainAccount();
-    }
-}
