@@ -27,7 +27,7 @@ namespace DbManager
         private static readonly string[] NomiTipi = { "scontrino", "fattura fornitore", "DDT fornitore", "fattura", "DDT", "nota di credito" };
         // Tools over data that the program does not record.
         private static readonly string[] NonRegistrati = { "corrieri_ordini", "corrieri_vendite", "vendite_per_corriere", "consumi", "consumi_per_prodotto",
-            "dichiarazioni_intento", "scadenze_ordini", "tempi", "stampe_operatori", "stampe_reparti", "ordini_forzati" };
+            "dichiarazioni_intento", "scadenze_ordini", "stampe_operatori", "stampe_reparti", "ordini_forzati" };
 
         private sealed record Q(DatabaseEntities Db, ParametriAnalisiIa P, DateTime? Da, DateTime? A)
         {
@@ -265,9 +265,19 @@ namespace DbManager
                     aperte(q).Where(s => s.Scadenza >= q.Dal && s.Scadenza < q.Al).OrderBy(s => s.Scadenza).Select(s => new object[] { s.Scadenza, s.Importo,
                         s.P.CustomerId != null ? "incasso" : "pagamento", s.P.CustomerId != null ? c.GetValueOrDefault(s.P.CustomerId.Value) : f.GetValueOrDefault(s.P.SupplierId ?? 0), s.P.Description, s.Rata }));
             },
+            ["tempi"] = q => tabella(q, "Tempi di cucina" + q.Periodo, new[] { "Piatto", "Righe", "Minuti da invio a pronto", "Minuti da pronto a servito" },
+                documenti(q, new[] { DocumentType.RECEIPT }).SelectMany(d => d.DocumentLines).Where(l => l.SentAt != null).GroupBy(l => l.Description)
+                    .Select(g => new object[] { g.Key, g.Count(), media(g.Where(l => l.ReadyAt != null).Select(l => (l.ReadyAt - l.SentAt).Value.TotalMinutes)),
+                        media(g.Where(l => l.ReadyAt != null && l.ServedAt != null).Select(l => (l.ServedAt - l.ReadyAt).Value.TotalMinutes)) })),
         };
 
         private static TabellaIa errore(string testo) => new TabellaIa { Errore = testo };
+
+        private static object media(IEnumerable<double> minuti)
+        {
+            var m = minuti.ToArray();
+            return m.Length == 0 ? null : Math.Round(m.Average(), 1);
+        }
 
         private static TabellaIa tabella(Q q, string titolo, string[] colonne, IEnumerable<object[]> righe)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using Common.Enum;
@@ -6,6 +7,7 @@ using Common.GlobalProperties;
 using Common.Model;
 using DbManager.DbOperatons;
 using DbManager.DbOperatons.Model;
+using DbManager.Interfaces;
 using Xunit;
 
 namespace Server.Tests
@@ -201,7 +203,20 @@ namespace Server.Tests
             Assert.Contains("[Analisi 1] Rubrica per \"" + tag + "\" (prime 50 righe di 55)", text(ask("cerca_rubrica " + parameters), "Risposta"));
             Assert.Equal("Analisi non valida: leggi_manuale", text(export("leggi_manuale", "{}"), "Problema"));
             Assert.Equal(ParametriNonValidi, text(export("scadenze", "{\"al\":\"31/12/2030\"}"), "Problema"));
-            Assert.StartsWith("Il programma non registra i dati", text(export("tempi", "{}"), "Problema"));
+            Assert.StartsWith("Il programma non registra i dati", text(export("ordini_forzati", "{}"), "Problema"));
+        }
+
+        [Fact]
+        public void KitchenTimesComeFromTheLinesSentToTheKitchen()
+        {
+            var (tag, sent) = ("tempi-" + Guid.NewGuid().ToString("N"), DateTime.Today.AddHours(12));
+            DbManager.DbManager.Instance(out IDbDocuments documents);
+            documents.AddOrUpdateDocument(new DocumentsModel(DocumentType.RECEIPT) { DocumentCode = tag, DocumentDate = DateTime.Today, DocLinesModel = new List<DocumentLinesModel> {
+                new DocumentLinesModel { Description = tag, Quantity = 1, SentAt = sent, ReadyAt = sent.AddMinutes(10), ServedAt = sent.AddMinutes(12) },
+                new DocumentLinesModel { Description = tag, Quantity = 1, SentAt = sent, ReadyAt = sent.AddMinutes(20) },
+                new DocumentLinesModel { Description = tag, Quantity = 1 } } }, false);
+            var rows = export("tempi", "{\"dal\":\"" + DateTime.Today.ToString("yyyy-MM-dd") + "\"}").GetProperty("Tabelle")[0].GetProperty("Righe");
+            Assert.Contains(tag + "|2|15|2", rows.EnumerateArray().Select(r => string.Join("|", r.EnumerateArray().Select(c => c.GetString()))));
         }
 
         [Fact]
