@@ -36,22 +36,15 @@ namespace Common.Service.ServiceModel.LettureIa
         public double Prezzo { get; set; }
     }
 
-    public class LetturaIaModel
+    /// <summary>
+    /// What every call to the AI service records: who asked, how it ended, its model, time and cost.
+    /// </summary>
+    public abstract class AttivitaIaModel
     {
         public long ID { get; set; }
-        public DateTime ReadingDate { get; set; }
         public string UserName { get; set; }
-        public string Context { get; set; }
-        public string Files { get; set; }
-        public int Pages { get; set; }
         public bool Success { get; set; }
         public string Message { get; set; }
-        public string DocumentType { get; set; }
-        public string SupplierName { get; set; }
-        public string SupplierVat { get; set; }
-        public string DocumentNumber { get; set; }
-        public DateTime? DocumentDate { get; set; }
-        public int Lines { get; set; }
         public string Model { get; set; }
         public decimal? ServiceSeconds { get; set; }
         public decimal TotalSeconds { get; set; }
@@ -60,22 +53,26 @@ namespace Common.Service.ServiceModel.LettureIa
         public Guid OperationId { get; set; }
     }
 
-    public class DomandaAssistenteIaModel
+    public class LetturaIaModel : AttivitaIaModel
     {
-        public long ID { get; set; }
+        public DateTime ReadingDate { get; set; }
+        public string Context { get; set; }
+        public string Files { get; set; }
+        public int Pages { get; set; }
+        public string DocumentType { get; set; }
+        public string SupplierName { get; set; }
+        public string SupplierVat { get; set; }
+        public string DocumentNumber { get; set; }
+        public DateTime? DocumentDate { get; set; }
+        public int Lines { get; set; }
+    }
+
+    public class DomandaAssistenteIaModel : AttivitaIaModel
+    {
         public DateTime QuestionDate { get; set; }
-        public string UserName { get; set; }
         public string Question { get; set; }
         public string Answer { get; set; }
         public string Sources { get; set; }
-        public bool Success { get; set; }
-        public string Message { get; set; }
-        public string Model { get; set; }
-        public decimal? ServiceSeconds { get; set; }
-        public decimal TotalSeconds { get; set; }
-        public decimal CostEur { get; set; }
-        public decimal? BalanceAfter { get; set; }
-        public Guid OperationId { get; set; }
     }
 
     public class TurnoAssistenteIa
