@@ -40,7 +40,7 @@ namespace DbManager
 
         /// <summary>
         /// Lines no longer in the list are removed; the total is the sum of the lines. A document
-        /// from the cashier is final (confirmed).
+        /// from the cashier is final (confirmed). A document that becomes confirmed is posted.
         /// </summary>
         public DocumentsModel AddOrUpdateDocument(DocumentsModel model, bool fromCashier)
         {
@@ -48,6 +48,7 @@ namespace DbManager
             {
                 var stored = model.ID == 0 ? new Document()
                     : db.Documents.Include(d => d.DocumentLines).FirstOrDefault(d => d.ID == model.ID) ?? throw new ArgumentException("Documento non trovato.");
+                var wasConfirmed = stored.Confirmed;
                 copy(model, stored);
                 var lines = model.DocLinesModel ?? new List<DocumentLinesModel>();
                 foreach (var old in stored.DocumentLines.Where(o => !lines.Any(l => l.ID == o.ID)).ToList())
@@ -72,6 +73,8 @@ namespace DbManager
                 if (stored.ID == 0)
                     db.Documents.Add(stored);
                 db.SaveChanges();
+                if (stored.Confirmed && !wasConfirmed)
+                    post(db, stored);
                 return GetDocument(stored.ID, true);
             }
         }
@@ -109,12 +112,22 @@ namespace DbManager
             return true;
         }
 
+        /// <summary>
+        /// Takes back what the confirmation posted: the stock moves back and the entries go; costs stay.
+        /// </summary>
         public bool RevertDocuments(long[] ids, string user)
         {
             var now = DateTime.Now;
             using (var db = new DatabaseEntities(false))
+            {
+                foreach (var entry in db.ItemLeadgerEntries.Where(e => ids.Contains(e.DocumentId ?? 0) && e.WarehouseId != null).ToList())
+                    moveStock(db, entry.ItemId, entry.WarehouseId.Value, -entry.Quantity);
+                db.ItemLeadgerEntries.Where(e => ids.Contains(e.DocumentId ?? 0)).ExecuteDelete();
+                db.ItemValueLeadgerEntries.Where(e => ids.Contains(e.DocumentId ?? 0)).ExecuteDelete();
+                db.PointFidelityLeadgerEntries.Where(e => ids.Contains(e.DocumentId ?? 0)).ExecuteDelete();
                 db.Documents.Where(d => ids.Contains(d.ID)).ExecuteUpdate(s => s
                     .SetProperty(d => d.Confirmed, false).SetProperty(d => d.UpdateBy, user).SetProperty(d => d.UpdateDate, now));
+            }
             return true;
         }
 
@@ -286,6 +299,63 @@ namespace DbManager
             var taxable = Math.Round(docs.Sum(d => d.DocLinesModel.Sum(l => l.TotalLineNoVat)), 2);
             var total = Math.Round(docs.Sum(d => d.Total), 2);
             return new T { Count = docs.Length, Taxable = taxable, Vat = Math.Round(total - taxable, 2), Total = total };
+        }
+
+        /// <summary>
+        /// Each line with an item and no RefDocId (that one was posted with its own document) goes in the item and
+        /// item value ledgers and moves the stock of the warehouse: the register's, else the configured default.
+        /// A supplier document sets the costs; a customer's sale loads a point per whole euro, a credit note takes them back.
+        /// </summary>
+        private static void post(DatabaseEntities db, Document document)
+        {
+            var type = document.DocumentType;
+            var sign = isSupplierDocument(type) || type == DocumentType.CUSTOMER_CREDIT_NOTE ? 1 : -1;
+            var warehouseId = (document.CashBarrierId == null ? null : db.CashBarrier.Find(document.CashBarrierId.Value)?.WarehouseId)
+                ?? new DbServerConfig().GetServerConfig().DefaultWarehouseId;
+            var description = type + " " + document.DocumentCode;
+            foreach (var line in document.DocumentLines.Where(l => l.ItemId != null && l.RefDocId == null).OrderBy(l => l.ID))
+            {
+                var (itemId, quantity) = (line.ItemId.Value, sign * line.Quantity);
+                db.ItemLeadgerEntries.Add(new ItemLeadgerEntryModel { DocumentId = document.ID, Date = document.DocumentDate, Description = description,
+                    ItemId = itemId, WarehouseId = warehouseId, Quantity = quantity });
+                db.ItemValueLeadgerEntries.Add(new ItemValueLeadgerEntryModel { DocumentId = document.ID, Date = document.DocumentDate, Description = description,
+                    ItemId = itemId, WarehouseId = warehouseId, Quantity = quantity, Value = Math.Round(quantity * line.UnitPrice, 2) });
+                if (warehouseId == null)
+                    continue;
+                var before = moveStock(db, itemId, warehouseId.Value, quantity);
+                if (isSupplierDocument(type))
+                    setCost(db, itemId, warehouseId.Value, before, quantity, (decimal)line.UnitPrice);
+                db.SaveChanges();
+            }
+            var points = Math.Floor(Math.Abs(document.Total)) * (type == DocumentType.CUSTOMER_CREDIT_NOTE ? -1 : 1);
+            if (document.CustomerId != null && points != 0 && (type == DocumentType.RECEIPT || type == DocumentType.CUSTOMER_INVOICE || type == DocumentType.CUSTOMER_CREDIT_NOTE))
+                db.PointFidelityLeadgerEntries.Add(new PointFidelityLeadgerEntryModel { DocumentId = document.ID, Date = document.DocumentDate, Description = description,
+                    CustomerId = document.CustomerId.Value, Points = points });
+            db.SaveChanges();
+        }
+
+        /// <summary>
+        /// Moves the item's stock in the warehouse; returns the stock before the move.
+        /// </summary>
+        private static decimal moveStock(DatabaseEntities db, long itemId, long warehouseId, double quantity)
+        {
+            var rows = db.ItemsStock.Where(s => s.ItemId == itemId && s.WarehouseId == warehouseId).ToList();
+            var before = rows.Sum(s => s.Quantity);
+            var row = rows.FirstOrDefault(s => s.ItemVariantId == null) ?? db.ItemsStock.Add(new ItemStockModel { ItemId = itemId, WarehouseId = warehouseId }).Entity;
+            row.Quantity += (decimal)quantity;
+            db.SaveChanges();
+            return before;
+        }
+
+        /// <summary>
+        /// Last cost = the unit price; the average is weighted by the stock before the load (the price when there was none).
+        /// </summary>
+        private static void setCost(DatabaseEntities db, long itemId, long warehouseId, decimal before, double quantity, decimal price)
+        {
+            var cost = db.ItemsCost.FirstOrDefault(c => c.ItemId == itemId && c.WarehouseId == warehouseId)
+                ?? db.ItemsCost.Add(new ItemCostModel { ItemId = itemId, WarehouseId = warehouseId }).Entity;
+            cost.AvgCost = before > 0 && before + (decimal)quantity != 0 ? Math.Round((before * cost.AvgCost + (decimal)quantity * price) / (before + (decimal)quantity), 4) : price;
+            cost.LastCost = price;
         }
 
         private static bool isSupplierDocument(DocumentType type)

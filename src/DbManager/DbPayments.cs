@@ -23,7 +23,8 @@ namespace DbManager
         // saved with the instalments (Rates) it carries
         public PaymentsModel AddOrUpdatePayment(PaymentsModel model) => EntityStore.AddOrUpdate(model);
 
-        // the stored payment is paid now, and written in the payment ledger
+        // the stored payment is paid now, and written in the payment ledger and on the main accounting account
+        // (debit from a customer, credit to a supplier)
         public PaymentsModel ConfirmPayment(PaymentsModel model)
         {
             using var db = new DatabaseEntities(false);
@@ -34,6 +35,10 @@ namespace DbManager
             payment.ConfirmedDate = DateTime.Now;
             db.PaymentLeadgerEntries.Add(new PaymentLeadgerEntryModel { Date = payment.ConfirmedDate.Value, Description = payment.Description, PaymentId = payment.ID,
                 PaymentMethodId = payment.PaymentMethodId, CustomerId = payment.CustomerId, SupplierId = payment.SupplierId, Amount = payment.Amount });
+            var account = new DbServerConfig().GetServerConfig().MainAccountingAccountId;
+            if (account != null)
+                db.AccountingLeadgerEntries.Add(new AccountingLeadgerEntryModel { Date = payment.ConfirmedDate.Value, Description = payment.Description, AccountingAccountId = account.Value,
+                    Debit = payment.SupplierId == null ? payment.Amount : 0, Credit = payment.SupplierId == null ? 0 : payment.Amount });
             db.SaveChanges();
             return payment;
         }

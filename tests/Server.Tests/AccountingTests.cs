@@ -54,22 +54,60 @@ namespace Server.Tests
             Assert.Equal(1, Count("GetAccountingAccountsCount", new { Search = code }));
         }
 
-        [Fact]
-        public void LedgersTotalTheEntriesTheFilterSelects()
+        private double Stock(long item, long warehouse)
+            => Get("GetItemsStock", new { ItemId = item, WarehouseId = warehouse }, "ItemStockModels").EnumerateArray().Sum(s => s.GetProperty("Quantity").GetDouble());
+
+        private double Cost(long item, long warehouse) => Get("GetItemCost", new { ItemId = item, WarehouseId = warehouse }, "Cost").GetDouble();
+
+        private long Confirm(int type, long? supplier, long? customer, params (long Item, double Quantity, double Price)[] lines)
+            => Get("ConfirmedDocument", new { DocumentsModel = new { DocumentType = type, DocumentCode = "D" + Key(), DocumentDate = Day, SupplierId = supplier, CustomerId = customer,
+                DocLinesModel = lines.Select(l => new { ItemId = l.Item, Description = "Riga", l.Quantity, UnitPrice = l.Price, TotalLineVat = l.Quantity * l.Price }) } }, "DocumentsModel").GetProperty("ID").GetInt64();
+
+        // in a new default warehouse and main account: a supplier slip (A 5 x 2.00, B 3 x 1.50), a customer's receipt (A 2 x 4.00), a payment of each side
+        private (long Warehouse, long Account, long Customer, long Supplier, long A, long B, long Receipt) PostSlipReceiptAndPayments()
         {
-            var key = Key();
-            using var db = new DatabaseEntities(false);
-            db.AddRange(new AccountingLeadgerEntryModel { AccountingAccountId = key, Date = Day, Debit = 100 }, new AccountingLeadgerEntryModel { AccountingAccountId = key, Date = Day, Credit = 30 },
-                new AccountingLeadgerEntryModel { AccountingAccountId = key, Date = Day.AddDays(1), Debit = 7 },
-                new ItemLeadgerEntryModel { ItemId = key, WarehouseId = 1, Quantity = 5 }, new ItemLeadgerEntryModel { ItemId = key, WarehouseId = 1, Quantity = -2 },
-                new ItemLeadgerEntryModel { ItemId = key, WarehouseId = 2, Quantity = 9 },
-                new ItemValueLeadgerEntryModel { ItemId = key, Quantity = 4, Value = 10 }, new ItemValueLeadgerEntryModel { ItemId = key, Quantity = -1, Value = -2.5 },
-                new PointFidelityLeadgerEntryModel { CustomerId = key, Points = 10 }, new PointFidelityLeadgerEntryModel { CustomerId = key, Points = -4 });
-            db.SaveChanges();
-            Ledger("AccountingLeadgerEntry", "GetAccountingLeadgerEntryCount", "GetSummaryAccountingLegerEntry", new { AccountingAccountId = key, DateTo = Day }, 2, ("Debit", 100), ("Credit", 30), ("Balance", 70));
-            Ledger("ItemLeadgerEntry", "GetItemLeadgerEntryCount", "GetSummaryItemLegerEntry", new { ItemId = key, WarehouseId = 1 }, 2, ("Loaded", 5), ("Unloaded", 2), ("Balance", 3));
-            Ledger("ItemValueLeadgerEntry", "GetItemValueLeadgerEntryCount", "GetSummaryItemValueLegerEntry", new { ItemId = key }, 2, ("Quantity", 3), ("Value", 7.5));
-            Ledger("PointFidelityLeadgerEntry", "GetPointFidelityLeadgerEntryCount", "GetSummaryPointFidelityLegerEntry", new { CustomerId = key }, 2, ("Loaded", 10), ("Used", 4), ("Balance", 6));
+            var (warehouse, account, customer) = (Key(), Key(), Key());
+            var supplier = EntityStore.AddOrUpdate(new SupplierModel { Code = "S" + warehouse }).ID;
+            var config = new DbServerConfig();
+            var model = config.GetServerConfig();
+            (model.DefaultWarehouseId, model.MainAccountingAccountId) = (warehouse, account);
+            config.AddOrUpdateServerConfig(model);
+            var a = Add("AddOrUpdateItem", "ItemModel", new { ItemCode = "A" + warehouse, Active = true });
+            var b = Add("AddOrUpdateItem", "ItemModel", new { ItemCode = "B" + warehouse, Active = true });
+            Confirm(2, supplier, null, (a, 5, 2), (b, 3, 1.5));
+            var receipt = Confirm(0, null, customer, (a, 2, 4));
+            foreach (var (from, to, amount) in new[] { ((long?)customer, (long?)null, 50.0), (null, supplier, 20.0) })
+                Get("ConfirmedPayment", new { PaymentsModel = new { ID = Add("AddOrUpdatePayment", "PaymentsModel", new { CustomerId = from, SupplierId = to, Amount = amount }) } }, "PaymentsModel");
+            return (warehouse, account, customer, supplier, a, b, receipt);
+        }
+
+        [Fact]
+        public void ConfirmedDocumentsAndPaymentsMoveStockCostsAndLedgers()
+        {
+            var (warehouse, account, customer, supplier, a, b, _) = PostSlipReceiptAndPayments();
+            Assert.Equal((3.0, 3.0), (Stock(a, warehouse), Stock(b, warehouse)));
+            Assert.Single(Get("GetItemInfo", new { ItemId = a }, "ItemInfoModel").GetProperty("Stocks").EnumerateArray());
+            Assert.Equal(2, Cost(a, warehouse));
+            Assert.Equal(JsonValueKind.Null, Get("GetItemCost", new { ItemId = a, WarehouseId = account }, "Cost").ValueKind);
+            Ledger("ItemLeadgerEntry", "GetItemLeadgerEntryCount", "GetSummaryItemLegerEntry", new { ItemId = a, WarehouseId = warehouse }, 2, ("Loaded", 5), ("Unloaded", 2), ("Balance", 3));
+            Ledger("ItemValueLeadgerEntry", "GetItemValueLeadgerEntryCount", "GetSummaryItemValueLegerEntry", new { ItemId = b }, 1, ("Quantity", 3), ("Value", 4.5));
+            Ledger("PointFidelityLeadgerEntry", "GetPointFidelityLeadgerEntryCount", "GetSummaryPointFidelityLegerEntry", new { CustomerId = customer }, 1, ("Loaded", 8), ("Used", 0), ("Balance", 8));
+            Ledger("AccountingLeadgerEntry", "GetAccountingLeadgerEntryCount", "GetSummaryAccountingLegerEntry", new { AccountingAccountId = account }, 2, ("Debit", 50), ("Credit", 20), ("Balance", 30));
+
+            // a load at 0: the last cost is 0, so the cost is the average weighted by the stock before the load
+            Confirm(2, supplier, null, (a, 3, 0));
+            Assert.Equal(1, Cost(a, warehouse));
+        }
+
+        [Fact]
+        public void RevertingADocumentTakesBackItsStockEntriesAndPoints()
+        {
+            var (warehouse, _, customer, _, a, _, receipt) = PostSlipReceiptAndPayments();
+            Assert.True(Get("RevertDocuments", new { DocIds = new[] { receipt }, User = "mario" }, "Reverted").GetBoolean());
+            Assert.Equal(5, Stock(a, warehouse));
+            Ledger("ItemValueLeadgerEntry", "GetItemValueLeadgerEntryCount", "GetSummaryItemValueLegerEntry", new { ItemId = a }, 1, ("Quantity", 5), ("Value", 10));
+            Ledger("PointFidelityLeadgerEntry", "GetPointFidelityLeadgerEntryCount", "GetSummaryPointFidelityLegerEntry", new { CustomerId = customer }, 0, ("Balance", 0));
+            Assert.Equal(2, Cost(a, warehouse));
         }
 
         [Fact]

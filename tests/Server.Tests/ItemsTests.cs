@@ -74,14 +74,9 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void StockInfoAndDelete()
+        public void DeletedItemsStayForIncludeDeletedWithoutBarcodes()
         {
             var id = idOf(addItem(unique(), 1, new[] { unique() }));
-            store(new ItemStockModel { ItemId = id, WarehouseId = 1, Quantity = 2 }, new ItemStockModel { ItemId = id, WarehouseId = 1, Quantity = 3 }, new ItemStockModel { ItemId = id, WarehouseId = 2, Quantity = 1 });
-            var stock = ok("GetItemsStockRequest", new { ItemId = id, WarehouseId = 1 }, "ItemStockModels").EnumerateArray().Single();
-            Assert.Equal(5, stock.GetProperty("Quantity").GetDecimal());
-            Assert.Equal(2, ok("GetItemInfoRequest", new { ItemId = id }, "ItemInfoModel").GetProperty("Stocks").GetArrayLength());
-
             Assert.True(ok("DeleteItemsRequest", new { ItemIds = new[] { id } }, "Deleted").GetBoolean());
             Assert.Equal(JsonValueKind.Null, ok("GetItemRequest", new { ItemId = id }, "ItemModel").ValueKind);
             Assert.Equal(id, idOf(ok("GetItemRequest", new { ItemId = id, Filter = new { IncludeDeleted = true } }, "ItemModel")));
@@ -140,14 +135,8 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void CostIsLastElseAverageAndNextPluIsTheLowestFree()
+        public void NextPluIsTheLowestFree()
         {
-            var item = Random.Shared.Next(100000, int.MaxValue);
-            store(new ItemCostModel { ItemId = item, WarehouseId = 1, LastCost = 0, AvgCost = 2.5m }, new ItemCostModel { ItemId = item, WarehouseId = 2, LastCost = 3, AvgCost = 2 });
-            Assert.Equal(2.5m, ok("GetItemCostRequest", new { ItemId = item, WarehouseId = 1 }, "Cost").GetDecimal());
-            Assert.Equal(3, ok("GetItemCostRequest", new { ItemId = item, WarehouseId = 2 }, "Cost").GetDecimal());
-            Assert.Equal(JsonValueKind.Null, ok("GetItemCostRequest", new { ItemId = item, WarehouseId = 3 }, "Cost").ValueKind);
-
             var open = new BalanceModel { PluMax = 5 };
             var full = new BalanceModel { PluMax = 5 };
             store(open, full);

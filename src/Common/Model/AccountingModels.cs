@@ -18,6 +18,8 @@ namespace Common.Model
         public long ID { get; set; }
         public DateTime Date { get; set; }
         public string Description { get; set; }
+        // the document whose confirmation wrote it
+        public long? DocumentId { get; set; }
     }
 
     public class AccountingLeadgerEntryModel : LeadgerEntryModel
