@@ -1,9 +1,10 @@
 using Common.Model;
 using Microsoft.EntityFrameworkCore;
 
-namespace DbManager.DbOperatons;
-
-public partial class DatabaseEntities
+namespace DbManager.DbOperatons
 {
-    public DbSet<RestaurantOrderPaymentModel> RestaurantOrderPayments { get; set; }
+    public partial class DatabaseEntities
+    {
+        public DbSet<RestaurantOrderPaymentModel> RestaurantOrderPayments { get; set; }
+    }
 }
