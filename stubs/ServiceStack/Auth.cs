@@ -50,15 +50,12 @@ namespace ServiceStack
 {
     public class Authenticate : IReturn<AuthenticateResponse>
     {
-        public string provider { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
-        public bool? RememberMe { get; set; }
     }
 
     public class AuthenticateResponse
     {
-        public string UserId { get; set; }
         public string SessionId { get; set; }
         public string UserName { get; set; }
         public string DisplayName { get; set; }
@@ -100,9 +97,7 @@ namespace ServiceStack
 
     public enum RsaKeyLengths
     {
-        Bit1024 = 1024,
-        Bit2048 = 2048,
-        Bit4096 = 4096
+        Bit2048 = 2048
     }
 
     public class RsaKeyPair

@@ -20,7 +20,7 @@ using ServiceStack.Web;
 namespace ServiceStack
 {
     /// <summary>Serves /json/reply/{RequestTypeName} and /auth over HttpListener.</summary>
-    public abstract class AppSelfHostBase : IDisposable
+    public abstract class AppSelfHostBase
     {
         private const string JsonContentType = "application/json; charset=utf-8";
 
@@ -42,7 +42,7 @@ namespace ServiceStack
         {
             public Type RequestType;
             public Type ServiceType;
-            public readonly Dictionary<string, MethodInfo> Methods = new Dictionary<string, MethodInfo>();
+            public MethodInfo Method;
         }
 
         private readonly Assembly[] _assemblies;
@@ -75,12 +75,10 @@ namespace ServiceStack
                 foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
                 {
                     var parameters = method.GetParameters();
-                    if ((method.Name != "Any" && method.Name != "Get" && method.Name != "Post") || parameters.Length != 1)
+                    if (method.Name != "Any" || parameters.Length != 1)
                         continue;
                     var requestType = parameters[0].ParameterType;
-                    if (!_operations.TryGetValue(requestType.Name, out var op) || op.RequestType != requestType || op.ServiceType != type)
-                        _operations[requestType.Name] = op = new Operation { RequestType = requestType, ServiceType = type };
-                    op.Methods[method.Name.ToUpperInvariant()] = method;
+                    _operations[requestType.Name] = new Operation { RequestType = requestType, ServiceType = type, Method = method };
                 }
             }
             return this;
@@ -94,7 +92,7 @@ namespace ServiceStack
             listener.Prefixes.Add(urlBase);
             listener.Start();
             _listener = listener;
-            var path = new Uri(urlBase.Replace("://*", "://localhost").Replace("://+", "://localhost")).AbsolutePath;
+            var path = new Uri(urlBase).AbsolutePath;
             _basePath = path.EndsWith("/") ? path : path + "/";
             Task.Run(async () =>
             {
@@ -119,8 +117,6 @@ namespace ServiceStack
             catch { }
         }
 
-        public void Dispose() => Stop();
-
         private static IEnumerable<Type> loadableTypes(Assembly assembly)
         {
             try { return assembly.GetTypes(); }
@@ -141,7 +137,7 @@ namespace ServiceStack
                     sessionId = Guid.NewGuid().ToString("N");
                     context.Response.AppendHeader("Set-Cookie", "ss-id=" + sessionId + "; path=/");
                 }
-                var request = new HostRequest(context.Request, pathInfo, sessionId, _sessions);
+                var request = new HostRequest(context.Request, sessionId, _sessions);
                 var auth = Plugins.OfType<AuthFeature>().FirstOrDefault();
 
                 if (pathInfo.StartsWith("/json/reply/", StringComparison.OrdinalIgnoreCase))
@@ -165,9 +161,7 @@ namespace ServiceStack
 
         private async Task replyAsync(HttpListenerContext context, HostRequest request, string requestName)
         {
-            MethodInfo method = null;
-            if (!_operations.TryGetValue(requestName, out var op)
-                || (!op.Methods.TryGetValue(request.Verb.ToUpperInvariant(), out method) && !op.Methods.TryGetValue("ANY", out method)))
+            if (!_operations.TryGetValue(requestName, out var op))
             {
                 await writeErrorAsync(context, 404, "NotFound", "Unknown request type " + requestName);
                 return;
@@ -198,16 +192,7 @@ namespace ServiceStack
                     await writeAsync(context, response.StatusCode, response.StatusDescription, null, null, false);
                     return;
                 }
-                result = method.Invoke(service, BindingFlags.DoNotWrapExceptions, null, new[] { dto }, null);
-                if (result is Task task)
-                {
-                    await task;
-                    var returnType = method.ReturnType;
-                    result = returnType.IsGenericType && returnType.GetGenericTypeDefinition() == typeof(Task<>)
-                        ? returnType.GetProperty("Result").GetValue(task)
-                        : null;
-                }
-
+                result = op.Method.Invoke(service, BindingFlags.DoNotWrapExceptions, null, new[] { dto }, null);
                 if (result == null)
                 {
                     await writeAsync(context, 204, null, null, null, false);
@@ -215,7 +200,7 @@ namespace ServiceStack
                 }
                 var httpResult = result as HttpResult;
                 var body = httpResult != null ? httpResult.Bytes : JsonSerializer.SerializeToUtf8Bytes(result, result.GetType(), WriteOptions);
-                var compress = (method.IsDefined(typeof(CompressResponseAttribute), true) || op.ServiceType.IsDefined(typeof(CompressResponseAttribute), true))
+                var compress = (op.Method.IsDefined(typeof(CompressResponseAttribute), true) || op.ServiceType.IsDefined(typeof(CompressResponseAttribute), true))
                     && (context.Request.Headers["Accept-Encoding"] ?? "").IndexOf("gzip", StringComparison.OrdinalIgnoreCase) >= 0;
                 await writeAsync(context, response.StatusCode, response.StatusDescription, httpResult != null ? httpResult.ContentType : JsonContentType, body, compress);
             }

@@ -9,8 +9,6 @@ namespace ServiceStack.Web
 {
     public interface IRequest
     {
-        string Verb { get; }
-        string PathInfo { get; }
         Dictionary<string, object> Items { get; }
         string GetHeader(string name);
     }
@@ -33,16 +31,13 @@ namespace ServiceStack
         private readonly HttpListenerRequest _request;
         private readonly ConcurrentDictionary<string, IAuthSession> _sessions;
 
-        public HostRequest(HttpListenerRequest request, string pathInfo, string sessionId, ConcurrentDictionary<string, IAuthSession> sessions)
+        public HostRequest(HttpListenerRequest request, string sessionId, ConcurrentDictionary<string, IAuthSession> sessions)
         {
             _request = request;
             _sessions = sessions;
-            PathInfo = pathInfo;
             SessionId = sessionId;
         }
 
-        public string Verb => _request.HttpMethod;
-        public string PathInfo { get; }
         public string SessionId { get; }
         public Dictionary<string, object> Items { get; } = new Dictionary<string, object>();
 
