@@ -2,16 +2,17 @@
 using System;
 using System.Threading;
 
-namespace IaService;
-
-public static class Program
+namespace IaService
 {
-    public static void Main(string[] args)
+    public static class Program
     {
-        var prefix = args.Length > 0 ? args[0] : "http://127.0.0.1:5090/api/";
-        var servizio = new IaStandIn();
-        servizio.Start(prefix);
-        Console.WriteLine(servizio.Prefix);
-        Thread.Sleep(Timeout.Infinite);
+        public static void Main(string[] args)
+        {
+            var prefix = args.Length > 0 ? args[0] : "http://127.0.0.1:5090/api/";
+            var servizio = new IaStandIn();
+            servizio.Start(prefix);
+            Console.WriteLine(servizio.Prefix);
+            Thread.Sleep(Timeout.Infinite);
+        }
     }
 }

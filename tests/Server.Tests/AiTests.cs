@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.Json;
 using Common.Enum;
 using Common.GlobalProperties;
@@ -38,9 +39,16 @@ namespace Server.Tests
 
         private static T withKey<T>(Func<T> run)
         {
-            GlobalServerProperty.Instance().ActivationKey = "chiave-di-prova";
+            GlobalServerProperty.Instance().ActivationKey = ServerFixture.IaKey;
             try { return run(); }
             finally { GlobalServerProperty.Instance().ActivationKey = null; }
+        }
+
+        private T withStandIn<T>(Action<IaService.IaStandIn> set, Func<T> run)
+        {
+            set(_server.Ia);
+            try { return run(); }
+            finally { var ia = _server.Ia; (ia.Key, ia.Credit, ia.OldService, ia.Repeat) = (ServerFixture.IaKey, 0, false, false); }
         }
 
         private JsonElement ask(string question, Guid? id = null, Client client = null)
@@ -85,9 +93,12 @@ namespace Server.Tests
         [Fact]
         public void ReadingSendsThePagesToTheServiceAndRecordsIt()
         {
-            var reply = withKey(() => read("ctx", Guid.NewGuid(), new byte[] { 1, 2, 3 }).Json);
+            var reply = withKey(() => read("ctx", Guid.NewGuid(), Encoding.UTF8.GetBytes("Rossi srl\nPane;2;1.50")).Json);
             Assert.True(reply.GetProperty("Esito").GetBoolean(), reply.ToString());
-            Assert.Equal("F0", text(reply.GetProperty("Documento"), "NumeroDocumento"));
+            var doc = reply.GetProperty("Documento");
+            var row = doc.GetProperty("Righe").EnumerateArray().Single();
+            Assert.Equal(("F0", "Rossi srl", "Pane", 2.0, 1.5), (text(doc, "NumeroDocumento"), text(doc.GetProperty("Fornitore"), "RagioneSociale"),
+                text(row, "Descrizione"), row.GetProperty("Quantita").GetDouble(), row.GetProperty("Prezzo").GetDouble()));
             Assert.True(reply.GetProperty("IdLettura").GetInt64() > 0);
         }
 
@@ -120,15 +131,10 @@ namespace Server.Tests
         [Fact]
         public void CreditIsReadFromTheServiceAtTheConfiguredAddress()
         {
-            Assert.False(_client.Post("SaldoIaRequest").Json.GetProperty("Disponibile").GetBoolean());
-            _server.Ia.Credit = 12.5;
-            try
-            {
-                var reply = _client.Post("SaldoIaRequest").Json;
-                Assert.True(reply.GetProperty("Disponibile").GetBoolean());
-                Assert.Equal(12.5, reply.GetProperty("Saldo").GetDouble());
-            }
-            finally { _server.Ia.Credit = 0; }
+            var (none, found) = withStandIn(ia => ia.Credit = 12.5, () => (_client.Post("SaldoIaRequest").Json, withKey(() => _client.Post("SaldoIaRequest").Json)));
+            Assert.False(none.GetProperty("Trovata").GetBoolean() || none.GetProperty("Disponibile").GetBoolean());
+            Assert.True(found.GetProperty("Disponibile").GetBoolean());
+            Assert.Equal(12.5, found.GetProperty("Saldo").GetDouble());
         }
 
         [Fact]
@@ -146,11 +152,11 @@ namespace Server.Tests
         {
             Assert.Equal("Nessuno strumento richiesto: ciao", text(ask("ciao"), "Risposta"));
             Assert.Contains(ParametriNonValidi + " (errore)", text(ask("conta_clienti {\"dal\":\"ieri\"}"), "Risposta"));
-            Assert.Equal("Domanda rifiutata dal servizio.", text(ask("rifiuta"), "Motivo"));
-            Assert.Equal("L'assistente non e' arrivato a una risposta: provare con una domanda piu' precisa.", text(ask("ripeti conta_fornitori"), "Motivo"));
-            var old = ask("vecchio servizio");
+            Assert.Equal("Chiave di attivazione non trovata.", text(withStandIn(ia => ia.Key = "altra", () => ask("ciao")), "Motivo"));
+            Assert.Equal("L'assistente non e' arrivato a una risposta: provare con una domanda piu' precisa.", text(withStandIn(ia => ia.Repeat = true, () => ask("conta_fornitori")), "Motivo"));
+            var old = withStandIn(ia => ia.OldService = true, () => ask("ciao"));
             Assert.True(old.GetProperty("Esito").GetBoolean());
-            Assert.Equal("Risposta a: vecchio servizio", text(old, "Risposta"));
+            Assert.Equal("Risposta a: ciao", text(old, "Risposta"));
         }
 
         private const string ParametriNonValidi = "Parametri non validi: date come testo AAAA-MM-GG, numeri interi, elenchi di testi.";

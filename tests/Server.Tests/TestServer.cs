@@ -22,9 +22,10 @@ namespace Server.Tests
         public string Url { get; }
         public string Folder { get; }
         /// <summary>
-        /// The AI service stand-in, at the address of the LicenseApiUrl setting.
+        /// The AI service stand-in, at the address of the LicenseApiUrl setting; it finds the key IaKey.
         /// </summary>
-        public IaService.IaStandIn Ia { get; } = new IaService.IaStandIn();
+        public IaService.IaStandIn Ia { get; } = new IaService.IaStandIn { Key = IaKey };
+        public const string IaKey = "chiave-di-prova";
         private readonly AppHost _host;
 
         public ServerFixture()
