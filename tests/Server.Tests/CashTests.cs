@@ -77,20 +77,28 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void ReImportReplacesTheSalesOfTheDay()
+        public void ReImportStoresEachRegistersSalesOfTheDayAsOneReceiptAndReplacesOnlyThose()
         {
-            File.WriteAllText(Path.Combine(_dir, "20310304_1.csv"), "1;A1;2;3.50\n\n2;B2;1;1.20\n");
-            File.WriteAllText(Path.Combine(_dir, "20310305_1.csv"), "1;C3;1;9\n1;X;uno;1\n");
+            var (one, two) = (Random.Shared.NextInt64(1_000_000, long.MaxValue / 2), Random.Shared.NextInt64(1_000_000, long.MaxValue / 2));
+            var item = Id("AddOrUpdateItem", "ItemModel", new { ItemCode = _tag, Description = "Pane" });
+            File.WriteAllText(Path.Combine(_dir, "20310304_a.csv"), $"{one};{_tag};2;5.00\n\n{two};B2;1;3.40\n");
+            File.WriteAllText(Path.Combine(_dir, "20310304_b.csv"), $"{one};C3;1;9\n{two};B2;2;6.80\n");
+            File.WriteAllText(Path.Combine(_dir, "20310305_a.csv"), $"{one};C3;1;9\n{one};X;uno;1\n");
             JsonElement Import(string day) => P("ReImportDailySell", new { Date = day });
-            int Stored(int day) => EntityStore.Count<DailySellModel>(q => q.Where(w => w.Date == new DateTime(2031, 3, day)));
+            JsonElement[] Receipts(long cash) => P("GetTicketsFromCashDatetime", new { Date = "2031-03-04", CashId = cash }).GetProperty("DocumentsModels").EnumerateArray().ToArray();
             WithConfig(c => { c.SellImportType = SellImportType.File; c.SellImportPath = _dir; }, () =>
             {
                 Assert.True(Import("2031-03-04").GetProperty("Imported").GetBoolean());
+                P("AddOrUpdateDocuments", new { DocumentsModel = new { DocumentType = 0, DocumentCode = "7", DocumentDate = "2031-03-04T10:00:00", CashBarrierId = one, DocLinesModel = new[] { new { Description = "Caffè", Quantity = 1 } } }, FromCashier = true });
                 Assert.True(Import("2031-03-04").GetProperty("Imported").GetBoolean());
-                Assert.Equal(2, Stored(4));
+                var imported = Receipts(one).Single(r => r.GetProperty("DocumentCode").GetString() == "IMPORT-20310304");
+                Assert.True(imported.GetProperty("Confirmed").GetBoolean());
+                Assert.Equal(new[] { (item, 2.0, 5.0), ((long?)null, 1.0, 9.0) }.Select(l => l.ToString()), imported.GetProperty("DocLinesModel").EnumerateArray()
+                    .Select(l => (l.GetProperty("ItemId").ValueKind == JsonValueKind.Null ? (long?)null : l.GetProperty("ItemId").GetInt64(), l.GetProperty("Quantity").GetDouble(), l.GetProperty("TotalLineVat").GetDouble()).ToString()));
+                Assert.Equal(2, Receipts(one).Length);
+                Assert.Equal(10.2, Receipts(two).Single().GetProperty("Total").GetDouble());
                 Assert.False(Import("2031-03-06").GetProperty("Imported").GetBoolean());
                 Assert.Contains("Riga non valida", Import("2031-03-05").GetProperty("Error").GetString());
-                Assert.Equal(0, Stored(5));
             });
         }
 

@@ -1,4 +1,3 @@
-using System;
 using Common.Enum;
 
 namespace Common.Model
@@ -21,19 +20,6 @@ namespace Common.Model
         /// The warehouse (shop) the register sells from: the mobile statistics select sales by it.
         /// </summary>
         public long? WarehouseId { get; set; }
-    }
-
-    /// <summary>
-    /// One sale line read from a register's sales file of a day.
-    /// </summary>
-    public class DailySellModel
-    {
-        public long ID { get; set; }
-        public DateTime Date { get; set; }
-        public long CashBarrierID { get; set; }
-        public string ItemCode { get; set; }
-        public decimal Quantity { get; set; }
-        public decimal Amount { get; set; }
     }
 
     /// <summary>
