@@ -41,7 +41,7 @@ namespace ServiceStack.Auth
                 throw new UnauthorizedAccessException("Invalid UserName or Password");
             session.IsAuthenticated = true;
             session.UserAuthName = request.UserName;
-            return new AuthenticateResponse { SessionId = session.Id, UserName = request.UserName };
+            return new AuthenticateResponse { UserName = request.UserName };
         }
     }
 }
@@ -56,7 +56,6 @@ namespace ServiceStack
 
     public class AuthenticateResponse
     {
-        public string SessionId { get; set; }
         public string UserName { get; set; }
         public string DisplayName { get; set; }
     }
@@ -67,13 +66,11 @@ namespace ServiceStack
     {
         public Func<IAuthSession> SessionFactory { get; }
         public IAuthProvider[] AuthProviders { get; }
-        public string HtmlRedirect { get; }
 
         public AuthFeature(Func<IAuthSession> sessionFactory, IAuthProvider[] authProviders, string htmlRedirect = null)
         {
             SessionFactory = sessionFactory;
             AuthProviders = authProviders ?? Array.Empty<IAuthProvider>();
-            HtmlRedirect = htmlRedirect;
         }
     }
 
@@ -102,7 +99,6 @@ namespace ServiceStack
 
     public class RsaKeyPair
     {
-        public string PublicKey { get; set; }
         public string PrivateKey { get; set; }
     }
 
@@ -111,7 +107,7 @@ namespace ServiceStack
         public static RsaKeyPair CreatePublicAndPrivateKeyPair(RsaKeyLengths length = RsaKeyLengths.Bit2048)
         {
             using (var rsa = RSA.Create((int)length))
-                return new RsaKeyPair { PublicKey = rsa.ToXmlString(false), PrivateKey = rsa.ToXmlString(true) };
+                return new RsaKeyPair { PrivateKey = rsa.ToXmlString(true) };
         }
     }
 

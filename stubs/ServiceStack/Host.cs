@@ -54,11 +54,9 @@ namespace ServiceStack
 
         protected AppSelfHostBase(string serviceName, params Assembly[] assembliesWithServices)
         {
-            ServiceName = serviceName;
             _assemblies = assembliesWithServices ?? Array.Empty<Assembly>();
         }
 
-        public string ServiceName { get; }
         public List<IPlugin> Plugins { get; } = new List<IPlugin>();
         public List<Action<IRequest, IResponse, object>> GlobalRequestFilters { get; } = new List<Action<IRequest, IResponse, object>>();
 

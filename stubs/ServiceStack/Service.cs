@@ -5,9 +5,7 @@ using ServiceStack.Web;
 
 namespace ServiceStack
 {
-    public interface IReturn { }
-
-    public interface IReturn<T> : IReturn { }
+    public interface IReturn<T> { }
 
     public interface IServiceBase
     {

@@ -1,5 +1,4 @@
 // Stand-in for the ServiceStack framework (only the members this project uses).
-using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
