@@ -41,7 +41,7 @@ namespace ServiceStack.Auth
                 throw new UnauthorizedAccessException("Invalid UserName or Password");
             session.IsAuthenticated = true;
             session.UserAuthName = request.UserName;
-            return new AuthenticateResponse { UserName = request.UserName };
+            return new AuthenticateResponse { SessionId = session.Id, UserName = request.UserName };
         }
     }
 }
@@ -56,6 +56,7 @@ namespace ServiceStack
 
     public class AuthenticateResponse
     {
+        public string SessionId { get; set; }
         public string UserName { get; set; }
         public string DisplayName { get; set; }
     }
