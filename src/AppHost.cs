@@ -418,7 +418,7 @@ namespace Server.FenvoRia
                             string userCheck = userDecode.Substring(0, 4) + userDecode.Substring(userDecode.Length - 4);
                             string tokenCheck = userDecode.Substring(4, userDecode.Length - 8);
 
-                            bool isValidCombination = long.TryParse(passwordDecode, out long passwordTicks) && (currentTime - new DateTime(passwordTicks)).TotalSeconds < 10;
+                            bool isValidCombination = long.TryParse(passwordDecode, out long passwordTicks) && (currentTime - new DateTime(passwordTicks)).Duration().TotalSeconds < 10;
 
                             if (userCheck == "Mob__ile" && tokenCheck == passwordDecode && isValidCombination)
                             {
@@ -470,7 +470,7 @@ namespace Server.FenvoRia
             catch (Exception ex)
             {
                 Logger.VerboseWarning(ex);
-                return null;
+                throw;
             }
         }
     }

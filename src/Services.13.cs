@@ -204,9 +204,8 @@ namespace Server.FenvoRia
                     // A supplier with no maximum set counts as 0%, which makes EstimateCost 0.
                     var perc = doc.Suppliers.AdditionalCostMaxPerc.GetValueOrDefault();
                     // Only ToTransfer lines with a RefDocId are kept, so the cast to long never
-                    // meets a null. A document referenced by several lines is summed once per
-                    // line.
-                    var slaveDocToExcludeRef = doc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.ToTransfer && w.RefDocId != null).Select(s => s.RefDocId).Cast<long>().ToArray();
+                    // meets a null. A document referenced by several lines is summed once.
+                    var slaveDocToExcludeRef = doc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.ToTransfer && w.RefDocId != null).Select(s => s.RefDocId).Cast<long>().Distinct().ToArray();
                     double totalExpense = doc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.Expense).Sum(s => s.TotalLineNoVat);
                     double actualAddCost = doc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.AdditionalCost).Sum(s => s.TotalLineNoVat);
                     

@@ -85,27 +85,32 @@ namespace Server.FenvoRia
                 DbManager.DbManager.Instance(out IDbDocuments _docs);
                 DbManager.DbManager.Instance(out IDbNumerations _num);
 
-                // An unclosed receipt on the same table is returned, with the flag set, instead of
-                // opening a second order. This check runs before TakeValue, so no order number is
-                // used up when an order is reused.
-                var docFilter = new DocumentsFilter(true, DocumentType.RECEIPT, false, true) { TableId = request.TableId, Closed = false };
-                var existing = _docs.GetDocuments(docFilter);
-                if (existing != null && existing.Length > 0)
+                // The check for an open order and the insert run as one step, under the same lock
+                // as the offline open, so two requests cannot both open an order on the table.
+                lock (_offlineOpenLock)
                 {
-                    return new OpenRestaurantTableOrderResponse(existing[0], true);
+                    // An unclosed receipt on the same table is returned, with the flag set, instead of
+                    // opening a second order. This check runs before TakeValue, so no order number is
+                    // used up when an order is reused.
+                    var docFilter = new DocumentsFilter(true, DocumentType.RECEIPT, false, true) { TableId = request.TableId, Closed = false };
+                    var existing = _docs.GetDocuments(docFilter);
+                    if (existing != null && existing.Length > 0)
+                    {
+                        return new OpenRestaurantTableOrderResponse(existing[0], true);
+                    }
+
+                    var doc = new DocumentsModel(DocumentType.RECEIPT)
+                    {
+                        TableId = request.TableId,
+                        Covers = request.Covers,
+                        DocumentCode = _num.TakeValue(NumerationType.RESTAURANT_ORDER, true).GetNumerationCode(),
+                        UpdateBy = request.CreatedBy ?? "System",
+                        ClientGuid = string.IsNullOrWhiteSpace(request.ClientGuid) ? null : request.ClientGuid,
+                    };
+
+                    doc = _docs.AddOrUpdateDocument(doc, false);
+                    return new OpenRestaurantTableOrderResponse(doc, false);
                 }
-
-                var doc = new DocumentsModel(DocumentType.RECEIPT)
-                {
-                    TableId = request.TableId,
-                    Covers = request.Covers,
-                    DocumentCode = _num.TakeValue(NumerationType.RESTAURANT_ORDER, true).GetNumerationCode(),
-                    UpdateBy = request.CreatedBy ?? "System",
-                    ClientGuid = string.IsNullOrWhiteSpace(request.ClientGuid) ? null : request.ClientGuid,
-                };
-
-                doc = _docs.AddOrUpdateDocument(doc, false);
-                return new OpenRestaurantTableOrderResponse(doc, false);
             }
             catch (Exception er)
             {
@@ -289,11 +294,17 @@ namespace Server.FenvoRia
                 var order = _docs.GetDocument(request.OrderId, true);
                 if (order == null) return new SplitPaymentResponse(new Exception("Comanda non trovata."));
 
-                // RIGHE charges the chosen rows at price with ingredients times quantity, e.g. 2 x
-                // 3.50 + 1 x 4.00 = 11.00. Other split types take the client amount, or 0 when it
-                // is absent.
-                double amount = request.SplitType == SplitType.RIGHE
-                    ? order.DocLinesModel.Where(l => request.RowIds.Contains(l.ID)).Sum(l => l.PriceWithIngredients() * l.Quantity)
+                // RIGHE charges the chosen rows of the order that no earlier split paid, at price
+                // with ingredients times quantity, e.g. 2 x 3.50 + 1 x 4.00 = 11.00; when none is
+                // left to pay, nothing is recorded. Other split types take the client amount, or 0
+                // when it is absent.
+                var rows = request.SplitType == SplitType.RIGHE
+                    ? order.DocLinesModel.Where(l => request.RowIds.Contains(l.ID) && !l.SplitPaymentId.HasValue).ToArray()
+                    : null;
+                if (rows != null && rows.Length == 0 && request.RowIds.Length > 0)
+                    return new SplitPaymentResponse(new Exception("Nessuna riga da pagare."));
+                double amount = rows != null
+                    ? rows.Sum(l => l.PriceWithIngredients() * l.Quantity)
                     : request.Amount ?? 0;
 
                 var payment = new RestaurantOrderPaymentModel
@@ -319,7 +330,7 @@ namespace Server.FenvoRia
                 // unmarked.
                 if (request.SplitType == SplitType.RIGHE && request.RowIds != null && request.RowIds.Length > 0)
                 {
-                    _db.MarkDocumentLinesSplitPayment(request.RowIds, payment.ID);
+                    _db.MarkDocumentLinesSplitPayment(rows.Select(l => l.ID).ToArray(), payment.ID);
                 }
 
                 // Read after the insert above, so the total already includes this payment.

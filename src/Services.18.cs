@@ -234,6 +234,7 @@ namespace Server.FenvoRia
 
                 var sentNames = new List<string>();
                 var errors = new List<string>();
+                var failedIds = new List<long>();
                 // The notice is looked up by the enum's name. If no text is found, Notice stays
                 // null.
                 var noticeText = MessageDictonaryManager.Instance().GetNameFromEnumValue("KitchenRectificationType", request.RectificationType.ToString());
@@ -252,13 +253,16 @@ namespace Server.FenvoRia
                     if (KitchenTicketPrinter.Send(printer, ticket, ref message))
                         sentNames.Add(printer.Printer);
                     else
+                    {
                         errors.Add($"{printer.Printer}: {message}");
+                        failedIds.AddRange(group.Value.Select(l => l.ID));
+                    }
                 }
 
-                // This runs after printing, whatever the print outcome, and uses the requested ids
-                // exactly as received.
+                // This runs after printing and cancels the requested lines of this order, except
+                // those whose printer failed.
                 if (request.RectificationType == KitchenRectificationType.StornoRectification)
-                    db.MarkDocumentLinesKitchenStatus(request.RowIds, RestaurantOrderRowStatus.Cancelled);
+                    db.MarkDocumentLinesKitchenStatus(lines.Select(l => l.ID).Except(failedIds).ToArray(), RestaurantOrderRowStatus.Cancelled);
 
                 response.PrintedOn = sentNames.ToArray();
                 response.Errors = errors.ToArray();

@@ -21,8 +21,9 @@ namespace Server.FenvoRia
                 }
                 else directoryPath = request.DirectoryPath;
 
+                directoryPath = insideServerBasePath(directoryPath);
                 Directory.CreateDirectory(directoryPath);
-                File.WriteAllBytes(Path.Combine(directoryPath, request.FileName), request.Content);
+                File.WriteAllBytes(insideServerBasePath(Path.Combine(directoryPath, request.FileName)), request.Content);
                 return new SendFileResponse();
             }
             catch (Exception ex)
@@ -45,6 +46,8 @@ namespace Server.FenvoRia
                 }
                 else filePath = request.FileName;
 
+                filePath = insideServerBasePath(filePath);
+
                 FileInfo info = new FileInfo(filePath);
                 return new GetFileResponse()
                 {
@@ -57,6 +60,18 @@ namespace Server.FenvoRia
                 Logger.Error(ex);
                 return new GetFileResponse(ex);
             }
+        }
+
+        /// <summary>
+        /// The full path, when it lies in the server's base folder; a path outside it is refused.
+        /// </summary>
+        private static string insideServerBasePath(string path)
+        {
+            var fullPath = Path.GetFullPath(path);
+            var relative = Path.GetRelativePath(Path.GetFullPath(GlobalServerProperty.Instance().ServerBasePath), fullPath);
+            if (relative == ".." || relative.StartsWith(".." + Path.DirectorySeparatorChar) || Path.IsPathRooted(relative))
+                throw new UnauthorizedAccessException("Percorso fuori dalla cartella del server: " + path);
+            return fullPath;
         }
     }
 }

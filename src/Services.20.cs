@@ -45,7 +45,7 @@ namespace Server.FenvoRia
 
                 if (isSuper)
                 {
-                    utente = new UserModel() { ID = 0, UserLevel = UserLevel.Global, Username = request.Username };
+                    utente = new UserModel() { ID = 0, UserLevel = UserLevel.Global, Username = username };
                 }
                 else
                 {
@@ -53,7 +53,7 @@ namespace Server.FenvoRia
 
                     DbManager.Interfaces.IDbLogin dbUser;
                     DbManager.DbManager.Instance(out dbUser);
-                    utente = dbUser.GetUser(username);
+                    utente = dbUser.CheckUser(username, password) ? dbUser.GetUser(username) : null;
                 }
 
                 LicenseModel licence;
@@ -77,6 +77,7 @@ namespace Server.FenvoRia
 
                 if (utente == null)
                 {
+                    _subscriptions.TryRemove(username, out _);
                     return new LoginResponse(null, 1001);
                 }
 
@@ -112,16 +113,13 @@ namespace Server.FenvoRia
             {
                 string username = request.Username.Base64Decode().ToLower();
 
-                if (!_subscriptions.ContainsKey(username))
-                {
-                    _subscriptions.TryAdd(username, new SubscriptionInfo(request.SubscriptionId, DateTime.Now));
-                }
+                var subscription = _subscriptions.GetOrAdd(username, new SubscriptionInfo(request.SubscriptionId, DateTime.Now));
 
-                _subscriptions[username].Datetime = DateTime.Now;
+                subscription.Datetime = DateTime.Now;
 
                 if (request.Reset)
                 {
-                    _subscriptions[username].SubscriptionId = request.SubscriptionId;
+                    subscription.SubscriptionId = request.SubscriptionId;
                 }
 
                 return new HeartbeatResponse(GlobalServerProperty.Instance().SymmetricKey, GlobalServerProperty.Instance().CryptCallback);

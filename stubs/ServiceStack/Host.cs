@@ -235,7 +235,7 @@ namespace ServiceStack
             }
             if (result == null)
             {
-                await writeErrorAsync(context, 401, "Unauthorized", "Invalid UserName or Password");
+                await writeAsync(context, 204, null, null, null, false);
                 return;
             }
             _sessions[request.SessionId] = session;

@@ -153,7 +153,7 @@ namespace Server.Tests
         {
             var supp = supplier(5);
             var slave = id(new { DocumentType = 2, DocumentCode = _id, SupplierId = supp, DocLinesModel = new[] { line("Olio", 1, 200), line("Trasporto", 1, 10, 22, 1) } });
-            var doc = id(new { DocumentType = 1, DocumentCode = _id, SupplierId = supp, DocLinesModel = new[] { line("Farina", 10, 1000), line("Trasporto", 1, 30, 22, 1), line("DDT", 1, 0, 22, 2, slave) } });
+            var doc = id(new { DocumentType = 1, DocumentCode = _id, SupplierId = supp, DocLinesModel = new[] { line("Farina", 10, 1000), line("Trasporto", 1, 30, 22, 1), line("DDT", 1, 0, 22, 2, slave), line("DDT", 1, 0, 22, 2, slave) } });
             var costs = ok("CheckCostsDocumentRequest", new { DocId = doc });
             Assert.Equal(new[] { 40, 3.33, 60, 5 }, new[] { "ActualAddCost", "ActualAddCostPerc", "EstimateCost", "EstimateCostPerc" }.Select(p => costs.GetProperty(p).GetDouble()));
         }

@@ -67,6 +67,8 @@ namespace Server.Tests
             Assert.Equal(HttpStatusCode.OK, new Client(_server).SignIn("Mob_" + ticks + "_ile", ticks).Status);
             var old = DateTime.UtcNow.AddMinutes(-1).Ticks.ToString();
             Assert.Equal(HttpStatusCode.Unauthorized, new Client(_server).SignIn("Mob_" + old + "_ile", old).Status);
+            var future = DateTime.UtcNow.AddMinutes(1).Ticks.ToString();
+            Assert.Equal(HttpStatusCode.Unauthorized, new Client(_server).SignIn("Mob_" + future + "_ile", future).Status);
             var name = "bruno-" + Guid.NewGuid().ToString("N");
             addUser(name, "secret", 1);
             Assert.Equal(HttpStatusCode.Unauthorized, new Client(_server).SignIn(name, "wrong").Status);
@@ -103,6 +105,7 @@ namespace Server.Tests
         {
             var name = "elena-" + Guid.NewGuid().ToString("N");
             addUser(name, "pw", 1);
+            Assert.Equal(1001, login(name, "wrong").Json.GetProperty("ErrorCode").GetInt32());
             var first = login(name, "pw").Json;
             Assert.True(first.GetProperty("Result").GetBoolean());
             Assert.Equal(name, first.GetProperty("TokenModel").GetProperty("User").GetProperty("Username").GetString());

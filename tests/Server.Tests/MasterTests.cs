@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Threading;
@@ -149,6 +150,12 @@ namespace Server.Tests
             var file = Post("GetFile", new { FileName = $"${key}/a.bin" });
             Assert.Equal(content, file.GetProperty("Content").GetBytesFromBase64());
             Assert.False(Post("GetFile", new { FileName = $"${key}/b.bin" }).GetProperty("Result").GetBoolean());
+            var outside = Path.Combine(Path.GetTempPath(), key);
+            Assert.False(Post("SendFile", new { DirectoryPath = outside, FileName = "a.bin", Content = content }).GetProperty("Result").GetBoolean());
+            Assert.False(Directory.Exists(outside));
+            File.WriteAllBytes(outside, content);
+            try { Assert.False(Post("GetFile", new { FileName = outside }).GetProperty("Result").GetBoolean()); }
+            finally { File.Delete(outside); }
 
             Assert.True(Post("SendDataToBo", new { DataType = key, Data = "{\"x\":1}" }).GetProperty("Result").GetBoolean());
             Assert.False(Post("SendDataToBo", new { DataType = key }).GetProperty("Result").GetBoolean());

@@ -115,6 +115,7 @@ namespace Server.Tests
             var ids = lineIds(sync(s, line("a", s.Item, 1, 2), line("b", s.Item, 1)));
             var byLines = post("SplitPaymentRequest", new { OrderId = s.Order, SplitType = "RIGHE", RowIds = ids.Take(1), PaymentCash = 20 });
             Assert.Equal((20.0, 10.0), (at(byLines, "RestaurantOrderPaymentModel", "Amount").GetDouble(), at(byLines, "Remaining").GetDouble()));
+            Assert.False(post("SplitPaymentRequest", new { OrderId = s.Order, SplitType = "RIGHE", RowIds = ids.Take(1), PaymentCash = 20 }).GetProperty("Result").GetBoolean());
             var byAmount = post("SplitPaymentRequest", new { OrderId = s.Order, SplitType = "IMPORTO", Amount = 10, PaymentPos = 10 });
             Assert.Equal(0.0, at(byAmount, "Remaining").GetDouble());
             Assert.Equal(ids.Skip(1), list<long>(byAmount, "UnpaidRowIds"));
@@ -177,8 +178,12 @@ namespace Server.Tests
                 Assert.Contains(part, text);
             Assert.Equal(1, at(post("ReprintRestaurantOrderRequest", new { OrderId = s.Order, RowIds = new long[0] }), "ReprintedRows").GetInt32());
             Assert.Contains("*** RISTAMPA ***", ticket());
-            post("PrintRestaurantOrderRectificationRequest", new { OrderId = s.Order, RowIds = ids.Take(1), RectificationType = "StornoRectification" });
+            var other = lineIds(sync(broken, line("e", broken.Item, 1)))[0];
+            post("PrintRestaurantOrderRectificationRequest", new { OrderId = s.Order, RowIds = new[] { ids[0], ids[1], other }, RectificationType = "StornoRectification" });
             Assert.Contains("*** STORNO ***", ticket());
+            Instance(out IDbDocuments documents);
+            var cancelled = documents.GetDocument(s.Order).DocLinesModel.Concat(documents.GetDocument(broken.Order).DocLinesModel).Where(l => l.KitchenStatus == RestaurantOrderRowStatus.Cancelled);
+            Assert.Equal(new[] { ids[0] }, cancelled.Select(l => l.ID));
         }
     }
 }
