@@ -11,6 +11,19 @@ namespace Server.FenvoRia
 {
     public partial class Services : ServiceStack.Service
     {
+        public GetAccountingAccountsResponse Any(GetAccountingAccountsRequest getAccounts)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out IDbAccountingAccounts dbAccountingAccounts);
+                return new GetAccountingAccountsResponse(dbAccountingAccounts.GetAccountingAccounts(getAccounts.Filter));
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e);
+                return new GetAccountingAccountsResponse(e);
+            }
+        }
         /// <summary>
         /// Gets the accounting accounts count.
         /// </summary>

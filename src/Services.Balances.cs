@@ -67,6 +67,23 @@ namespace Server.FenvoRia
             }
         }
 
+        public GetPluListResponse Any(GetPluListRequest request)
+        {
+            try
+            {
+                DbManager.DbManager.Instance(out DbManager.Interfaces.IDbBalances database);
+                // Both IDs go to the store as received. Nothing here checks them for missing or
+                // zero values.
+                return new GetPluListResponse(database.GetPluList(request.BalanceId,request.PriceGroupId));
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e);
+                return new GetPluListResponse(e);
+            }
+
+        }
+
         public AddOrUpdatePluListResponse Any(AddOrUpdatePluListRequest request)
         {
             try

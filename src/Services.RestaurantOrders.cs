@@ -258,16 +258,16 @@ namespace Server.FenvoRia
         }
 
         /// <summary>
-        /// Scala "X Bis", "X Bis 2"... fino a MaxDettagliIa: riusa il primo tavolo libero oppure crea al volo
+        /// Scala "X Bis", "X Bis 2"... fino a MaxBisTables: riusa il primo tavolo libero oppure crea al volo
         /// il primo nome non ancora presente nella sala; null se sono tutti occupati.
         /// </summary>
         private RestaurantTableModel bisTable(IDbRestaurant _db, IDbDocuments _docs, RestaurantHallModel hall,
             RestaurantTableModel[] hallTables, string requestedName, int seats, string user, DateTime now)
         {
-            for (int i = 1; i <= MaxDettagliIa; i++)
+            for (int i = 1; i <= MaxBisTables; i++)
             {
                 // The first candidate is the name plus BisSuffix, then the name, BisSuffix and a
-                // counter from 2 up to MaxDettagliIa. A missing name is created as a table only
+                // counter from 2 up to MaxBisTables. A missing name is created as a table only
                 // for this service. An existing one is reused only if it is enabled, not merged
                 // and has no open order. If all candidates are taken, the result is null.
                 string name = i == 1 ? requestedName + " " + BisSuffix : $"{requestedName} {BisSuffix} {i}";

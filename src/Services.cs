@@ -55,10 +55,12 @@ namespace Server.FenvoRia
         private const int MaxGraficiIa = 4;
         private const int MaxFileIa = 3;
         private const int MaxColonneGraficoIa = 4;
+        private const int MaxPuntiGraficoIa = 60;
         private const int PuntiGraficoIa = 30;
         private const int MaxFetteIa = 8;
         private const int MaxTestoFileIa = 100000;
         private const int MaxTitoloGraficoIa = 120;
+        private const int MaxDettagliIa = 50;
 
         private static readonly string[] _strumentiDatiIa = new string[]
             {
@@ -88,6 +90,7 @@ namespace Server.FenvoRia
         private static readonly ConcurrentDictionary<long, object> _orderLocks = new ConcurrentDictionary<long, object>();
         private static readonly object _offlineOpenLock = new object();
         private const string BisSuffix = "Bis";
+        private const int MaxBisTables = 50;
         private const string HalfPrefix = "1/2 ";
         private static ConcurrentDictionary<string, SubscriptionInfo> _subscriptions = new ConcurrentDictionary<string, SubscriptionInfo>();
         private static bool _isBusy;

@@ -1,8 +1,0 @@
-using ServiceStack;
-
-namespace Server.FenvoRia
-{
-  public partial class Services : ServiceStack.Service
-  {
-  }
-}
