@@ -18,10 +18,9 @@ namespace Server.FenvoRia
         {
             ParametriGraficoIa p = parametriIa<ParametriGraficoIa>(input);
             if (p == null) return erroreIa(ParametriNonValidiIa);
-            // The list is shared by every call in one answer, so this caps charts per answer. The
-            // check runs before adding, so the 5th call fails.
-            if (grafici.Count >= 4) return erroreIa(
-                "Al massimo " + 4 + " grafici per risposta.");
+            // The list is shared by every call in one answer, so this caps charts per answer.
+            if (grafici.Count >= MaxGraficiIa) return erroreIa(
+                "Al massimo " + MaxGraficiIa + " grafici per risposta.");
 
             string problema;
             AnalisiFattaIa fatta = analisiFattaIa(fatte, p.Analisi, out problema);
@@ -44,9 +43,9 @@ namespace Server.FenvoRia
                 .Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
             // Names are deduplicated ignoring case before counting, so "Qta" and "qta" count once.
             // A pie needs exactly one value column.
-            if (colonneNome.Length == 0 || colonneNome.Length > 4
+            if (colonneNome.Length == 0 || colonneNome.Length > MaxColonneGraficoIa
                 || tipo == "torta" && colonneNome.Length != 1) return erroreIa(
-                "valori: da 1 a " + 4 + " colonne di numeri (una sola per la torta).");
+                "valori: da 1 a " + MaxColonneGraficoIa + " colonne di numeri (una sola per la torta).");
 
             List<int> valori = new List<int>();
             foreach (string nome in colonneNome)
@@ -74,18 +73,17 @@ namespace Server.FenvoRia
                 // and counted in this note.
                 int zeri = voci.Count(c => c.Valore <= 0);
                 if (zeri > 0) note.Add(zeri + " voci con valore zero o negativo escluse dalla torta.");
-                // The sort must come before the cut at 7, so that the smallest entries are the
-                // ones merged into "Altri".
+                // The sort must come before the cut, so that the smallest entries are the ones
+                // merged into "Altri".
                 voci = voci.Where(w => w.Valore > 0).OrderByDescending(o => o.Valore).ToList();
                 if (voci.Count == 0) return erroreIa("Nessun valore positivo per la torta.");
-                if (voci.Count > 8)
+                if (voci.Count > MaxFetteIa)
                 {
-                    // With more than 8 positive entries the 7 largest stay and the rest merge into
-                    // "Altri", so the pie has at most 8 slices. With 12 entries, 5 are summed, and
-                    // the note's 12 - 8 + 1 gives that same 5.
-                    double resto = voci.Skip(7).Sum(s => s.Valore);
-                    note.Add("Le " + (voci.Count - 8 + 1) + " voci piu' piccole sono sommate in \"Altri\".");
-                    voci = voci.Take(7).Concat(new[] { new Coppia<string, double>("Altri", resto) }).ToList();
+                    // The largest entries stay and the rest merge into "Altri", so the pie has at
+                    // most MaxFetteIa slices.
+                    double resto = voci.Skip(MaxFetteIa - 1).Sum(s => s.Valore);
+                    note.Add("Le " + (voci.Count - MaxFetteIa + 1) + " voci piu' piccole sono sommate in \"Altri\".");
+                    voci = voci.Take(MaxFetteIa - 1).Concat(new[] { new Coppia<string, double>("Altri", resto) }).ToList();
                 }
                 etichetteVoci = voci.Select(s => s.Nome).ToArray();
                 serie = new[] { new SerieGraficoIa
@@ -96,9 +94,9 @@ namespace Server.FenvoRia
             }
             else
             {
-                // The point count is clamped between 2 and MaxPuntiGraficoIa, with 30 when not
-                // given. A request for 1 point yields 2.
-                int punti = Math.Max(2, Math.Min(MaxPuntiGraficoIa, p.MassimoPunti ?? 30));
+                // The point count is clamped between 2 and MaxPuntiGraficoIa, with PuntiGraficoIa
+                // when not given. A request for 1 point yields 2.
+                int punti = Math.Max(2, Math.Min(MaxPuntiGraficoIa, p.MassimoPunti ?? PuntiGraficoIa));
                 // Rows are taken in the analysis order, not sorted by value.
                 List<string[]> righe = origine.Righe.Take(punti).ToList();
                 if (origine.Righe.Count > punti)
@@ -135,8 +133,8 @@ namespace Server.FenvoRia
         {
             ParametriFileIa p = parametriIa<ParametriFileIa>(input);
             if (p == null) return erroreIa(ParametriNonValidiIa);
-            // The cap is per answer, as with charts: the 4th file is refused.
-            if (file.Count >= 3) return erroreIa("Al massimo " + 3 + " file per risposta.");
+            // The cap is per answer, as with charts.
+            if (file.Count >= MaxFileIa) return erroreIa("Al massimo " + MaxFileIa + " file per risposta.");
 
             // Leading dots are stripped and aliases mapped, so ".XLS", "excel" and "xlsx" all
             // become "xlsx".
@@ -300,7 +298,7 @@ namespace Server.FenvoRia
             TurnoAssistenteIa[] s = r.Storico ?? new TurnoAssistenteIa[0];
             // The null and blank checks come before the Sum in the same || chain. Sum is only
             // reached when every turn has both texts, so it cannot hit a null.
-            if (s.Length > 10
+            if (s.Length > MaxTurniIa
                 || s.Any(a => a == null || string.IsNullOrWhiteSpace(a.Domanda) || string.IsNullOrWhiteSpace(a.Risposta))
                 || s.Sum(a => a.Domanda.Length + a.Risposta.Length) > MaxStoricoIa)
                 return "Conversazione precedente troppo lunga: iniziarne una nuova.";

@@ -247,7 +247,7 @@ namespace Server.FenvoRia
                 var valida = _avvisiCalcolati != null
                     && _avvisiSoglie == chiave
                     && _avvisiQuando.Date == DateTime.Today
-                    && eta < (aggiorna ? TimeSpan.FromSeconds(30) : TimeSpan.FromMinutes(4));
+                    && eta < (aggiorna ? TimeSpan.FromSeconds(SecondiAggiornaAvvisi) : TimeSpan.FromMinutes(MinutiCalcoloAvvisi));
                 if (!valida)
                 {
                     _avvisiCalcolati = db.CalcolaAvvisi(soglie, DateTime.Now) ?? new AvvisoModel[0];
@@ -263,7 +263,7 @@ namespace Server.FenvoRia
         {
             lock (_bloccoAvvisi)
             {
-                if (DateTime.Now - _creditoAvvisiQuando < TimeSpan.FromMinutes(30))
+                if (DateTime.Now - _creditoAvvisiQuando < TimeSpan.FromMinutes(MinutiCreditoAvvisi))
                     return _creditoAvvisi;
                 _creditoAvvisiQuando = DateTime.Now;
             }

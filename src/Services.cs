@@ -436,12 +436,12 @@ namespace Server.FenvoRia
                 }
 
                 var blocchi = esito.Blocchi ?? new BloccoAgenteIaHttps[0];
-                var uso = blocchi.Where(w => w.Tipo == "uso").ToArray();
+                var uso = blocchi.Where(w => w.Tipo == BloccoAgenteIaHttps.TipoUso).ToArray();
                 // The answer is the trimmed text blocks of the final reply, joined by a blank
                 // line. Tool uses in a reply marked Fine are ignored.
                 if (esito.Fine || uso.Length == 0)
                 {
-                    res.Risposta = string.Join("\n\n", blocchi.Where(w => w.Tipo == "testo" && !string.IsNullOrWhiteSpace(w.Testo)).Select(s => s.Testo.Trim()));
+                    res.Risposta = string.Join("\n\n", blocchi.Where(w => w.Tipo == BloccoAgenteIaHttps.TipoTesto && !string.IsNullOrWhiteSpace(w.Testo)).Select(s => s.Testo.Trim()));
                     res.Esito = !string.IsNullOrWhiteSpace(res.Risposta);
                     if (!res.Esito)
                         res.Motivo = "Risposta dell'assistente vuota.";
@@ -457,7 +457,7 @@ namespace Server.FenvoRia
 
                 // The assistant's own blocks are added before the results. Each result carries the
                 // Id of its use block so the service can pair them.
-                turni.Add(new MessaggioAgenteIaHttps { Ruolo = "assistente", Blocchi = blocchi });
+                turni.Add(new MessaggioAgenteIaHttps { Ruolo = MessaggioAgenteIaHttps.Assistente, Blocchi = blocchi });
                 var risposte = new List<BloccoAgenteIaHttps>();
                 foreach (var uso2 in uso)
                 {
@@ -506,13 +506,13 @@ namespace Server.FenvoRia
                         risultato.Errore = true;
                     }
                     totali += testo.Length;
-                    risposte.Add(new BloccoAgenteIaHttps { Tipo = "risultato", Id = uso2.Id, Testo = testo, Errore = risultato.Errore });
+                    risposte.Add(new BloccoAgenteIaHttps { Tipo = BloccoAgenteIaHttps.TipoRisultato, Id = uso2.Id, Testo = testo, Errore = risultato.Errore });
                     if (risultato.Fonti != null)
                         fonti.AddRange(risultato.Fonti.Where(w => !string.IsNullOrWhiteSpace(w)));
                     if (!string.IsNullOrWhiteSpace(risultato.Analisi))
                         analisi.Add(risultato.Analisi);
                 }
-                turni.Add(new MessaggioAgenteIaHttps { Ruolo = "utente", Blocchi = risposte.ToArray() });
+                turni.Add(new MessaggioAgenteIaHttps { Ruolo = MessaggioAgenteIaHttps.Utente, Blocchi = risposte.ToArray() });
             }
 
             // The same source or title can come from several tools or steps, so duplicates are
