@@ -648,9 +648,7 @@ namespace Server.FenvoRia
 
                 // Encoding.UTF8.GetBytes writes no byte-order mark. Lines end with
                 // Environment.NewLine as added by AppendLine.
-                var byteContent = Encoding.UTF8.GetBytes(content.ToString());
-
-                 return new Common.Service.ServiceModel.Items.GetItemForExportDeviceResponse(byteContent);
+                return new Common.Service.ServiceModel.Items.GetItemForExportDeviceResponse(Encoding.UTF8.GetBytes(content.ToString()));
             }
             catch (Exception e)
             {

@@ -41,9 +41,7 @@ namespace Server.FenvoRia
                 DbManager.DbManager.Instance(out IDbPaymentMethods dbPaymentMethods);
 
                 // The data layer receives the full models, not only their keys.
-                var rResult = dbPaymentMethods.DeletePaymentMethods(deletePaymentMethods.PaymentMethodsModels);
-
-                return new DeletePaymentMethodsResponse(rResult);
+                return new DeletePaymentMethodsResponse(dbPaymentMethods.DeletePaymentMethods(deletePaymentMethods.PaymentMethodsModels));
             }
             catch (Exception ex)
             {
@@ -60,9 +58,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
 
-                var model = dbServerSlave.GetServerSlave(request.ID);
-
-                return new GetServerSlaveResponse(model);
+                return new GetServerSlaveResponse(dbServerSlave.GetServerSlave(request.ID));
             }
             catch (Exception ex)
             {
@@ -77,9 +73,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
 
-                var result = dbServerSlave.GetServerSlaves(request.Filter);
-
-                return new GetServerSlavesResponse(result);
+                return new GetServerSlavesResponse(dbServerSlave.GetServerSlaves(request.Filter));
             }
             catch (Exception ex)
             {
@@ -98,9 +92,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
 
-                var result = dbServerSlave.GetCount(filter.Filter);
-
-                return new GetServerSlavesCountResponse(result);
+                return new GetServerSlavesCountResponse(dbServerSlave.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -115,9 +107,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
 
-                var result = dbServerSlave.AddOrUpdateServerSlave(request.ServerSlaveModel);
-
-                return new AddOrUpdateServerSlaveResponse(result);
+                return new AddOrUpdateServerSlaveResponse(dbServerSlave.AddOrUpdateServerSlave(request.ServerSlaveModel));
             }
             catch (Exception ex)
             {
@@ -132,9 +122,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbServerSlave dbServerSlave);
 
-                var result = dbServerSlave.DeleteServerSlaves(deleteReq.ServerSlaveModels);
-
-                return new DeleteServerSlavesResponse(result);
+                return new DeleteServerSlavesResponse(dbServerSlave.DeleteServerSlaves(deleteReq.ServerSlaveModels));
             }
             catch (Exception ex)
             {
@@ -152,9 +140,7 @@ namespace Server.FenvoRia
                 // ConvertTo is ServiceStack's auto-mapping conversion. It reshapes EntityIds into
                 // the long?[] that AssignServerSlaves takes, while ServerSlaveIds is passed
                 // unchanged.
-                var result = dbServerSlave.AssignServerSlaves(request.EntityType, request.EntityIds.ConvertTo<long?[]>(), request.ServerSlaveIds);
-
-                return new AssignServerSlavesResponse(result);
+                return new AssignServerSlavesResponse(dbServerSlave.AssignServerSlaves(request.EntityType, request.EntityIds.ConvertTo<long?[]>(), request.ServerSlaveIds));
             }
             catch (Exception ex)
             {
@@ -169,8 +155,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
 
-                var rResult = dbGiftCards.GetGiftCards(filter.Filter);
-                return new GetGiftCardsResponse(rResult);
+                return new GetGiftCardsResponse(dbGiftCards.GetGiftCards(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -185,8 +170,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
 
-                var result = dbGiftCards.GetGiftCard(request.ID);
-                return new GetGiftCardResponse(result);
+                return new GetGiftCardResponse(dbGiftCards.GetGiftCard(request.ID));
             }
             catch (Exception ex)
             {
@@ -203,9 +187,7 @@ namespace Server.FenvoRia
 
                 // Pairs with GetGiftCards; both forward filter.Filter, so a total and its list
                 // come from the same filter object.
-                int rResult = dbGiftCards.GetCount(filter.Filter);
-
-                return new GetGiftCardsCountResponse(rResult);
+                return new GetGiftCardsCountResponse(dbGiftCards.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -236,9 +218,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
 
-                var rResult = dbGiftCards.DeleteGiftCards(deleteGiftCards.GiftCardsModels);
-
-                return new DeleteGiftCardsResponse(rResult);
+                return new DeleteGiftCardsResponse(dbGiftCards.DeleteGiftCards(deleteGiftCards.GiftCardsModels));
             }
             catch (Exception ex)
             {
@@ -254,8 +234,7 @@ namespace Server.FenvoRia
                 DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
 
                 // This lookup is keyed by CardCode, not by the record ID used in GetGiftCard.
-                var rResult = dbGiftCards.GetGiftCardForCash(filter.CardCode);
-                return new GetGiftCardForCashResponse(rResult);
+                return new GetGiftCardForCashResponse(dbGiftCards.GetGiftCardForCash(filter.CardCode));
             }
             catch (Exception ex)
             {
@@ -270,8 +249,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
 
-                var rResult = dbTicketsType.GetTicketsTypes(filter.Filter);
-                return new GetTicketsTypesResponse(rResult);
+                return new GetTicketsTypesResponse(dbTicketsType.GetTicketsTypes(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -286,9 +264,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
 
-                int rResult = dbTicketsType.GetCount(filter.Filter);
-
-                return new GetTicketsTypesCountResponse(rResult);
+                return new GetTicketsTypesCountResponse(dbTicketsType.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -317,9 +293,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
 
-                var rResult = dbTicketsType.DeleteTicketsTypes(deleteVats.Models);
-
-                return new DeleteTicketsTypesResponse(rResult);
+                return new DeleteTicketsTypesResponse(dbTicketsType.DeleteTicketsTypes(deleteVats.Models));
             }
             catch (Exception ex)
             {
@@ -351,8 +325,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbViews dbViews);
 
-                var rResult = dbViews.GetViewItemReferenceModels(filter.Filter);
-                return new GetViewItemReferencesResponse(rResult);
+                return new GetViewItemReferencesResponse(dbViews.GetViewItemReferenceModels(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -367,9 +340,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbViews dbViews);
 
-                int rResult = dbViews.GetCount(filter.Filter);
-
-                return new GetViewItemReferencesCountResponse(rResult);
+                return new GetViewItemReferencesCountResponse(dbViews.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -400,8 +371,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbViews dbViews);
 
-                var rResult = dbViews.GetViewItemModels(filter.Filter);
-                return new GetViewItemsResponse(rResult);
+                return new GetViewItemsResponse(dbViews.GetViewItemModels(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -416,9 +386,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbViews dbViews);
 
-                int rResult = dbViews.GetCount(filter.Filter);
-
-                return new GetViewItemsCountResponse(rResult);
+                return new GetViewItemsCountResponse(dbViews.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -435,8 +403,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbViews dbViews);
 
-                var rResult = dbViews.GetViewMeatControls(request.Filter);
-                return new GetViewMeatControlsResponse(rResult);
+                return new GetViewMeatControlsResponse(dbViews.GetViewMeatControls(request.Filter));
             }
             catch (Exception ex)
             {
@@ -455,8 +422,7 @@ namespace Server.FenvoRia
                 // GetViewItemsCount and in GetViewItemReferencesCount reaches different overloads.
                 // If a request's Filter type changes and another overload accepts the new type,
                 // the count switches query with no compile error.
-                int rResult = dbViews.GetCount(request.Filter);
-                return new GetViewMeatControlsCountResponse(rResult);
+                return new GetViewMeatControlsCountResponse(dbViews.GetCount(request.Filter));
             }
             catch (Exception ex)
             {
@@ -473,8 +439,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbVat dbVat);
 
-                var rResult = dbVat.GetVats(filter.Filter);
-                return new GetVatsResponse(rResult);
+                return new GetVatsResponse(dbVat.GetVats(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -489,9 +454,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbVat dbVat);
 
-                int rResult = dbVat.GetCount(filter.Filter);
-
-                return new GetVatsCountResponse(rResult);
+                return new GetVatsCountResponse(dbVat.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -520,9 +483,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbVat dbVat);
 
-                var rResult = dbVat.DeleteVats(deleteVats.VatModels);
-
-                return new DeleteVatsResponse(rResult);
+                return new DeleteVatsResponse(dbVat.DeleteVats(deleteVats.VatModels));
             }
             catch (Exception ex)
             {
@@ -537,8 +498,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbNation dbNation);
 
-                var rResult = dbNation.GetNations(filter.Filter);
-                return new GetNationsResponse(rResult);
+                return new GetNationsResponse(dbNation.GetNations(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -553,9 +513,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbNation dbNation);
 
-                int rResult = dbNation.GetCount(filter.Filter);
-
-                return new GetNationsCountResponse(rResult);
+                return new GetNationsCountResponse(dbNation.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -584,9 +542,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbNation dbNation);
 
-                var rResult = dbNation.DeleteNations(deleteNations.NationModels);
-
-                return new DeleteNationsResponse(rResult);
+                return new DeleteNationsResponse(dbNation.DeleteNations(deleteNations.NationModels));
             }
             catch (Exception ex)
             {
@@ -601,9 +557,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
 
-                var rResult = dbWarehouse.GetWarehouses(filter.Filter);
-
-                return new GetWarehousesResponse(rResult);
+                return new GetWarehousesResponse(dbWarehouse.GetWarehouses(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -618,9 +572,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
 
-                int rResult = dbWarehouse.GetCount(filter.Filter);
-
-                return new GetWarehousesCountResponse(rResult);
+                return new GetWarehousesCountResponse(dbWarehouse.GetCount(filter.Filter));
             }
             catch (Exception ex)
             {
@@ -635,9 +587,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
 
-                var rResult = dbWarehouse.AddOrUpdateWarehouse(addOrUpdateWarehouse.Warehouse);
-
-                return new AddOrUpdateWarehouseResponse(rResult);
+                return new AddOrUpdateWarehouseResponse(dbWarehouse.AddOrUpdateWarehouse(addOrUpdateWarehouse.Warehouse));
             }
             catch (Exception ex)
             {
@@ -652,9 +602,7 @@ namespace Server.FenvoRia
             {
                 DbManager.DbManager.Instance(out IDbWarehouse dbWarehouse);
 
-                var result = dbWarehouse.DeleteWarehouses(deleteWarehouses.Warehouses);
-
-                return new DeleteWarehousesResponse(result);
+                return new DeleteWarehousesResponse(dbWarehouse.DeleteWarehouses(deleteWarehouses.Warehouses));
             }
             catch (Exception ex)
             {

@@ -110,11 +110,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbNumerations dbNumerations;
                 DbManager.DbManager.Instance(out dbNumerations);
 
-                var numerationModel = dbNumerations.TakeValue(NumerationType.Order, true);
-
-                string code = numerationModel.GetNumerationCode();
-
-                return new GetOrderCodeResponse(code);
+                return new GetOrderCodeResponse(dbNumerations.TakeValue(NumerationType.Order, true).GetNumerationCode());
             }
             catch (Exception ex)
             {
@@ -131,8 +127,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbOrder dbOrder;
                 DbManager.DbManager.Instance(out dbOrder);
 
-                var result = dbOrder.GetPreOrder(request.SupplierId, request.WarehouseId, request.LoadPromo, request.LoadMrp, request.DepartmentId);
-                return new GetPreOrderResponse(result);
+                return new GetPreOrderResponse(dbOrder.GetPreOrder(request.SupplierId, request.WarehouseId, request.LoadPromo, request.LoadMrp, request.DepartmentId));
             }
             catch (Exception ex)
             {
@@ -148,8 +143,7 @@ namespace Server.FenvoRia
             {
                 DbManager.Interfaces.IDbOrder dbOrder;
                 DbManager.DbManager.Instance(out dbOrder);
-                var result = dbOrder.MargeOrders(mergeObject.OrderModelsID);
-                return new MargeOrdersResponse(result);
+                return new MargeOrdersResponse(dbOrder.MargeOrders(mergeObject.OrderModelsID));
             }
             catch (Exception ex)
             {

@@ -126,9 +126,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbPayment dbPayment;
                 DbManager.DbManager.Instance(out dbPayment);
 
-                var response = dbPayment.GetSummaryPayments(req.Filter);
-
-                return response;
+                return dbPayment.GetSummaryPayments(req.Filter);
             }
             catch (Exception ex)
             {

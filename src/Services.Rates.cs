@@ -92,9 +92,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbRates dbRates;
                 DbManager.DbManager.Instance(out dbRates);
 
-                var response = dbRates.GetSummaryRates(req.Filter);
-
-                return response;
+                return dbRates.GetSummaryRates(req.Filter);
             }
             catch (Exception ex)
             {
