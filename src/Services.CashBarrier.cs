@@ -80,19 +80,19 @@ namespace Server.FenvoRia
             try
             {
                 DbManager.DbManager.Instance<IDbServerConfig>(out var server);
-                var serCon = server.GetServerConfig();
+                var serverConfig = server.GetServerConfig();
 
-                if (File.Exists(serCon.DailyClosingPath))
+                if (File.Exists(serverConfig.DailyClosingPath))
                 {
-                    return new DailyClosingResponse(ProcessHelper.ExecuteBatch(serCon.DailyClosingPath));
+                    return new DailyClosingResponse(ProcessHelper.ExecuteBatch(serverConfig.DailyClosingPath));
                 }
 
                 DbManager.DbManager.Instance<IDbCashBarrier>(out var db);
-                var casBar = new CashBarrierFilter(false, false);
-                casBar.Enabled = true;
-                casBar.CashType = CashType.Elettronica;
+                var cashFilter = new CashBarrierFilter(false, false);
+                cashFilter.Enabled = true;
+                cashFilter.CashType = CashType.Elettronica;
 
-                var totalPosEnabledToClosing = db.GetCashBarrierModels(casBar);
+                var totalPosEnabledToClosing = db.GetCashBarrierModels(cashFilter);
 
 
                 foreach (var posToClosing in totalPosEnabledToClosing)
@@ -129,14 +129,14 @@ namespace Server.FenvoRia
             try
             {
                 DbManager.DbManager.Instance<IDbServerConfig>(out var db);
-                var serCon = db.GetServerConfig();
+                var serverConfig = db.GetServerConfig();
 
-                if (serCon.SellImportType == SellImportType.Database || serCon.SellImportPath == null || serCon.SellImportPath == string.Empty)
+                if (serverConfig.SellImportType == SellImportType.Database || serverConfig.SellImportPath == null || serverConfig.SellImportPath == string.Empty)
                 {
                     return new ReImportDailySellResponse(false);
                 }
 
-                return new ReImportDailySellResponse(PosRevHelper.ReImportDailySell(serCon.SellImportPath, request.Date));
+                return new ReImportDailySellResponse(PosRevHelper.ReImportDailySell(serverConfig.SellImportPath, request.Date));
             }
             catch (Exception e)
             {
@@ -151,14 +151,14 @@ namespace Server.FenvoRia
             try
             {
                 DbManager.DbManager.Instance<IDbServerConfig, IDbCashBarrier>(out var dbServer, out var dbCash);
-                var serCon = dbServer.GetServerConfig();
+                var serverConfig = dbServer.GetServerConfig();
 
                 if (dbCash.BuildVariations(request.SendRemote, request.Start, request.Step, request.Sync, request.UpdateDatetime, request.ListID, out var syncRemote, out var syncDateTime))
                 {
-                    return new SendVariationsResponse(true,  serCon.SendVariationCashPath, serCon.SendVariationBalancePath, syncRemote, syncDateTime);
+                    return new SendVariationsResponse(true,  serverConfig.SendVariationCashPath, serverConfig.SendVariationBalancePath, syncRemote, syncDateTime);
                 }
 
-                return new SendVariationsResponse(false, serCon.SendVariationCashPath, serCon.SendVariationBalancePath, false, syncDateTime);
+                return new SendVariationsResponse(false, serverConfig.SendVariationCashPath, serverConfig.SendVariationBalancePath, false, syncDateTime);
             }
             catch (Exception e)
             {

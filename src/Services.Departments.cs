@@ -48,12 +48,12 @@ namespace Server.FenvoRia
                 return new AddOrUpdateDepartmentResponse(exception);
             }
         }
-        public DeleteDepartmentsResponse Any(DeleteDepartmentsRequest deleteVats)
+        public DeleteDepartmentsResponse Any(DeleteDepartmentsRequest request)
         {
             try
             {
                 DbManager.DbManager.Instance<IDbDepartment>(out var dbInstance);
-                return new DeleteDepartmentsResponse(dbInstance.DeleteDepartments(deleteVats.DepartmentModels));
+                return new DeleteDepartmentsResponse(dbInstance.DeleteDepartments(request.DepartmentModels));
             }
             catch (Exception exception)
             {

@@ -112,7 +112,7 @@ namespace Server.FenvoRia
                 {
                     // The result has one row per barcode joined to its item. An item with several
                     // barcodes appears once per barcode, and an item with no barcode is left out.
-                    return new GetInventaryItemsResponse(db.Barcodes.SelectMany(barcode => db.Items.Where(w=>w.ID== barcode.ItemId),(barcode, items) =>new InventaryItems() { ID= items.ID, Barcode=barcode.Barcode, Description=items.Description, ItemCode=items.ItemCode}).ToArray());
+                    return new GetInventaryItemsResponse(db.Barcodes.SelectMany(barcode => db.Items.Where(w=>w.ID== barcode.ItemId),(barcode, item) =>new InventaryItems() { ID= item.ID, Barcode=barcode.Barcode, Description=item.Description, ItemCode=item.ItemCode}).ToArray());
                 }
             }
             catch (Exception ex)
@@ -209,11 +209,11 @@ namespace Server.FenvoRia
                     double totalExpense = doc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.Expense).Sum(s => s.TotalLineNoVat);
                     double actualAddCost = doc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.AdditionalCost).Sum(s => s.TotalLineNoVat);
                     
-                    foreach (var suppRef in slaveDocToExcludeRef)
+                    foreach (var slaveDocId in slaveDocToExcludeRef)
                     {
                         // If a referenced document no longer exists, slaveDoc is null and the sum
                         // throws, which fails the whole check.
-                        var slaveDoc = db.Documents.AsNoTracking().Where(w => w.ID == suppRef).Include(i => i.DocumentLines).FirstOrDefault();
+                        var slaveDoc = db.Documents.AsNoTracking().Where(w => w.ID == slaveDocId).Include(i => i.DocumentLines).FirstOrDefault();
                         totalExpense += slaveDoc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.Expense).Sum(s => s.TotalLineNoVat);
                         actualAddCost += slaveDoc.DocumentLines.Where(w => w.LineType == (long)DocumentLineTypeEnum.AdditionalCost).Sum(s => s.TotalLineNoVat);
                     }

@@ -92,12 +92,12 @@ namespace Server.FenvoRia
             }
         }
 
-        public RevertDocumentsResponse Any(RevertDocumentsRequest delete)
+        public RevertDocumentsResponse Any(RevertDocumentsRequest request)
         {
             try
             {
                 DbManager.DbManager.Instance<IDbDocuments>(out var db);
-                return new RevertDocumentsResponse(db.RevertDocuments(delete.DocIds,delete.User));
+                return new RevertDocumentsResponse(db.RevertDocuments(request.DocIds,request.User));
             }
             catch (Exception e)
             {

@@ -98,9 +98,9 @@ namespace Server.FenvoRia
 
                 // Every line sharing the HalfGroupId is collected, not only two, so three or more
                 // members are merged into one ticket line as well.
-                var pair = all.Where(w => w.HalfGroupId == line.HalfGroupId).ToArray();
+                var halves = all.Where(w => w.HalfGroupId == line.HalfGroupId).ToArray();
 
-                if (pair.Length < 2)
+                if (halves.Length < 2)
                 {
                     // Half line without its partner: print as a normal line.
                     ticketLines.Add(flag(toTicketLine(line), line));
@@ -110,7 +110,7 @@ namespace Server.FenvoRia
                 var variations = new List<string>();
                 var notes = new List<string>();
 
-                foreach (var half in pair)
+                foreach (var half in halves)
                 {
                     var label = stripHalfPrefix(half.Description);
 
@@ -130,11 +130,11 @@ namespace Server.FenvoRia
                 ticketLines.Add(flag(new KitchenTicketLine
                 {
                     CourseNumber = line.CourseNumber ?? 1,
-                    Quantity = pair.Sum(h => h.Quantity),
-                    Description = string.Join(" + ", pair.Select(h => h.Description)),
+                    Quantity = halves.Sum(h => h.Quantity),
+                    Description = string.Join(" + ", halves.Select(h => h.Description)),
                     Variations = variations.ToArray(),
                     Note = notes.Count > 0 ? string.Join(" / ", notes) : null
-                }, pair));
+                }, halves));
             }
 
             return ticketLines;
@@ -262,13 +262,13 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.Response.GetItemResponse Any(Common.Service.ServiceModel.Items.GetItemRequest getItems)
+        public Common.Service.ServiceModel.Items.Response.GetItemResponse Any(Common.Service.ServiceModel.Items.GetItemRequest request)
         {
             try
             {
                 Instance<IDbItems>(out var dbItems);
                 // A null ItemId switches to a lookup driven by the filter alone.
-                return getItems.ItemId != null ? new Common.Service.ServiceModel.Items.Response.GetItemResponse(dbItems.GetItem(getItems.ItemId.Value, getItems.Filter)) : new Common.Service.ServiceModel.Items.Response.GetItemResponse(dbItems.GetItem(getItems.Filter));
+                return request.ItemId != null ? new Common.Service.ServiceModel.Items.Response.GetItemResponse(dbItems.GetItem(request.ItemId.Value, request.Filter)) : new Common.Service.ServiceModel.Items.Response.GetItemResponse(dbItems.GetItem(request.Filter));
             }
             catch (Exception e)
             {
@@ -277,13 +277,13 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.Response.GetItemPriceResponse Any(Common.Service.ServiceModel.Items.GetItemPriceRequest getItems)
+        public Common.Service.ServiceModel.Items.Response.GetItemPriceResponse Any(Common.Service.ServiceModel.Items.GetItemPriceRequest request)
         {
             try
             {
                 Instance<DbManager.Interfaces.IDbItems>(out var dbItems);
                 // ItemID takes precedence. ItemRef is used only when ItemID is absent.
-                return getItems.ItemID.HasValue ? new Common.Service.ServiceModel.Items.Response.GetItemPriceResponse(dbItems.GetItemPrice(getItems.ItemID.Value, getItems.PriceGroupId)) : new Common.Service.ServiceModel.Items.Response.GetItemPriceResponse(dbItems.GetItemPrice(getItems.ItemRef, getItems.PriceGroupId));
+                return request.ItemID.HasValue ? new Common.Service.ServiceModel.Items.Response.GetItemPriceResponse(dbItems.GetItemPrice(request.ItemID.Value, request.PriceGroupId)) : new Common.Service.ServiceModel.Items.Response.GetItemPriceResponse(dbItems.GetItemPrice(request.ItemRef, request.PriceGroupId));
             }
             catch (Exception e)
             {
@@ -306,12 +306,12 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.Response.GetItemCodeOrBarcodeResponse Any(Common.Service.ServiceModel.Items.GetItemCodeOrBarcodeRequest getItems)
+        public Common.Service.ServiceModel.Items.Response.GetItemCodeOrBarcodeResponse Any(Common.Service.ServiceModel.Items.GetItemCodeOrBarcodeRequest request)
         {
             try
             {
                 Instance<DbManager.Interfaces.IDbItems>(out var dbItems);
-                return new Common.Service.ServiceModel.Items.Response.GetItemCodeOrBarcodeResponse(dbItems.GetItemCodeOrBarcode(getItems.ItemCodeOrBarcode, getItems.Filter));
+                return new Common.Service.ServiceModel.Items.Response.GetItemCodeOrBarcodeResponse(dbItems.GetItemCodeOrBarcode(request.ItemCodeOrBarcode, request.Filter));
             }
             catch (Exception e)
             {
@@ -335,12 +335,12 @@ namespace Server.FenvoRia
             }
         }
 
-        public GetItemsCountResponse Any(Common.Service.ServiceModel.Items.Request.GetItemsCountRequest getItems)
+        public GetItemsCountResponse Any(Common.Service.ServiceModel.Items.Request.GetItemsCountRequest request)
         {
             try
             {
                 Instance<DbManager.Interfaces.IDbItems>(out var dbItems);
-                return new GetItemsCountResponse(dbItems.GetCount(getItems.Filter));
+                return new GetItemsCountResponse(dbItems.GetCount(request.Filter));
             }
             catch (Exception e)
             {
@@ -377,12 +377,12 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.AddOrUpdatePriceTableResponse Any(Common.Service.ServiceModel.Items.AddOrUpdatePriceTableRequest addOrUpdateItems)
+        public Common.Service.ServiceModel.Items.AddOrUpdatePriceTableResponse Any(Common.Service.ServiceModel.Items.AddOrUpdatePriceTableRequest request)
         {
             try
             {
                 Instance<IDbItems>(out var dbItems);
-                return new Common.Service.ServiceModel.Items.AddOrUpdatePriceTableResponse(dbItems.AddOrUpdatePriceTable(addOrUpdateItems.ItemId,addOrUpdateItems.NewPrice,addOrUpdateItems.User));
+                return new Common.Service.ServiceModel.Items.AddOrUpdatePriceTableResponse(dbItems.AddOrUpdatePriceTable(request.ItemId,request.NewPrice,request.User));
             }
             catch (Exception e)
             {
@@ -489,12 +489,12 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.Response.GetItemsReferencesResponse Any(Common.Service.ServiceModel.Items.GetItemsReferencesRequest getItems)
+        public Common.Service.ServiceModel.Items.Response.GetItemsReferencesResponse Any(Common.Service.ServiceModel.Items.GetItemsReferencesRequest request)
         {
             try
             {
                 Instance<DbManager.Interfaces.IDbItems>(out var dbItems);
-                return new GetItemsReferencesResponse(dbItems.GetItemsReferences(getItems.ItemsRefFilter));
+                return new GetItemsReferencesResponse(dbItems.GetItemsReferences(request.ItemsRefFilter));
             }
             catch (Exception e)
             {
@@ -503,14 +503,14 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.Response.GetItemReferenceResponse Any(Common.Service.ServiceModel.Items.GetItemReferenceRequest getItems)
+        public Common.Service.ServiceModel.Items.Response.GetItemReferenceResponse Any(Common.Service.ServiceModel.Items.GetItemReferenceRequest request)
         {
             try
             {
                 Instance<DbManager.Interfaces.IDbItems>(out var dbItems);
                 // A ReferenceId of 0 means "look up by supplier and reference text" instead of by
                 // id.
-                return getItems.ReferenceId == 0 ? new GetItemReferenceResponse(dbItems.GetItemReference(getItems.SuppId, getItems.Reference)) : new GetItemReferenceResponse(dbItems.GetItemReference(getItems.ReferenceId));
+                return request.ReferenceId == 0 ? new GetItemReferenceResponse(dbItems.GetItemReference(request.SuppId, request.Reference)) : new GetItemReferenceResponse(dbItems.GetItemReference(request.ReferenceId));
             }
             catch (Exception e)
             {
@@ -519,12 +519,12 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.Response.GetItemsReferencesCountResponse Any(Common.Service.ServiceModel.Items.Request.GetItemsReferencesCountRequest getItems)
+        public Common.Service.ServiceModel.Items.Response.GetItemsReferencesCountResponse Any(Common.Service.ServiceModel.Items.Request.GetItemsReferencesCountRequest request)
         {
             try
             {
                 Instance<DbManager.Interfaces.IDbItems>(out var dbItems);
-                return new GetItemsReferencesCountResponse(dbItems.GetItemRefCount(getItems.Filter));
+                return new GetItemsReferencesCountResponse(dbItems.GetItemRefCount(request.Filter));
             }
             catch (Exception e)
             {
@@ -533,13 +533,13 @@ namespace Server.FenvoRia
             }
         }
 
-        public Common.Service.ServiceModel.Items.GetItemCostResponse Any(Common.Service.ServiceModel.Items.GetItemCostRequest getItems)
+        public Common.Service.ServiceModel.Items.GetItemCostResponse Any(Common.Service.ServiceModel.Items.GetItemCostRequest request)
         {
             try
             {
                 using var entities = new DatabaseEntities(false,180);
                 // AsNoTracking because the row is only read.
-                var itemCost = entities.ItemsCost.AsNoTracking().FirstOrDefault(w => w.ItemId == getItems.ItemId && w.WarehouseId == getItems.WarehouseId);
+                var itemCost = entities.ItemsCost.AsNoTracking().FirstOrDefault(w => w.ItemId == request.ItemId && w.WarehouseId == request.WarehouseId);
 
                 // LastCost is preferred only when it is above zero; otherwise AvgCost is returned.
                 // For example, LastCost 0 and AvgCost 2.5 gives 2.5. With no cost row for the item

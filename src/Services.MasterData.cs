@@ -273,12 +273,12 @@ namespace Server.FenvoRia
             }
         }
 
-        public AddOrUpdateTicketsTypeResponse Any(AddOrUpdateTicketsTypeRequest addOrUpdateVat)
+        public AddOrUpdateTicketsTypeResponse Any(AddOrUpdateTicketsTypeRequest request)
         {
             try
             {
                 DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
-                return new AddOrUpdateTicketsTypeResponse(dbTicketsType.AddOrUpdateTicketsType(addOrUpdateVat.Model));
+                return new AddOrUpdateTicketsTypeResponse(dbTicketsType.AddOrUpdateTicketsType(request.Model));
             }
             catch (Exception ex)
             {
@@ -287,13 +287,13 @@ namespace Server.FenvoRia
             }
         }
 
-        public DeleteTicketsTypesResponse Any(DeleteTicketsTypesRequest deleteVats)
+        public DeleteTicketsTypesResponse Any(DeleteTicketsTypesRequest request)
         {
             try
             {
                 DbManager.DbManager.Instance(out IDbTicketsType dbTicketsType);
 
-                return new DeleteTicketsTypesResponse(dbTicketsType.DeleteTicketsTypes(deleteVats.Models));
+                return new DeleteTicketsTypesResponse(dbTicketsType.DeleteTicketsTypes(request.Models));
             }
             catch (Exception ex)
             {

@@ -15,10 +15,10 @@ namespace Server.FenvoRia
 
             try
             {
-                DbManager.Interfaces.IDbOrder dbOrderr;
-                DbManager.DbManager.Instance(out dbOrderr);
+                DbManager.Interfaces.IDbOrder dbOrder;
+                DbManager.DbManager.Instance(out dbOrder);
 
-                return new GetOrdersResponse(dbOrderr.GetOrders(request.Filter));
+                return new GetOrdersResponse(dbOrder.GetOrders(request.Filter));
             }
             catch (Exception ex)
             {
@@ -34,10 +34,10 @@ namespace Server.FenvoRia
 
             try
             {
-                DbManager.Interfaces.IDbOrder dbOrderr;
-                DbManager.DbManager.Instance(out dbOrderr);
+                DbManager.Interfaces.IDbOrder dbOrder;
+                DbManager.DbManager.Instance(out dbOrder);
 
-                return new GetOrderResponse(dbOrderr.GetOrder(request.OrderId));
+                return new GetOrderResponse(dbOrder.GetOrder(request.OrderId));
             }
             catch (Exception ex)
             {

@@ -65,7 +65,7 @@ namespace Server.FenvoRia
             }
         }
 
-        public AddOrUpdatePaymentTypeResponse Any(AddOrUpdatePaymentTypeRequest addOrUpdatePaymentMethod)
+        public AddOrUpdatePaymentTypeResponse Any(AddOrUpdatePaymentTypeRequest request)
         {
 
             try
@@ -73,7 +73,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbPaymentTypes dbPaymentTypes;
                 DbManager.DbManager.Instance(out dbPaymentTypes);
 
-                return new AddOrUpdatePaymentTypeResponse(dbPaymentTypes.AddOrUpdatePaymentType(addOrUpdatePaymentMethod.PaymentTypesModel));
+                return new AddOrUpdatePaymentTypeResponse(dbPaymentTypes.AddOrUpdatePaymentType(request.PaymentTypesModel));
             }
             catch (Exception ex)
             {
@@ -82,7 +82,7 @@ namespace Server.FenvoRia
             }
         }
 
-        public DeletePaymentTypesResponse Any(DeletePaymentTypesRequest deletePaymentMethods)
+        public DeletePaymentTypesResponse Any(DeletePaymentTypesRequest request)
         {
 
             try
@@ -90,7 +90,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbPaymentTypes dbPaymentTypes;
                 DbManager.DbManager.Instance(out dbPaymentTypes);
 
-                return new DeletePaymentTypesResponse(dbPaymentTypes.DeletePaymentTypes(deletePaymentMethods.PaymentTypesModels));
+                return new DeletePaymentTypesResponse(dbPaymentTypes.DeletePaymentTypes(request.PaymentTypesModels));
             }
             catch (Exception ex)
             {

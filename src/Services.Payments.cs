@@ -65,7 +65,7 @@ namespace Server.FenvoRia
             }
         }
 
-        public AddOrUpdatePaymentResponse Any(AddOrUpdatePaymentRequest addOrUpdatePaymentMethod)
+        public AddOrUpdatePaymentResponse Any(AddOrUpdatePaymentRequest request)
         {
 
             try
@@ -73,7 +73,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbPayment dbPayment;
                 DbManager.DbManager.Instance(out dbPayment);
 
-                return new AddOrUpdatePaymentResponse(dbPayment.AddOrUpdatePayment(addOrUpdatePaymentMethod.PaymentsModel));
+                return new AddOrUpdatePaymentResponse(dbPayment.AddOrUpdatePayment(request.PaymentsModel));
             }
             catch (Exception ex)
             {
@@ -99,7 +99,7 @@ namespace Server.FenvoRia
                 return new ConfirmedPaymentResponse(ex);
             }
         }
-        public DeletePaymentsResponse Any(DeletePaymentsRequest deletePaymentMethods)
+        public DeletePaymentsResponse Any(DeletePaymentsRequest request)
         {
 
             try
@@ -107,7 +107,7 @@ namespace Server.FenvoRia
                 DbManager.Interfaces.IDbPayment dbPayment;
                 DbManager.DbManager.Instance(out dbPayment);
 
-                return new DeletePaymentsResponse(dbPayment.DeletePayments(deletePaymentMethods.PaymentsModels));
+                return new DeletePaymentsResponse(dbPayment.DeletePayments(request.PaymentsModels));
             }
             catch (Exception ex)
             {

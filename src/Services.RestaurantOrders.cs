@@ -416,8 +416,8 @@ namespace Server.FenvoRia
                 .Select(l => l.CashBarrierId).FirstOrDefault(id => id > 0);
             if (fromLine > 0) return fromLine;
 
-            DbManager.DbManager.Instance(out IDbRestaurantDevices _docs);
-            var devices = _docs.GetRestaurantTotemDevices(new RestaurantTotemDevicesFilter("", null, false, true) { Enabled = true })
+            DbManager.DbManager.Instance(out IDbRestaurantDevices _devices);
+            var devices = _devices.GetRestaurantTotemDevices(new RestaurantTotemDevicesFilter("", null, false, true) { Enabled = true })
                 ?? Array.Empty<RestaurantTotemDeviceModel>();
             long[] barriers = devices
                 .Where(w => w.CashBarrierId != null)

@@ -43,7 +43,7 @@ namespace Server.FenvoRia
                 return new AddOrUpdateServerConfigResponse(ex);
             }
         }
-        public GetDefaultPriceGroupResponse Any(GetDefaultPriceGroupRequest getServerConfig)
+        public GetDefaultPriceGroupResponse Any(GetDefaultPriceGroupRequest request)
         {
             try
             {
@@ -56,7 +56,7 @@ namespace Server.FenvoRia
                 return new GetDefaultPriceGroupResponse(ex);
             }
         }
-        public GetDefaultWarehouseResponse Any(GetDefaultWarehouseRequest getServerConfig)
+        public GetDefaultWarehouseResponse Any(GetDefaultWarehouseRequest request)
         {
             try
             {

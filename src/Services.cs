@@ -98,13 +98,13 @@ namespace Server.FenvoRia
         /// <summary>
         /// Errors are logged and returned inside the response rather than thrown to the caller.
         /// </summary>
-        public GetAdvancedStatisticResponse Any(GetAdvancedStatisticRequest getAccounts)
+        public GetAdvancedStatisticResponse Any(GetAdvancedStatisticRequest request)
         {
             try
             {
                 IDbAdvancedStatistics dbmanager;
                 DbManager.DbManager.Instance(out dbmanager);
-                return new GetAdvancedStatisticResponse(dbmanager.GetAdvancedStatistics(getAccounts.Filter).ToArray());
+                return new GetAdvancedStatisticResponse(dbmanager.GetAdvancedStatistics(request.Filter).ToArray());
             }
             catch (Exception err)
             {
@@ -416,7 +416,7 @@ namespace Server.FenvoRia
                 catch (Exception err) when (i > 1)
                 {
                     Logger.Error(err);
-                    res.Motivo = err is RispostaIaException spieghi ? spieghi.MotivoAssistente() : "Assistente non raggiungibile: controllare la connessione a internet del server e riprovare.";
+                    res.Motivo = err is RispostaIaException rispostaIa ? rispostaIa.MotivoAssistente() : "Assistente non raggiungibile: controllare la connessione a internet del server e riprovare.";
                     break;
                 }
 
@@ -459,7 +459,7 @@ namespace Server.FenvoRia
                 // Id of its use block so the service can pair them.
                 turni.Add(new MessaggioAgenteIaHttps { Ruolo = MessaggioAgenteIaHttps.Assistente, Blocchi = blocchi });
                 var risposte = new List<BloccoAgenteIaHttps>();
-                foreach (var uso2 in uso)
+                foreach (var usoStrumento in uso)
                 {
                     RisultatoStrumentoIa risultato;
                     try
@@ -467,12 +467,12 @@ namespace Server.FenvoRia
                         // Charts and files are built here from the tables already gathered in
                         // fatte. Every other name goes to the strumento delegate, and a null
                         // result counts as an error.
-                        if (uso2.Nome == StrumentoGraficoIa)
-                            risultato = graficoIa(uso2.Input, fatte, grafici);
-                        else if (uso2.Nome == StrumentoFileIa)
-                            risultato = fileIa(uso2.Input, fatte, files);
+                        if (usoStrumento.Nome == StrumentoGraficoIa)
+                            risultato = graficoIa(usoStrumento.Input, fatte, grafici);
+                        else if (usoStrumento.Nome == StrumentoFileIa)
+                            risultato = fileIa(usoStrumento.Input, fatte, files);
                         else
-                            risultato = strumento(uso2.Nome, uso2.Input) ?? new RisultatoStrumentoIa { Testo = "Nessun risultato.", Errore = true };
+                            risultato = strumento(usoStrumento.Nome, usoStrumento.Input) ?? new RisultatoStrumentoIa { Testo = "Nessun risultato.", Errore = true };
                     }
                     catch (Exception err)
                     {
@@ -487,7 +487,7 @@ namespace Server.FenvoRia
                     // fatte, and the text sent back starts with that "[Analisi n]" tag.
                     if (risultato.Tabella != null && !risultato.Errore)
                     {
-                        var analisiNuova = new AnalisiIaModel { Numero = fatte.Count + 1, Strumento = uso2.Nome, Parametri = uso2.Input, Titolo = risultato.Tabella.Titolo };
+                        var analisiNuova = new AnalisiIaModel { Numero = fatte.Count + 1, Strumento = usoStrumento.Nome, Parametri = usoStrumento.Input, Titolo = risultato.Tabella.Titolo };
                         fatte.Add(new AnalisiFattaIa { Modello = analisiNuova, Tabella = risultato.Tabella });
                         risultato.Testo = $"[Analisi {analisiNuova.Numero}] " + risultato.Testo;
                     }
@@ -506,7 +506,7 @@ namespace Server.FenvoRia
                         risultato.Errore = true;
                     }
                     totali += testo.Length;
-                    risposte.Add(new BloccoAgenteIaHttps { Tipo = BloccoAgenteIaHttps.TipoRisultato, Id = uso2.Id, Testo = testo, Errore = risultato.Errore });
+                    risposte.Add(new BloccoAgenteIaHttps { Tipo = BloccoAgenteIaHttps.TipoRisultato, Id = usoStrumento.Id, Testo = testo, Errore = risultato.Errore });
                     if (risultato.Fonti != null)
                         fonti.AddRange(risultato.Fonti.Where(w => !string.IsNullOrWhiteSpace(w)));
                     if (!string.IsNullOrWhiteSpace(risultato.Analisi))
