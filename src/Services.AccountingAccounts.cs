@@ -33,16 +33,12 @@ namespace Server.FenvoRia
         {
             try
             {
-                // The store is fetched through its interface on every call. No instance is kept on
-                // the service between requests.
                 DbManager.DbManager.Instance(out IDbAccountingAccounts database);
                 return new GetAccountingAccountsCountResponse(database.GetCount(getAccounts.Filter));
             }
             catch (Exception e)
             {
                 Logger.Error(e);
-                // On failure the exception is logged and returned inside the response body.
-                // Callers must check the response for an error, because no HTTP fault is raised.
                 return new GetAccountingAccountsCountResponse(e);
             }
         }

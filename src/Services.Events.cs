@@ -28,8 +28,7 @@ namespace Server.FenvoRia
                 using (DatabaseEntities db = new DatabaseEntities(true, 180))
                 {
                     // This counts every untransmitted item, so it also includes the promo and
-                    // price ones below. An item flagged for both shows in each count. For example,
-                    // 10 pending items with 3 promo and 4 price give 10, 3 and 4, not 17.
+                    // price ones below. An item flagged for both shows in each count.
                     response.ItemsToSend = db.Items.AsNoTracking().Where(w => w.Trasmitted == false).Count();
                     response.PromoToSend = db.Items.AsNoTracking().Where(w => w.PromoVariation == true && w.Trasmitted == false).Count();
                     response.PriceToSend = db.Items.AsNoTracking().Where(w => w.PriceVariation == true && w.Trasmitted == false).Count();

@@ -21,7 +21,6 @@ namespace Server.FenvoRia
             }
             catch (Exception e)
             {
-                // Logger is fully qualified here because this file declares no alias for it.
                 Common.Helper.Logger.Error(e);
                 return new GetGroupResponse(e);
             }

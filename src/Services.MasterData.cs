@@ -35,9 +35,6 @@ namespace Server.FenvoRia
         {
             try
             {
-                // The type of the out parameter selects which data-access interface DbManager
-                // hands back. The call sits inside the try, so a failure here is logged and
-                // returned like any other.
                 DbManager.DbManager.Instance(out IDbPaymentMethods dbPaymentMethods);
 
                 // The data layer receives the full models, not only their keys.
@@ -46,8 +43,6 @@ namespace Server.FenvoRia
             catch (Exception ex)
             {
                 Logger.Error(ex);
-                // The response carries the exception in place of a result, so the caller gets the
-                // error as data.
                 return new DeletePaymentMethodsResponse(ex);
             }
         }
@@ -201,8 +196,7 @@ namespace Server.FenvoRia
             try
             {
                 DbManager.DbManager.Instance(out IDbGiftCards dbGiftCards);
-                // The data call is evaluated inside the response constructor's argument, so an
-                // exception from it is still caught below. UpdateAll is forwarded as received.
+                // UpdateAll is forwarded as received.
                 return new AddOrUpdateGiftCardResponse(dbGiftCards.AddOrUpdateGiftCard(addOrUpdateGiftCard.GiftCardsModel, addOrUpdateGiftCard.UpdateAll));
             }
             catch (Exception ex)
@@ -417,11 +411,7 @@ namespace Server.FenvoRia
             try
             {
                 DbManager.DbManager.Instance(out IDbViews dbViews);
-                // GetCount is overloaded on IDbViews, and the overload is picked at compile time
-                // from the static type of request.Filter. The same call text here, in
-                // GetViewItemsCount and in GetViewItemReferencesCount reaches different overloads.
-                // If a request's Filter type changes and another overload accepts the new type,
-                // the count switches query with no compile error.
+                // GetCount is overloaded on IDbViews: the type of request.Filter picks this count.
                 return new GetViewMeatControlsCountResponse(dbViews.GetCount(request.Filter));
             }
             catch (Exception ex)
@@ -642,8 +632,7 @@ namespace Server.FenvoRia
         }
 
         /// <summary>
-        /// Keeps a model and its table together so they travel as one value. Both fields are public
-        /// and mutable, and nothing here guarantees that both are set.
+        /// An analysis made while answering, with the table it produced.
         /// </summary>
         private sealed class AnalisiFattaIa
         {
@@ -652,18 +641,13 @@ namespace Server.FenvoRia
         }
 
         /// <summary>
-        /// The static holder means the options are created once, on first access to this class.
+        /// JSON options of the answers' archive files.
         /// </summary>
         private static class JsonArchivioIa
         {
             /// <summary>
-            /// One shared instance, because JsonSerializerOptions caches type metadata on first use
-            /// and becomes read-only after that. Building new options per call would redo that
-            /// work, and changing a property on this instance after its first use throws.
-            /// AllowNamedFloatingPointLiterals lets double and float values NaN, Infinity and
-            /// -Infinity be written and read as the JSON strings "NaN", "Infinity" and "-Infinity";
-            /// without it the serializer throws on them. Other numbers given as quoted strings are
-            /// still rejected.
+            /// Double values NaN and Infinity are written and read as the JSON strings "NaN",
+            /// "Infinity" and "-Infinity".
             /// </summary>
             public static readonly JsonSerializerOptions Opzioni = new JsonSerializerOptions
             {

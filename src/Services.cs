@@ -32,8 +32,7 @@ namespace Server.FenvoRia
     {
 
         /// <summary>
-        /// Limits for document reading. The byte limit is 20 × 1024 × 1024 = 20,971,520 bytes,
-        /// which is the "20 MB" named in the refusal message.
+        /// Limits for document reading. The byte limit is the "20 MB" named in the refusal message.
         /// </summary>
         private const int MaxPagineIa = 10;
         private const long MaxByteIa = 20L * 1024 * 1024;
@@ -496,10 +495,10 @@ namespace Server.FenvoRia
                     // slightly longer than the limit.
                     if (testo.Length > MaxRisultatoIa)
                         testo = testo.Substring(0, MaxRisultatoIa) + "\n[risultato troncato: chiedere meno righe]";
-                    // With 290,000 characters already sent, a 15,000-character result is replaced
-                    // by the short notice and flagged as an error. The notice's length still
-                    // counts toward the total. Sources and analysis titles of a replaced result
-                    // are still gathered.
+                    // A result that would take the total past MaxRisultatiIa is replaced by the
+                    // short notice and flagged as an error. The notice's length still counts
+                    // toward the total. Sources and analysis titles of a replaced result are still
+                    // gathered.
                     if (totali + testo.Length > MaxRisultatiIa)
                     {
                         testo = "Troppi dati per questa domanda: rispondere con quelli gia' avuti.";

@@ -5,9 +5,6 @@ using System;
 
 namespace Server.Service.ServerServices.All.Mobile.Request
 {
-    /// <summary>
-    /// Has no fields; IReturn alone tells ServiceStack clients the reply type.
-    /// </summary>
     [Serializable]
     public class GetBaseWarehousesRequest : IReturn<GetBaseWarehousesResponse>, IGetBaseWarehousesRequest
     {

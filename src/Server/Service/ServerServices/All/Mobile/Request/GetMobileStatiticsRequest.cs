@@ -7,10 +7,6 @@ using System;
 
 namespace Server.Service.ServerServices.All.Mobile.Request
 {
-    /// <summary>
-    /// IReturn tells ServiceStack typed clients to deserialize the reply as
-    /// GetMobileStatiticsResponse, so changing it changes what callers receive.
-    /// </summary>
     [Serializable]
     public class GetMobileStatiticsRequest : IReturn<GetMobileStatiticsResponse>, IGetMobileStatiticsRequest
     {
