@@ -231,7 +231,7 @@ namespace Server.FenvoRia
             // separator and no thousands separator. "1.5" parses, while "1,5" and "1.000,5" give
             // null.
             return double.TryParse((s ?? "").Trim(), System.Globalization.NumberStyles.Float,
-                System.Globalization.CultureInfo.InvariantCulture, out v) ? (double?)v : null;
+                System.Globalization.CultureInfo.InvariantCulture, out v) ? v : null;
         }
 
         /// <summary>

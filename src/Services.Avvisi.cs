@@ -191,7 +191,7 @@ namespace Server.FenvoRia
                     && avvisoDaMostrare(copia.Livello, statoUtente?.Mostrato, ripetiOre, accesso, adesso);
                 avvisi.Add(copia);
             }
-            return avvisi.OrderByDescending(o => o.Livello).ThenBy(o => (int)o.Tipo).ToArray();
+            return avvisi.OrderByDescending(o => o.Livello).ThenBy(o => o.Tipo).ToArray();
         }
 
         private static List<AvvisoModel> avvisiConCredito(IDbAvvisi db, ImpostazioniAvvisiModel soglie, bool amministratore, bool aggiorna, out DateTime calcolati)

@@ -425,7 +425,7 @@ namespace Server.FenvoRia
                 .Distinct().ToArray();
             // A totem barrier is used only when all enabled totems share exactly one. None, or two
             // or more different ones, gives null and the close is refused.
-            return barriers.Length == 1 ? (long?)barriers[0] : null;
+            return barriers.Length == 1 ? barriers[0] : null;
         }
 
         #endregion
